@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Base event - signal/slot.
+/// </summary>
+public class BaseEvent
+{
+
+}

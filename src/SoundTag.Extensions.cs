@@ -1,0 +1,17 @@
+public static class SoundExtensions
+{
+    public static SoundGroup GetSoundType(this SoundTag sound)
+    {
+        var str  = sound.ToString().ToUpper();
+        var all = (SoundGroup[])System.Enum.GetValues(typeof(SoundGroup));
+        foreach (var type in all)
+        {
+            if (str.StartsWith(type + "_"))
+            {
+                return type;
+            }
+        }
+
+        return SoundGroup.FX;
+    }
+}

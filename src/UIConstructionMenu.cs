@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIConstructionMenu : UIComponent {
+	public const int BUTTON_ROTATE = 0;
+	public const int BUTTON_SELL = 1;
+	public const int BUTTON_APPLY = 2;
+
+	private List<Button> m_Buttons;
+
+	private Button this[int index] {
+		get { return m_Buttons[index]; }
+	}
+
+	public override void Awake() {
+		base.Awake();
+		m_Buttons = GetComponentsInChildren<Button>().ToList();
+		m_Buttons.ForEach(b => b.SetStateColors(ColorSetSecondary));
+		m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
+		this[0].onClick.AddListener(() => OnClick(0));
+		this[1].onClick.AddListener(() => OnClick(1));
+		this[2].onClick.AddListener(() => OnClick(2));
+	}
+
+	public void UpdatePosition(Element element) {
+		SetPosition(element, new Vector3(0f, 1f, 0f) * (element.Height + 0.75f));
+	}
+
+	public void SetSellButtonEnabled(bool enable, Element element) {
+		this[1].transform.parent.gameObject.SetActive(enable);
+		if (enable) {
+			this[0].transform.parent.localPosition = new Vector3(-1.1f, 0f, 0f);
+			this[1].transform.parent.localPosition = new Vector3(0f, 0.75f, 0f);
+			this[2].transform.parent.localPosition = new Vector3(1.1f, 0f, 0f);
+		} else {
+			this[0].transform.parent.localPosition = new Vector3(-0.75f, 0.5f, 0f);
+			this[2].transform.parent.localPosition = new Vector3(0.75f, 0.5f, 0f);
+		}
+		if (Help.GetInstance().IsActive(HelpTag.ELEMENTS_1)) {
+			Help.GetInstance().Validate(this, HelpTag.ELEMENTS_1, null, 0.5f);
+		} else if (enable && Help.GetInstance().Validate(this, HelpTag.ELEMENTS_4, null, 0.75f)) {
+			UI.GetInstance().CameraController.CenterCamera((element.Position.SwitchYZ() + new Vector3(1f, 0f, 1f)), CameraController.ZoomFocus, true, null);
+		}
+	}
+}

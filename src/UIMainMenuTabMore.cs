@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
+
+public class UIMainMenuTabMore : UIMainMenuTab
+{
+    public const int TOGGLE_MUSIC = 0;
+
+    public const int TOGGLE_SOUND = 1;
+
+    public const int TOGGLE_PUSH = 2;
+
+    public const int TOGGLE_TRACKING = 3;
+
+    public const int TOGGLE_ADJUST = 4;
+
+    private Button m_ResetButton;
+
+    private Button m_LikeButton;
+
+    private List<UISwitch> m_Toggles;
+
+    public override void Init(CanvasTag canvas, bool active = true)
+    {
+        m_ResetButton = GetComponentsInChildren<Button>(true)[3];
+        m_ResetButton.onClick.RemoveAllListeners();
+        m_ResetButton.onClick.AddListener(OnResetButtonClicked);
+        m_LikeButton = GetComponentsInChildren<Button>(true)[4];
+        m_LikeButton.onClick.RemoveAllListeners();
+        m_LikeButton.onClick.AddListener(OnLikeButtonClicked);
+        m_Toggles = Enumerable.ToList(GetComponentsInChildren<UISwitch>());
+        base.Init(canvas, active);
+        InitToggles();
+    }
+
+    public override void OnResume()
+    {
+        base.OnResume();
+        TrackingManager.GetInstance().LogScreen(ScreenName.MORETAB);
+    }
+
+    public void InitToggles()
+    {
+        m_Toggles.ForEach(delegate(UISwitch t)
+        {
+            t.OnToggleChanged.RemoveAllListeners();
+        });
+        m_Toggles[0].IsOn = SoundManager.GetInstance().MusicEnabled;
+        m_Toggles[1].IsOn = SoundManager.GetInstance().SoundEnabled;
+        m_Toggles[3].IsOn = TrackingManager.GetInstance().CanSend;
+        m_Toggles[4].IsOn = AdJustManager.GetInstance().Enabled;
+        m_Toggles[4].transform.parent.SetVisible(false);
+        m_Toggles[2].IsOn = Options.GetInstance().GetBool("4j06C448jI", true);
+        m_Toggles[0].OnToggleChanged.AddListener(delegate
+        {
+            OnToggleChanged(0);
+        });
+        m_Toggles[1].OnToggleChanged.AddListener(delegate
+        {
+            OnToggleChanged(1);
+        });
+        m_Toggles[2].OnToggleChanged.AddListener(delegate
+        {
+            OnToggleChanged(2);
+        });
+        m_Toggles[3].OnToggleChanged.AddListener(delegate
+        {
+            OnToggleChanged(3);
+        });
+        m_Toggles[4].OnToggleChanged.AddListener(delegate
+        {
+            OnToggleChanged(4);
+        });
+    }
+
+    public void OnToggleChanged(int id)
+    {
+        switch (id)
+        {
+            case 1:
+                SoundManager.GetInstance().SoundEnabled = m_Toggles[1].IsOn;
+                break;
+            case 0:
+                SoundManager.GetInstance().MusicEnabled = m_Toggles[0].IsOn;
+                break;
+            case 2:
+                Options.GetInstance().SetBool("4j06C448jI", m_Toggles[2].IsOn);
+                if (!m_Toggles[2].IsOn)
+                {
+                    NotificationManager.ClearAll();
+                }
+                else
+                {
+                    GameManager.GetInstance().SetupNotifications();
+                }
+                TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.PUSHOPTION, TrackingLabel.SWITCH, CustomDimension.PUSCHENABLED, (!m_Toggles[2].IsOn) ? "1" : "0");
+                break;
+            case 3:
+                TrackingManager.GetInstance().CanSend = m_Toggles[3].IsOn;
+                break;
+            case 4:
+                AdJustManager.GetInstance().EnableAdjust(m_Toggles[4].IsOn);
+                break;
+        }
+    }
+
+    public void OnResetButtonClicked()
+    {
+        DialogManager.GetInstance().CreateDualDialog(LanguageManager.GetInstance().GetString("dialog_reset_game_title"), LanguageManager.GetInstance().GetString("dialog_reset_game_message"), 2, SoundTag.FX_UI_NOTIFICATION_ERROR, "Textures/UI/ui_icon_dialog_question", OnDialogClicked);
+    }
+
+    public void OnLikeButtonClicked()
+    {
+    }
+
+    public void OnDialogClicked(UIDialog dialog, int id)
+    {
+        if (id == 1)
+        {
+            TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.RESETGAME);
+            GameManager.GetInstance().Market.UI_ADAPTER.MainMenu.IsActive = false;
+            GameManager.GetInstance().ResetGame(false);
+        }
+    }
+}
