@@ -54,6 +54,7 @@ namespace UnityEngine
             Errors.Clear();
             QuitRequested = false;
             SceneManagement.SceneManager.Reset();
+            Input.Reset();
             ResetSubsystems();
         }
 
@@ -107,7 +108,6 @@ namespace UnityEngine
             }
             Broadcast("LateUpdate");
             Coroutines.Resume(CoroutinePhase.EndOfFrame);
-            Input.EndFrame();
             ProcessDestroyQueue();
         }
 
