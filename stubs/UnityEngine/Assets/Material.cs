@@ -1,0 +1,28 @@
+// Headless UnityEngine stand-in: Material, the colour and main texture of a renderer (no shader runs).
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        internal Material()
+        {
+            color = Color.white;
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            mainTextureOffset = source.mainTextureOffset;
+            mainTextureScale = source.mainTextureScale;
+        }
+
+        public Color color { get; set; }
+
+        public Texture mainTexture { get; set; }
+
+        public Vector2 mainTextureOffset { get; set; }
+
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+    }
+}
