@@ -1,0 +1,23 @@
+// Headless UnityEngine stand-in: the root of event data, with its "used" flag.
+namespace UnityEngine.EventSystems
+{
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+
+        public virtual bool used
+        {
+            get { return m_Used; }
+        }
+
+        public virtual void Reset()
+        {
+            m_Used = false;
+        }
+
+        public virtual void Use()
+        {
+            m_Used = true;
+        }
+    }
+}

@@ -1,0 +1,153 @@
+// Headless UnityEngine stand-in: a slider: a value clamped to [minValue, maxValue] (whole numbers if asked) and its event;
+// a drag moves it by the pointer's delta over the slider's length.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
+    {
+        public enum Direction
+        {
+            LeftToRight = 0,
+            RightToLeft = 1,
+            BottomToTop = 2,
+            TopToBottom = 3
+        }
+
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField]
+        private RectTransform m_FillRect;
+        [SerializeField]
+        private RectTransform m_HandleRect;
+        [SerializeField]
+        private Direction m_Direction = Direction.LeftToRight;
+        [SerializeField]
+        private float m_MinValue;
+        [SerializeField]
+        private float m_MaxValue = 1f;
+        [SerializeField]
+        private bool m_WholeNumbers;
+        [SerializeField]
+        protected float m_Value;
+        [SerializeField]
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public RectTransform fillRect
+        {
+            get { return m_FillRect; }
+            set { m_FillRect = value; }
+        }
+
+        public RectTransform handleRect
+        {
+            get { return m_HandleRect; }
+            set { m_HandleRect = value; }
+        }
+
+        public Direction direction
+        {
+            get { return m_Direction; }
+            set { m_Direction = value; }
+        }
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set
+            {
+                m_MinValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set
+            {
+                m_MaxValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return m_WholeNumbers; }
+            set
+            {
+                m_WholeNumbers = value;
+                Set(m_Value, true);
+            }
+        }
+
+        public virtual float value
+        {
+            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            set { Set(value, true); }
+        }
+
+        public float normalizedValue
+        {
+            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
+            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+        }
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public void SetValueWithoutNotify(float input)
+        {
+            Set(input, false);
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers)
+            {
+                newValue = Mathf.Round(newValue);
+            }
+            if (m_Value == newValue)
+            {
+                return;
+            }
+            m_Value = newValue;
+            if (sendCallback)
+            {
+                m_OnValueChanged.Invoke(newValue);
+            }
+        }
+
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
+        {
+            eventData.useDragThreshold = false;
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable() || eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            bool vertical = m_Direction == Direction.BottomToTop || m_Direction == Direction.TopToBottom;
+            bool reverse = m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
+            var rect = ((RectTransform)transform).rect;
+            float length = vertical ? rect.height : rect.width;
+            if (length <= 0f)
+            {
+                return;
+            }
+            float delta = (vertical ? eventData.delta.y : eventData.delta.x) / length;
+            normalizedValue = normalizedValue + (reverse ? -delta : delta);
+        }
+    }
+}
