@@ -12,7 +12,7 @@ public class SandboxHHU : MonoBehaviour
     {
 
        Scenes.Current = Scene.MARKET;
-       LanguageManager.GetInstance().SetLanguage(Language.DE);
+       Soomla.Localization.LanguageManager.GetInstance().SetLanguage(Language.DE);
 
     }
 

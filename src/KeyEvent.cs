@@ -1,0 +1,7 @@
+// NOTE: KeyDown is the name the console uses for DOWN.
+public enum KeyEvent
+{
+    DOWN,
+    UP,
+    KeyDown = DOWN
+}

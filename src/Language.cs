@@ -1,0 +1,35 @@
+// NOTE: Order and numbers matter: ResourceManager walks the languages by number (0..N-1) to fall back on a missing
+// string; LanguageExtensions gives each its resource code.
+public enum Language
+{
+    BG,
+    CS,
+    DA,
+    AT,
+    CH,
+    DE,
+    EL,
+    EN,
+    ES,
+    FI,
+    FR,
+    GA,
+    HR,
+    HU,
+    IT,
+    LB,
+    LT,
+    MT,
+    NL,
+    PL,
+    PT,
+    RO,
+    SK,
+    SL,
+    SV,
+    NIE,
+    IT_CH,
+    FR_CH,
+    IE_EN,
+    IE_GA
+}

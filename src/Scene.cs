@@ -1,0 +1,7 @@
+public enum Scene
+{
+    INTRO,
+    MARKET,
+    HOME,
+    BARCODEGAME
+}

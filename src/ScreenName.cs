@@ -1,0 +1,16 @@
+public enum ScreenName
+{
+    MARKETSCENE,
+    MARKETTAB,
+    QUESTTAB,
+    TROPHYTAB,
+    HELPTAB,
+    STATISTICSTAB,
+    MORETAB,
+    SUPPLIER,
+    CHANGEGOODS,
+    BAKINGGAME,
+    SLOTMACHINE,
+    SCANNER,
+    CODEHUNTER
+}

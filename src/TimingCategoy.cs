@@ -1,0 +1,5 @@
+// NOTE: (sic) the name the scanner uses.
+public enum TimingCategoy
+{
+    SCANNER
+}

@@ -1,0 +1,5 @@
+public enum TimingName
+{
+    DOWNLOADTIME,
+    PRODUCTSCANTIME
+}

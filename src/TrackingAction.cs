@@ -1,0 +1,19 @@
+public enum TrackingAction
+{
+    SEEN,
+    UPGRADE,
+    DONE,
+    CHANGEJOB,
+    BUILD,
+    PLAYED,
+    SWIPE,
+    PUSHOPTION,
+    RESETGAME,
+    DELETE,
+    DOWNLOADSUCCESS,
+    DOWNLOADFAIL,
+    CHANGECOUNTRY,
+    SCANABORT,
+    SCANSUCCESS,
+    SCANFAIL
+}

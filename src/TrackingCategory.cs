@@ -1,0 +1,13 @@
+public enum TrackingCategory
+{
+    INTRO,
+    MARKET,
+    ACHIEVEMENT,
+    QUEST,
+    STAFF,
+    DECOR,
+    BAKINGGAME,
+    MAINMENUE,
+    SLOTMACHINE,
+    SCANNER
+}
