@@ -181,6 +181,22 @@ namespace UnityEngine
             SetPixels32(colors);
         }
 
+        // NOTE: Nothing is rendered headless, so the screen reads as black pixels.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var black = new Color(0f, 0f, 0f, 1f);
+            for (int y = 0; y < (int)source.height; y++)
+            {
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    if (destX + x < width && destY + y < height)
+                    {
+                        SetPixel(destX + x, destY + y, black);
+                    }
+                }
+            }
+        }
+
         public void Apply()
         {
         }

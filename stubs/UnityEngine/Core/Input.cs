@@ -23,6 +23,11 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
 
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
         public static bool GetKey(KeyCode key)
         {
             return s_Held.Contains(key);
