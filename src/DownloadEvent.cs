@@ -1,0 +1,5 @@
+public enum DownloadEvent
+{
+    SUCCESS,
+    FAILED
+}

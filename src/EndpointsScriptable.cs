@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EndpointsScriptable : ScriptableObject
+{
+    public List<Endpoint> Data;
+}

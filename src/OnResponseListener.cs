@@ -1,0 +1,3 @@
+using BestHTTP;
+
+public delegate void OnResponseListener(ResponseCode code, HTTPRequest request, HTTPResponse response, int lastModDate);

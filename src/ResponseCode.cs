@@ -1,0 +1,6 @@
+public enum ResponseCode
+{
+    SUCCESS,
+    NOT_MODIFIED,
+    FAILED
+}

@@ -1,0 +1,15 @@
+// BestHTTP stand-in: where a request stands.
+namespace BestHTTP
+{
+    public enum HTTPRequestStates
+    {
+        Initial,
+        Queued,
+        Processing,
+        Finished,
+        Error,
+        Aborted,
+        ConnectionTimedOut,
+        TimedOut
+    }
+}
