@@ -374,7 +374,7 @@ public class Customer : Actor
         if (newIntent != Intent.LEAVE_MARKET)
             return;
 
-        Singleton<StatisticsManager>.GetInstance().AddHappinessValue(AgeGroup, UnityEngine.Random.value, GameClock.GetInstance().Days);
+        Singleton<StatisticsManager>.GetInstance().AddHappinessValue(AgeGroup, Happiness, GameClock.GetInstance().Days);
     }
 
     private void OnHappinessChanged(float oldValue, float newValue)
