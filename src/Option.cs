@@ -18,5 +18,7 @@ public enum Option
     LANGUAGE,
     COUNTRY_CODE,
     TRACKING_ENABLED,
-    ADJUST_ENABLED
+    ADJUST_ENABLED,
+    MUSIC,
+    SOUND
 }

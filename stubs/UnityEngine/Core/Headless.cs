@@ -107,6 +107,7 @@ namespace UnityEngine
                 }
             }
             Broadcast("LateUpdate");
+            Broadcast("OnGUI");
             Coroutines.Resume(CoroutinePhase.EndOfFrame);
             ProcessDestroyQueue();
         }
