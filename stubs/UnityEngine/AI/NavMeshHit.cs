@@ -1,0 +1,16 @@
+// Headless UnityEngine stand-in: NavMeshHit, the result of NavMesh.SamplePosition.
+namespace UnityEngine.AI
+{
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+
+        public Vector3 normal { get; set; }
+
+        public float distance { get; set; }
+
+        public int mask { get; set; }
+
+        public bool hit { get; set; }
+    }
+}

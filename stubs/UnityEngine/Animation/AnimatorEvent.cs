@@ -1,0 +1,21 @@
+// Headless UnityEngine stand-in: not a Unity type. One plain animation event of an Animator (see Animator.cs).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class AnimatorEvent
+    {
+        public string parameter = "";
+        public bool value;
+        public string state = "";
+        public string ifParameter = "";
+        public float ifValue;
+        public string method = "";
+        public float delay;
+        public int intArgument;
+        public float floatArgument;
+        public string stringArgument = "";
+        public Object objectArgument;
+    }
+}

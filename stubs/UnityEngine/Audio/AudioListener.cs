@@ -1,0 +1,10 @@
+// Headless UnityEngine stand-in: AudioListener; its pause halts every AudioSource (nothing is heard).
+namespace UnityEngine
+{
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+
+        public static bool pause { get; set; }
+    }
+}
