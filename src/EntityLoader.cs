@@ -445,9 +445,9 @@ public class EntityLoader : Singleton<EntityLoader>
         return Entity.Clone<CustomerEntity>(Customers.FirstOrDefault(c => c.Type == type && c.IsMale == isMale));
     }
 
-    public StaffEntity TryGetStaff(int MarketLevel, bool isMale)
+    public StaffEntity TryGetStaff(int MarketLevel, bool gender)
     {
-        return Entity.Clone<StaffEntity>(Staff.FirstOrDefault(s => s.MarketLevel == MarketLevel && s.IsMale == isMale));
+        return Entity.Clone<StaffEntity>(Staff.FirstOrDefault(s => s.MarketLevel == MarketLevel && s.IsMale == gender));
     }
 
     public PugEntity TryGetPug(string id)

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AdvertisementListScriptable : ScriptableObject
+{
+    public EntityList<AdvertisementEntity> Data = new EntityList<AdvertisementEntity>();
+}

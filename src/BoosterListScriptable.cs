@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BoosterListScriptable : ScriptableObject
+{
+    public EntityList<BoosterEntity> Data = new EntityList<BoosterEntity>();
+}

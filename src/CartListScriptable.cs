@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CartListScriptable : ScriptableObject
+{
+    public EntityList<CartEntity> Data = new EntityList<CartEntity>();
+}

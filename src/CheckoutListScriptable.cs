@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CheckoutListScriptable : ScriptableObject
+{
+    public EntityList<CheckoutEntity> Data = new EntityList<CheckoutEntity>();
+}

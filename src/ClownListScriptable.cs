@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ClownListScriptable : ScriptableObject
+{
+    public EntityList<ClownEntity> Data = new EntityList<ClownEntity>();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ColorsScriptable : ScriptableObject
+{
+    public Colors Data = new Colors();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DecorListScriptable : ScriptableObject
+{
+    public EntityList<DecorEntity> Data = new EntityList<DecorEntity>();
+}

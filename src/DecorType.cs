@@ -1,0 +1,5 @@
+public enum DecorType
+{
+    DECOR = 0,
+    BUBBLE_MACHINE = 1
+}

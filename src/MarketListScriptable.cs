@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MarketListScriptable : ScriptableObject
+{
+    public EntityList<MarketEntity> Data = new EntityList<MarketEntity>();
+}

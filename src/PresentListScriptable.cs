@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PresentListScriptable : ScriptableObject
+{
+    public EntityList<PresentEntity> Data = new EntityList<PresentEntity>();
+}

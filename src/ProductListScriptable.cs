@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ProductListScriptable : ScriptableObject
+{
+    public EntityList<ProductEntity> Data = new EntityList<ProductEntity>();
+}

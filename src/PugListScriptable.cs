@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PugListScriptable : ScriptableObject
+{
+    public EntityList<PugEntity> Data = new EntityList<PugEntity>();
+}

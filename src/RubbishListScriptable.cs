@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RubbishListScriptable : ScriptableObject
+{
+    public EntityList<RubbishEntity> Data = new EntityList<RubbishEntity>();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShelfListScriptable : ScriptableObject
+{
+    public EntityList<ShelfEntity> Data = new EntityList<ShelfEntity>();
+}

@@ -1,0 +1,5 @@
+public enum SlideShowTag
+{
+    BARCODE_SCANNER = 0,
+    BAKING_STATION = 1
+}

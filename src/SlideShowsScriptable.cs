@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SlideShowsScriptable : ScriptableObject
+{
+    public SlideShows Data = new SlideShows();
+}

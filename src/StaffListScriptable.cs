@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StaffListScriptable : ScriptableObject
+{
+    public EntityList<StaffEntity> Data = new EntityList<StaffEntity>();
+}

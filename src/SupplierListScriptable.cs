@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SupplierListScriptable : ScriptableObject
+{
+    public EntityList<SupplierEntity> Data = new EntityList<SupplierEntity>();
+}
