@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class UICustomerMenu : UIComponent
 {
   private const float UPDATE_INTERVALL_SECONDS = 1f;
+  public enum ButtonId { CLOSE = 0 }
   public Text TextDebugDuration;
   public Text TextDebugDurationHalf;
   public Text TextDebugDurationMax;

@@ -6,6 +6,7 @@ public abstract class UIDialog : UIComponent
 {
   public const int BUTTON_BACKGROUND = -1;
   public const string TRIGGER_POP_UP = "PopUp";
+  public enum ButtonId { NEUTRAL = 0, OK = 1, CANCEL = 2 }
   protected List<Button> m_Buttons;
   protected LocalizedText[] m_Texts;
   private Animator m_BaseAnimator;

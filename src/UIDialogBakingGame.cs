@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 public class UIDialogBakingGame : UIDialogMiniGame
 {
+  public enum ButtonId { PRICE = BUTTON_POSITIVE }
   public int ProductIndex { get; private set; }
 
   public void Init(

@@ -12,6 +12,8 @@ public class UIElementMenu : UIComponent
     public const int BUTTON_DONATE = 5;
     public const int BUTTON_UPGRADE = 6;
     public const int BUTTON_PRODUCT_GROUP = 20;
+    public enum ButtonId { CLOSE = 0, CHANGE_PRODUCT = BUTTON_APPLY, MOVE = BUTTON_CONSTRUCTION_MODE, FILL = BUTTON_FILL_UP, DONATE = BUTTON_DONATE, UPGRADE = BUTTON_UPGRADE }
+    public enum PriceType { SELLING, DONATION }
 
 	Button m_ButtonCancel;
     UIActionWheel m_ProductWheel;

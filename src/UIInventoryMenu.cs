@@ -11,6 +11,8 @@ public class UIInventoryMenu : UIComponent
     public const int TAB_SHELF = 0;
     public const int TAB_DECOR = 1;
     public const int TAB_BOOSTER = 2;
+    public enum ButtonId { CLOSE = 0 }
+    public enum TabId { BOOSTER = TAB_BOOSTER + 1 }
 
     public const int VISIBLE_ITEM_COUNT = 3;
 

@@ -14,6 +14,7 @@ public class UIMainMenu : UIComponent
     public const int TAB_STATISTICS = 4;
     public const int TAB_MORE = 5;
     public const int TAB_LEADERBOARD = 6;
+    public enum ButtonId { CLOSE = 0 }
 
     private UnityEngine.UI.Button[] m_Buttons;
     private List<UIMainMenuToggle> m_Toggles;

@@ -10,6 +10,7 @@ public class UIMarketMain : UIComponent
     public const int BUTTON_INVENTORY_MENU = 2;
     public const int BUTTON_MARKET_MENU = 3;
     public const int BUTTON_HAPPINESS_BAR = 4;
+    public enum ButtonId { MAIN = BUTTON_MAIN_MENU, INVENTORY = BUTTON_INVENTORY_MENU, MARKET_MENU = BUTTON_MARKET_MENU, BAKING = BUTTON_HAPPINESS_BAR }
 
     private const int HAPPINESS_ICON_INDEX_POSITIVE = 0;
     private const int HAPPINESS_ICON_INDEX_NEGATIVE = 1;

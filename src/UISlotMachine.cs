@@ -14,6 +14,7 @@ public class UISlotMachine : UIComponent {
 	public const int TURNS = 1;
 	public const int COST = 1;
 	public const int BUTTON_CLOSE = 0;
+	public enum ButtonId { CLOSE = BUTTON_CLOSE }
 	private const int BUTTON_LEVER = 1;
     private const int STRING_HEADER = 1;
     private const int STRING_PREMIUM = 0;

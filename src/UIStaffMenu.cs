@@ -14,6 +14,7 @@ public class UIStaffMenu : UIComponent
 
     public const int ACTION_JOB = 0;
     public const int ACTION_MAIN = 1;
+    public enum ButtonId { CLOSE = ACTION_JOB, OK = ACTION_MAIN }
 
     Button m_ButtonCancel;
 

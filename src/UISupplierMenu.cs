@@ -8,6 +8,7 @@ public class UISupplierMenu : UIComponent
 {
 	public const int BUTTON_CHANGE_GOODS = 1;
 	public const int BUTTON_UPGRADE = 3;
+	public enum ButtonId { CLOSE = 0, UPGRADE = BUTTON_UPGRADE }
 
 	public const int LAYOUT_OPEN = 0;
 	public const int LAYOUT_DONE = 1;
