@@ -89,7 +89,7 @@ public class Tombola : SpecialEvent
 	public void OnSpinCompletedEvent()
 	{
 		m_CurrentWinner = Singleton<ActorManager>.GetInstance().Customers.Where(c => c.gameObject.activeInHierarchy && !c.IsDoneShopping && !m_WinnerUDIDs.Contains(c.UDID))
-		                         .OrderBy(c => !c.InsideMarket()).First();
+		                         .OrderBy(c => !c.InsideMarket()).FirstOrDefault();
 
 		if (m_CurrentWinner)
 		{

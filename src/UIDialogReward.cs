@@ -293,6 +293,7 @@ public class UIDialogReward : UIDialog
 
         m_Rewards[0].SetReward(spriteGift, 1);
 
+        m_Reward = null;
         m_PresentTag = presentSize;
     }
 };
