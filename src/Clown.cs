@@ -165,7 +165,7 @@ public class Clown : Actor
             case ClownState.DECOR:
                 Vector2 targetPosition;
                 Singleton<ElementManager>.Instance.Map.GetRandomFreePosition(out targetPosition);
-                SetDestination((Vector3)targetPosition);
+                SetDestination(((Vector3)targetPosition).SwitchYZ());
                 break;
         }
 

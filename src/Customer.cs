@@ -374,7 +374,7 @@ public class Customer : Actor
         if (newIntent != Intent.LEAVE_MARKET)
             return;
 
-        Singleton<StatisticsManager>.GetInstance().AddHappinessValue(AgeGroup, UnityEngine.Random.value, GameClock.GetInstance().Days);
+        Singleton<StatisticsManager>.GetInstance().AddHappinessValue(AgeGroup, Happiness, GameClock.GetInstance().Days);
     }
 
     private void OnHappinessChanged(float oldValue, float newValue)
@@ -619,7 +619,7 @@ public class Customer : Actor
                         ChangeHappiness(PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
                         break;
                     case PreferenceWeight.PARTIAL:
-                        ChangeHappiness((1 - m_RubbishCount) / 4f * PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
+                        ChangeHappiness((1 - m_RubbishCount / 4f) * PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
                         break;
                     case PreferenceWeight.FAIL:
                         ChangeHappiness(PREFERENCE_RUBBISH_FAIL * Preferences[(int)customerPreference].GetValue() * amount, -1f);
@@ -1056,8 +1056,8 @@ public class Customer : Actor
             return;
         }
 
-        ShoppingList.Update(itemToGrab, amount);
         itemToGrab.Complete = amount == DesiredAmount;
+        ShoppingList.Update(itemToGrab, amount);
 
         SetCartFillState(Amount);
         ChangeHappiness(m_SatGainPerSuccess * amount);

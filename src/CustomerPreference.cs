@@ -1,8 +1,8 @@
 using UnityEngine;
 
-public class CustomerPreference
+public static class CustomerPreference
 {
-    public static float GetValue(PreferenceLevel level)
+    public static float GetValue(this PreferenceLevel level)
     {
         switch (level)
         {

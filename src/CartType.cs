@@ -1,0 +1,7 @@
+public enum CartType
+{
+    BAG,
+    CART_CHILD,
+    CART,
+    LIFTER
+}

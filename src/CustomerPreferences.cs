@@ -1,0 +1,7 @@
+public enum CustomerPreferences
+{
+    TIDINESS,
+    SWIFTNESS,
+    DECORATION,
+    FRESHNESS
+}

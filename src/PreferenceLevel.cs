@@ -1,0 +1,6 @@
+public enum PreferenceLevel
+{
+    NONE,
+    MEDIUM,
+    STRONG
+}

@@ -1,0 +1,7 @@
+public enum PreferenceWeight
+{
+    SUCCESS,
+    PARTIAL,
+    FAIL,
+    DOUBLE
+}

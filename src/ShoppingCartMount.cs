@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShoppingCartMount : MonoBehaviour
+{
+    public int Level = 1;
+}

@@ -1,0 +1,8 @@
+public enum State
+{
+    IDLE,
+    WAITING,
+    MOVING,
+    INTERACTING,
+    UNREACHABLE
+}
