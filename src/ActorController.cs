@@ -83,7 +83,7 @@ public class ActorController : InputEventHandler
             CustomerEntity entity = Singleton<EntityLoader>.GetInstance().TryGetCustomer(candidate.Type, candidate.IsMale);
             Vector3 position = warmUp
                 ? Singleton<ElementManager>.GetInstance().GetRandomFreePosition().SwitchYZ() + new Vector3(0.5f, 0f, 0.5f)
-                : Manager.PositionEntrance;
+                : Manager.PositionSpawn;
 
             Manager.CreateCustomer(entity, position, warmUp);
         }
@@ -127,7 +127,7 @@ public class ActorController : InputEventHandler
 
         for (int i = 0; i < count && !entities.NullOrEmpty(); i++)
         {
-            clowns.Add(Manager.CreateClown(Entity.Clone<ClownEntity>(entities.Random()), Manager.PositionEntrance));
+            clowns.Add(Manager.CreateClown(Entity.Clone<ClownEntity>(entities.Random()), Manager.PositionSpawn));
         }
 
         return clowns;
@@ -140,7 +140,7 @@ public class ActorController : InputEventHandler
 
         for (int i = 0; i < count && !entities.NullOrEmpty(); i++)
         {
-            pugs.Add(Manager.CreatePug(Singleton<EntityLoader>.GetInstance().TryGetPug(entities.Random().ID), Manager.PositionEntrance));
+            pugs.Add(Manager.CreatePug(Singleton<EntityLoader>.GetInstance().TryGetPug(entities.Random().ID), Manager.PositionSpawn));
         }
 
         return pugs;

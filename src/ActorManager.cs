@@ -45,9 +45,9 @@ public class ActorManager : Singleton<ActorManager>
     }
 
     // Where actors come onto the map and where they leave it.
-    public Vector3 PositionEntrance
+    public Vector3 PositionSpawn
     {
-        get { return m_Market.Environment.Entrance.position; }
+        get { return m_Market.Environment.RandomSpawnPoint.position; }
     }
 
     public Vector3 PositionExit
