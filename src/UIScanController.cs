@@ -435,11 +435,11 @@ public class UIScanController : MonoBehaviour
 			SetItemScanned(currentInfo, true);
 			m_NumberOfScannedItems++;
 
-			CashManager.GetInstance().DoTransaction(Currency.COINS, 1, visualTransaction: false);
+			CashManager.GetInstance().DoTransaction(Currency.COINS, 1, false);
 
 			if (currentInfo.IsFairBio)
 			{
-				CashManager.GetInstance().DoTransaction(Currency.GARDEREN_POINTS, 1, visualTransaction: false);
+				CashManager.GetInstance().DoTransaction(Currency.GARDEREN_POINTS, 1, false);
 			}
 			
 			m_ProductPager.UpdateAmountScanned(m_NumberOfScannedItems);
@@ -676,7 +676,7 @@ public class UIScanController : MonoBehaviour
 
 	private void ShowQuestRewardDialog(QuestEntity quest)
 	{
-		Singleton<DialogManager>.GetInstance().CreateRewardDialog(quest, OnQuestRewardDialogClick, lockScene: false);
+		Singleton<DialogManager>.GetInstance().CreateRewardDialog(quest, OnQuestRewardDialogClick, false);
 	}
 
 	private void OnQuestRewardDialogClick(UIDialog dialog, int id)
@@ -698,7 +698,7 @@ public class UIScanController : MonoBehaviour
 
 		if (nextQuest.IsTutorial)
 		{
-			Singleton<DialogManager>.GetInstance().CreateQuestDialog(nextQuest, OnNewQuestDialogClick, lockScene: false);
+			Singleton<DialogManager>.GetInstance().CreateQuestDialog(nextQuest, OnNewQuestDialogClick, false);
 		}
 	}
 

@@ -212,7 +212,7 @@ public class UISlotMachine : UIComponent {
 
 		m_Buttons[BUTTON_CLOSE].interactable = false;
 
-		CashManager.GetInstance().DoTransaction(Currency.COINS, COST);
+		CashManager.GetInstance().DoTransaction(Currency.COINS, COST, true);
 		m_TextCoins.text = Coins.ToString();
 
 		m_Buttons[BUTTON_LEVER].interactable = false;
