@@ -1,0 +1,95 @@
+// NOTE: Numbered 0..N-1 (the cheat picks one by number). The bubbles of a topic are numbered in the order they are
+// shown: a bubble whose help has a follower is followed by the next member.
+public enum HelpTag
+{
+    NONE,
+
+    MARKET_1,
+    MARKET_2,
+    MARKET_3,
+    MARKET_4,
+    MARKET_5,
+    MARKET_6,
+    MARKET_7,
+    MARKET_8,
+
+    ELEMENTS_1,
+    ELEMENTS_2,
+    ELEMENTS_3,
+    ELEMENTS_4,
+    ELEMENTS_5,
+    ELEMENTS_6,
+    ELEMENTS_7,
+    ELEMENTS_8,
+    ELEMENTS_9,
+    ELEMENTS_10,
+    ELEMENTS_11,
+
+    INVENTORY_1,
+    INVENTORY_2,
+    INVENTORY_3,
+    INVENTORY_4,
+    INVENTORY_5,
+    INVENTORY_6,
+    INVENTORY_7,
+    INVENTORY_8,
+    INVENTORY_9,
+
+    CUSTOMER_1,
+    CUSTOMER_2,
+
+    SHOPPING_ASSITS_1,
+    SHOPPING_ASSITS_2,
+    SHOPPING_ASSITS_3,
+
+    STAFF_1,
+    STAFF_2,
+
+    STAFF_ROOM_1,
+
+    ADVERTISEMENT_1,
+
+    SUPPLIER_1,
+    SUPPLIER_2,
+
+    BAKING_STATION_1,
+    BAKING_STATION_2,
+    BAKING_STATION_3,
+    BAKING_STATION_4,
+
+    SPECIAL_OFFER_1,
+    SPECIAL_OFFER_2,
+    SPECIAL_OFFER_3,
+
+    PREMIUM_GOODS_1,
+    PREMIUM_GOODS_2,
+    PREMIUM_GOODS_3,
+    PREMIUM_GOODS_4,
+    PREMIUM_GOODS_5,
+    PREMIUM_GOODS_6,
+
+    CODE_HUNTER,
+
+    DAILY_REWARD_1,
+
+    MAIN_MENU_QUEST_1,
+    MAIN_MENU_QUEST_2,
+
+    MAIN_MENU_MARKET_1,
+    MAIN_MENU_MARKET_2,
+    MAIN_MENU_MARKET_3,
+    MAIN_MENU_MARKET_4,
+    MAIN_MENU_MARKET_5,
+    MAIN_MENU_MARKET_6,
+    MAIN_MENU_MARKET_7,
+
+    MAIN_MENU_TROPHIES_1,
+
+    MAIN_MENU_STATISTICS_1,
+    MAIN_MENU_STATISTICS_2,
+    MAIN_MENU_STATISTICS_3,
+    MAIN_MENU_STATISTICS_4,
+
+    LEADERBOARD_1,
+    LEADERBOARD_2
+}
