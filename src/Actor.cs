@@ -147,11 +147,6 @@ public abstract class Actor : Interactable, ISelectable
         }
     }
 
-    public Vector3 LookDirection
-    {
-        get { return Navigator.Direction; }
-    }
-
     public int NavigationPriority
     {
         get { return Navigator.Agent.avoidancePriority; }

@@ -19,7 +19,7 @@ public class ActorController : InputEventHandler
 
     public bool IsSpawnEnabled { get; set; }
 
-    public int MaxCustomers
+    private int MaxCustomers
     {
         get { return CUSTOMERS_BASE + CUSTOMERS_PER_LEVEL * Manager.Market.Level; }
     }

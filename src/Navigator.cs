@@ -42,11 +42,6 @@ public class Navigator : MonoBehaviour
 
     public bool TargetUnReachable { get; set; }
 
-    public Vector3 Direction
-    {
-        get { return m_Direction; }
-    }
-
     public float RelativeSpeed
     {
         get { return Agent.speed > 0f ? Mathf.Clamp01(m_CurrentSpeed / Agent.speed) : 0f; }
