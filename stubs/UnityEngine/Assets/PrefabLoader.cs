@@ -302,7 +302,8 @@ namespace UnityEngine
                 component = go.m_Components.FirstOrDefault(c => c.GetType() == type && !claimed.Contains(c)) ?? go.AddComponent(type);
             }
             claimed.Add(component);
-            Overwrite(entry, component);
+            // NOTE: "type" names the component; a component's own type field (Image.type) is set as "m_Type".
+            Overwrite(entry.Where(e => e.Key != "type").ToDictionary(e => e.Key, e => e.Value), component);
         }
 
         protected override void Unknown(object target, string key)
