@@ -2,14 +2,15 @@ using System.Collections;
 using UnityEngine;
 
 // NOTE: The base of every UI fragment (HUD, menus, dialogs, widgets).
-// Init sets the canvas, then initialises every not yet initialised UIComponent below it (parents before children,
-// each with its own active state), then shows the fragment (OnActiveStateChanged(true) → OnResume) or hides it
-// without callbacks. A component that nobody initialised and that has no UIComponent above it initialises itself
-// on Start. IsActive is the shown state: setting it to another value calls OnActiveStateChanged, whose base
-// (de)activates the GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation.
-// The slide and fade animations are played by code over ANIMATION_DURATION of unscaled time (an Animator on the
-// object is not used for them) and end with OnAnimationEnd(name). Content is the child named "Content", else the
-// object itself; CanvasGroup, Alpha and Clickable act on the Content's CanvasGroup.
+// Init sets the canvas, initialises every not yet initialised UIComponent below it (parents before children, each
+// with its own active state), then shows the fragment (OnActiveStateChanged(true) → OnResume) or hides it without
+// callbacks (deactivated at the end of the frame, so that the rest of the Init still finds its children). A
+// component that nobody initialised and that has no UIComponent above it initialises itself on Start.
+// IsActive is the shown state: setting it to another value calls OnActiveStateChanged, whose base (de)activates the
+// GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation. The slide and fade
+// animations are played by code over ANIMATION_DURATION of unscaled time (an Animator on the object is not used for
+// them) and end with OnAnimationEnd(name). Content is the child named "Content", else the object itself;
+// CanvasGroup, Alpha and Clickable act on the Content's CanvasGroup.
 [RequireComponent(typeof(RectTransform))]
 public abstract class UIComponent : MonoBehaviour
 {
@@ -147,6 +148,10 @@ public abstract class UIComponent : MonoBehaviour
         {
             OnActiveStateChanged(true);
         }
+        else if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(HideRoutine());
+        }
         else
         {
             gameObject.SetActive(false);
@@ -231,6 +236,15 @@ public abstract class UIComponent : MonoBehaviour
 
     public virtual void OnAnimationEnd(string animation)
     {
+    }
+
+    private IEnumerator HideRoutine()
+    {
+        yield return new WaitForEndOfFrame();
+        if (!m_IsActive)
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     private IEnumerator AnimationRoutine(string animation)

@@ -36,16 +36,11 @@ public class UIReward : UIComponent
         SetReward(icon, quantity.Amount);
     }
 
-    public void SetReward(Quantity[] quantities)
-    {
-        SetReward(quantities.NullOrEmpty() ? null : quantities[0]);
-    }
-
     public void SetReward(QuestEntity quest)
     {
-        if ((int)quest.PresentSize > 0)
+        if (quest.PresentSize != PresentTag.NONE)
         {
-            SetReward((PresentTag)(int)quest.PresentSize);
+            SetReward(quest.PresentSize);
         }
         else
         {

@@ -32,7 +32,7 @@ public class UIShoppingListItem : UIComponent
         Images[image].color = color;
     }
 
-    public void SetIcon(Sprite icon, int image)
+    public void SetIcon(Sprite icon, int image = IMAGE_PRODUCT)
     {
         Images[image].sprite = icon;
     }
