@@ -390,6 +390,11 @@ public class Element : Interactable, ISelectable, IMoveable, ISellable, IConstru
         return Clickable;
     }
 
+    public bool IsSelectionEnabled()
+    {
+        return IsSelectionEnabled(0);
+    }
+
     public virtual void OnSelected(Selector selector)
     {
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using System.Collections.Generic;
 
 public class ElementController : InputEventHandler {
     public delegate void OnElementDragListener(Element element);
@@ -96,6 +97,26 @@ public class ElementController : InputEventHandler {
         if(OnElementEndDragEvent != null) {
             OnElementEndDragEvent(element);
         }
+    }
+
+    // NOTE: The map cell under the pointer (WorldRaycaster on the ground); clamp keeps it within the map. False and
+    // (-1, -1) when the pointer is not over the ground or, unclamped, off the map.
+    public bool TryGetElementPositionFromEvent(PointerEventData eventData, out Vector2 position, bool clamp = false) {
+        List<RaycastResult> hits;
+        if(Raycast(eventData, out hits, GroundLayerMask)) {
+            Vector3 point = hits[0].worldPosition;
+            Vector2 cell = new Vector2(Mathf.Floor(point.x), Mathf.Floor(point.z));
+            ElementMap map = ElementManager.GetInstance().Map;
+            if(clamp) {
+                cell = map.GetPositionWithinBounds(cell);
+            }
+            if(map.IsWithinBounds(cell)) {
+                position = cell;
+                return true;
+            }
+        }
+        position = new Vector2(-1, -1);
+        return false;
     }
 
     public void PerformClick(Element element) {

@@ -146,7 +146,7 @@ public class Environment : MonoBehaviour
         var parking = context.GetUpgradeInfo(typeof(ParkingEntity));
         var level   = IDFactory.GetAttributeAsInt(parking[0], "l");
         var entity  = Singleton<EntityLoader>.GetInstance().TryGetParking(context.Level, level);
-        var go      = Singleton<ElementManager>.GetInstance().CreateParking(entity, dims);
+        var go      = Singleton<ElementManager>.GetInstance().CreateParking(entity, dims, allowOutsider: true);
         go.SetEnvironment(transform.FindInChildren("Parking"));
         return go;
     }
@@ -176,7 +176,7 @@ public class Environment : MonoBehaviour
 
         var parking  = context.GetUpgradeInfo(typeof(SupplierEntity));
         var entity   = Singleton<EntityLoader>.GetInstance().TryGetSupplier(parking[0]);
-        var supplier = Singleton<ElementManager>.GetInstance().CreateSupplier(entity, dims);
+        var supplier = Singleton<ElementManager>.GetInstance().CreateSupplier(entity, dims, allowOutsider: true);
         supplier.SetEnvironment(transform.FindInChildren("Supplier"));
         return supplier;
     }
@@ -200,7 +200,7 @@ public class Environment : MonoBehaviour
         }
 
         var entity    = Singleton<EntityLoader>.GetInstance().TryGetCompactor(context.Level, 1);
-        var compactor = Singleton<ElementManager>.GetInstance().CreateCompactor(entity, dims);
+        var compactor = Singleton<ElementManager>.GetInstance().CreateCompactor(entity, dims, allowOutsider: true);
         compactor.SetEnvironment(transform.FindInChildren("Compactor"));
         return compactor;
     }
@@ -231,7 +231,7 @@ public class Environment : MonoBehaviour
         var parking  = context.GetUpgradeInfo(typeof(StaffRoomEntity));
         var entity   = Singleton<EntityLoader>.GetInstance().TryGetStaffRoom(parking[0]);
         entity.IsFlipped = context.Level == 4;
-        var room = Singleton<ElementManager>.GetInstance().CreateStaffRoom(entity, dims);
+        var room = Singleton<ElementManager>.GetInstance().CreateStaffRoom(entity, dims, allowOutsider: true);
         if (context.Level > 2)
         {
             room.SetEnvironment(transform.FindInChildren("StaffRoom"));
@@ -267,7 +267,7 @@ public class Environment : MonoBehaviour
         entity.ProductGroup   = context.Entity.Advertisement.ProductGroup;
         entity.ProductIndex = context.Entity.Advertisement.ProductIndex;
         context.Entity.Advertisement = entity;
-        var advertisement = Singleton<ElementManager>.GetInstance().CreateAdvertisement(context.Entity.Advertisement, dims);
+        var advertisement = Singleton<ElementManager>.GetInstance().CreateAdvertisement(context.Entity.Advertisement, dims, allowOutsider: true);
         advertisement.transform.position += new Vector3(0,
                                                 context.Level == 2 ? 0.25f :
                                                 context.Level == 3 ? 0.35f : 0.45f,
@@ -301,7 +301,7 @@ public class Environment : MonoBehaviour
         var parking  = context.GetUpgradeInfo(typeof(CartStationEntity));
         var level    = IDFactory.GetAttributeAsInt(parking[0], "l");
         var entity   = Singleton<EntityLoader>.GetInstance().TryGetCartStation(context.Level, level);
-        var go       = Singleton<ElementManager>.GetInstance().CreateCartStation(entity, dims);
+        var go       = Singleton<ElementManager>.GetInstance().CreateCartStation(entity, dims, allowOutsider: true);
         if (context.Level < 5)
         {
             go.transform.position += new Vector3(-0.5f, 0, -0.5f);

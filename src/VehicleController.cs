@@ -49,7 +49,7 @@ public class VehicleController : MonoBehaviour
             return;
         }
 
-        m_Vehicles.ForEach(v => v.Locomotion());
+        m_Vehicles.ToList().ForEach(v => v.Locomotion());
 
         if (Time.time - m_LatestVehicleSpawn > 10)
         {

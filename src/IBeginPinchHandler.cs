@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IBeginPinchHandler : IEventSystemHandler
+{
+    void OnBeginPinch(PinchEventData eventData);
+}

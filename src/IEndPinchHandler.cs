@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IEndPinchHandler : IEventSystemHandler
+{
+    void OnEndPinch(PinchEventData eventData);
+}

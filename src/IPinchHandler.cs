@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IPinchHandler : IEventSystemHandler
+{
+    void OnPinch(PinchEventData eventData);
+}
