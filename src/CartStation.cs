@@ -1,11 +1,9 @@
 using UnityEngine;
 
 // NOTE: The cart station in front of the market: customers with a long shopping list queue up to grab a cart and bring
-// it back when they leave. It holds CARTS_PER_LEVEL carts per level; fixed in place.
+// it back when they leave. It holds the entity's Capacity of carts; fixed in place.
 public class CartStation : Element
 {
-    private const int CARTS_PER_LEVEL = 5;
-
     private int m_TakenCarts;
 
     public new CartStationEntity Entity
@@ -16,7 +14,7 @@ public class CartStation : Element
 
     public int Capacity
     {
-        get { return CARTS_PER_LEVEL * Mathf.Max(1, Level); }
+        get { return Entity.Capacity; }
     }
 
     public int Count

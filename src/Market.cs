@@ -205,7 +205,7 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 		}
 
 		WasteProgress = 0f;
-		CashManager.GetInstance().DoTransaction(Currency.SCORE, 0 * (Level - 1), animated: false);
+		CashManager.GetInstance().DoTransaction(Currency.SCORE, 0 * (Level - 1));
 		m_Observer.ShowUpgradeDialog();
 	}
 

@@ -74,11 +74,12 @@ public class Rubbish : Element
         return false;
     }
 
+    // NOTE: Cleaned up once the tap is handled (cleaning up deletes it, which unregisters its input handlers).
     public override void OnClick()
     {
         if (!IsInConstructionMode())
         {
-            CleanUp(false);
+            Invoke("CleanUpByTap", 0f);
         }
     }
 
@@ -136,6 +137,11 @@ public class Rubbish : Element
         }
 
         TryToDelete(DELETE_DELAY);
+    }
+
+    private void CleanUpByTap()
+    {
+        CleanUp(false);
     }
 
     public void OnTriggerEnter(Collider other)

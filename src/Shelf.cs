@@ -2,9 +2,10 @@ using System.Linq;
 using UnityEngine;
 
 // NOTE: A shelf of one product group holding one product: its stock (Amount of Capacity, kept in the entity), the
-// product's freshness (Health, lost by Degeneration at every UpdateHealth), filling up (money, or baking packages for
-// bakery shelves from market level 4; by the player or a staff member), changing the product, selling or donating the
-// stock, customers taking products and the player adding them to an assisted customer's cart.
+// product's freshness (Health, lost by Degeneration at every UpdateHealth), filling up (the missing units at the
+// purchase price, or a baking package for bakery shelves from market level 4; by the player or a staff member),
+// changing the product, selling (half the retail price) or donating (Garderen points) the stock, customers taking
+// products, and the player adding them to an assisted customer's cart (ADD_TO_CART indicator).
 public class Shelf : Element
 {
     public const int HEALTH_STATE_FRESH = 1;
@@ -13,7 +14,6 @@ public class Shelf : Element
 
     private const float HEALTH_AGING = 0.5f;
     private const float HEALTH_SPOILED = 0.2f;
-    private const float FILL_UP_PRICE_FACTOR = 0.5f;
     private const float STOCK_VALUE_FACTOR = 0.5f;
     private const float DONATION_POINTS_PER_UNIT = 0.1f;
     private const int PACKAGE_FILL_UP_PRICE = 1;
@@ -275,7 +275,7 @@ public class Shelf : Element
         }
 
         int missing = isCurrent && !IsSpoiled ? Capacity - Amount : Capacity;
-        return Mathf.CeilToInt(missing * product.RetailPrice * FILL_UP_PRICE_FACTOR);
+        return Mathf.CeilToInt(missing * product.PurchasePrice);
     }
 
     public int GetPackageFillUpPrice()

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // NOTE: The indicator over an element or actor (world canvas): an icon for a tag (and sub tag) that can be tapped
-// (OnClickEvent with id 0). The icon is Textures/UI/ui_icon_indicator_<tag>[_<sub tag>]; emoticons share one frame.
+// (OnClickEvent with id 0). The icon is Textures/UI/ui_icon_indicator_<tag>[_<sub tag>], in lower case.
 public class UIIndicator : MonoBehaviour
 {
     public const int CLICK_ID = 0;
