@@ -17,7 +17,7 @@ namespace BestHTTP
         // NOTE: Where every request goes: the environment variable GARDEREN_SERVER, else the local default.
         public static string ServerAddress = string.IsNullOrEmpty(Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE))
             ? DEFAULT_SERVER_ADDRESS
-            : Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE);
+            : System.Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE);
 
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
         private static readonly List<HTTPRequest> s_Pending = new List<HTTPRequest>();
