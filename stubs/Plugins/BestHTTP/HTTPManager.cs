@@ -15,7 +15,7 @@ namespace BestHTTP
         public const string DEFAULT_SERVER_ADDRESS = "http://127.0.0.1:5080";
 
         // NOTE: Where every request goes: the environment variable GARDEREN_SERVER, else the local default.
-        public static string ServerAddress = string.IsNullOrEmpty(Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE))
+        public static string ServerAddress = string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE))
             ? DEFAULT_SERVER_ADDRESS
             : System.Environment.GetEnvironmentVariable(SERVER_ADDRESS_VARIABLE);
 
