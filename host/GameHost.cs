@@ -16,6 +16,8 @@ namespace GarderenHost
         // NOTE: Game time that passes after a player's action before the answer is read off the screen.
         private const float SETTLE_SECONDS = 1f;
 
+        private static GarderenServer.Server s_Server;
+
         private readonly string m_DataPath;
         private readonly bool m_Debug;
         private readonly TextWriter m_Log;
@@ -32,6 +34,7 @@ namespace GarderenHost
         public string Boot()
         {
             Headless.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+            StartServer();
             Headless.DataPath = m_DataPath;
             Headless.BuildScenes = SceneRoots.NAMES;
             Headless.SceneBuilder = SceneRoots.Build;
@@ -41,6 +44,22 @@ namespace GarderenHost
             Singleton<GameManager>.GetInstance().StartGame();
             Headless.Run(3f);
             return ScreenText();
+        }
+
+        // NOTE: The web-service stand-in runs in this process on a free port, unless GARDEREN_SERVER names one.
+        private static void StartServer()
+        {
+            if (s_Server != null || !string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable(BestHTTP.HTTPManager.SERVER_ADDRESS_VARIABLE)))
+            {
+                return;
+            }
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            s_Server = new GarderenServer.Server("http://127.0.0.1:" + port, Path.Combine(Headless.ResourcesPath, "Strings"));
+            s_Server.Start();
+            BestHTTP.HTTPManager.ServerAddress = s_Server.Url;
         }
 
         public string Execute(string line)

@@ -30,7 +30,7 @@ namespace GarderenHost
                     script = args[i];
                 }
             }
-            var host = new GameHost(data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Garderen"), debug, log ? Console.Error : null);
+            var host = new GameHost(data ?? Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Garderen"), debug, log ? Console.Error : null);
             Console.WriteLine(host.Boot());
             var input = script != null ? new StreamReader(script) : Console.In;
             string line;
