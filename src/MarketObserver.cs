@@ -322,7 +322,7 @@ public class MarketObserver : MonoBehaviour
 
     private void OnValueChangedEvent(Currency currency, int newValue, int oldValue)
     {
-        if (currency == Currency.COINS)
+        if (currency == Currency.MONEY)
         {
             Context.UI_ADAPTER.UpdateCreditBar(newValue);
 
