@@ -64,6 +64,18 @@ namespace GarderenHost
 
         public string Execute(string line)
         {
+            try
+            {
+                return Perform(line);
+            }
+            catch (ArgumentException e)
+            {
+                return e.Message;
+            }
+        }
+
+        private string Perform(string line)
+        {
             var parts = line.Trim().Split(new[] { ' ' }, 2);
             var command = parts[0].ToLowerInvariant();
             var argument = parts.Length > 1 ? parts[1].Trim() : "";
