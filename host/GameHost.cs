@@ -68,7 +68,7 @@ namespace GarderenHost
             {
                 return Perform(line);
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
             {
                 return e.Message;
             }
