@@ -25,7 +25,9 @@ namespace GarderenHost
                     Activate(EventSystem(), HomeUI(), Root("Home", typeof(Home)));
                     break;
                 case "BarcodeGame":
-                    Activate(MainCamera(), EventSystem(), ScannerUI());
+                    var scannerUI = ScannerUI();
+                    Activate(MainCamera(), EventSystem(), scannerUI);
+                    InitSlotMachine(scannerUI);
                     break;
             }
         }
@@ -123,18 +125,26 @@ namespace GarderenHost
             return ui;
         }
 
+        // NOTE: The market's UI (UI, CanvasScreen with the lock first, CanvasWorld: the dialogs need it) with the scan
+        // controller on CanvasScreen.
         private static GameObject ScannerUI()
         {
-            var ui = Root("UI", typeof(RectTransform));
-            var canvas = Canvas(ui, "CanvasScreen", RenderMode.ScreenSpaceOverlay);
-            var scanner = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/UIScanController"), canvas.transform, false);
+            var ui = MarketUI();
+            var screen = ui.transform.Find("CanvasScreen");
+            var scanner = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/UIScanController"), screen, false);
             scanner.name = "UIScanController";
-            var slotMachine = scanner.GetComponent<UIScanController>().SlotMachine;
-            if (slotMachine != null)
-            {
-                slotMachine.Init(CanvasTag.SCREEN, false);
-            }
             return ui;
+        }
+
+        // NOTE: The scan controller shows and hides its slot machine but never initialises it: done once the scene is
+        // awake (its lookups need the objects active), before any Start, hidden.
+        private static void InitSlotMachine(GameObject ui)
+        {
+            var scanner = ui.GetComponentInChildren<UIScanController>(true);
+            if (scanner != null && scanner.SlotMachine != null)
+            {
+                scanner.SlotMachine.Init(CanvasTag.SCREEN, false);
+            }
         }
     }
 }
