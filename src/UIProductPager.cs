@@ -124,7 +124,7 @@ public class UIProductPager : UIComponent
 
     public void UpdateAmountScanned(int amount)
     {
-        GetText("Scanned").text = amount + "/" + m_Items.Count(i => i.Entity != null);
+        GetText("Scanned").text = amount + "/" + m_Items.Count(i => i.Root.gameObject.activeSelf);
         UpdateCoins();
     }
 

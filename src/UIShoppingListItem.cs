@@ -15,7 +15,7 @@ public class UIShoppingListItem : UIComponent
     protected Image[] Images { get { return m_Images ?? (m_Images = GetComponentsInChildren<Image>(true)); } }
 
     private Text m_Text;
-    private Text Text { get { return m_Text ?? (m_Text = GetComponentInChildren<Text>()); } }
+    private Text Text { get { return m_Text ?? (m_Text = GetComponentInChildren<Text>(true)); } }
 
     public int Amount { get { return m_CurrentAmount; } }
 
