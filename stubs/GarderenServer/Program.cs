@@ -29,7 +29,7 @@ namespace GarderenServer
                 url = DEFAULT_URL;
             }
 
-            var server = new Server(url, translations);
+            var server = new Server(url, translations) { Log = Console.Out };
             server.Start();
             Console.WriteLine("Garderen server listening on " + server.Url + " (translations: " + (server.Translations.Directory ?? "none") + ")");
 

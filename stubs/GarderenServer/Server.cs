@@ -40,6 +40,9 @@ namespace GarderenServer
 
         public string Url { get; private set; }
 
+        // NOTE: Where requests are logged; the program sets the console, in-process hosts keep it quiet.
+        public TextWriter Log = TextWriter.Null;
+
         public Translations Translations { get; private set; }
 
         public void Start()
@@ -89,7 +92,7 @@ namespace GarderenServer
             }
             var path = request.Url.AbsolutePath.Trim('/').Split('/');
             string method = request.HttpMethod;
-            Console.WriteLine(method + " " + request.Url.PathAndQuery);
+            Log.WriteLine(method + " " + request.Url.PathAndQuery);
 
             if (method == "GET" && path.Length == 2 && path[0] == "icons" && path[1].EndsWith(".png"))
             {
