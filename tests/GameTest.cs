@@ -1,6 +1,9 @@
 // Every test boots the game as the host does: a clean engine, an empty data folder, one test at a time.
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using GarderenHost;
 using UnityEngine;
 using Xunit;
@@ -15,6 +18,11 @@ namespace Garderen.Tests
 
         protected GameHost Host;
 
+        protected GameTest()
+        {
+            ResetStatics();
+        }
+
         protected string Boot()
         {
             Host = new GameHost(DataPath);
@@ -24,6 +32,59 @@ namespace Garderen.Tests
         protected string Run(string command)
         {
             return Host.Execute(command);
+        }
+
+        // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs.
+        protected void StartMarket()
+        {
+            Boot();
+            for (int i = 0; i < 3; i++)
+            {
+                Run("tap NextButton");
+            }
+            Run("wait 3");
+            for (int i = 0; i < 3; i++)
+            {
+                Run("tap ButtonOk");
+            }
+        }
+
+        protected string Cheat(string cheat)
+        {
+            Run("key Return");
+            return Run("type " + cheat);
+        }
+
+        // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics.
+        protected string Restart()
+        {
+            Run("quit");
+            Headless.Reset();
+            ResetStatics();
+            return Boot();
+        }
+
+        // NOTE: A new process would start without the game's plain singletons and static caches.
+        private static void ResetStatics()
+        {
+            foreach (var type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (field.IsLiteral || field.IsInitOnly)
+                    {
+                        continue;
+                    }
+                    if (field.FieldType == type)
+                    {
+                        field.SetValue(null, null);
+                    }
+                    else if (field.GetValue(null) is IList list && !list.IsFixedSize)
+                    {
+                        list.Clear();
+                    }
+                }
+            }
         }
 
         public void Dispose()

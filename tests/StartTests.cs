@@ -11,9 +11,9 @@ namespace Garderen.Tests
             Run("tap NextButton");
             Assert.Contains("PreviousButton", Run("screen"));
             Run("tap NextButton");
-            Run("tap NextButton");
-            Run("wait 2");
+            Assert.Contains("WELCOME TO GARDEREN", Run("tap NextButton") + Run("wait 2"));
             Assert.Equal(Scene.MARKET, Scenes.Current);
+            Assert.Contains("UIDialogProfile", Run("tap ButtonOk"));
         }
     }
 }
