@@ -79,7 +79,7 @@ public class PlayerManager : Singleton<PlayerManager> {
   }
 
   public void UpdatePlayerScore() {
-    if (!HasPlayerId()) {
+    if (!HasPlayerId() || !GameManager.GetInstance().Market) {
       return;
     }
     m_Service.UpdateUserScore(GetPlayer(), null);

@@ -6,8 +6,9 @@ using Random = UnityEngine.Random;
 
 // NOTE: The compactor game: blocks of waste fall into a grid GRID_WIDTH × GRID_HEIGHT; a drag moves the falling block
 // (sideways and down, a cell per BlockSize), a tap turns it. Complete rows are packed (cleared). Packing as many rows
-// as the compactor holds (argument 0, default 8) empties the compactor and pays REWARD_PER_ROW money per packed row;
-// a block that does not fit any more, or the end of the time (if a duration is given), fails the game.
+// as the compactor holds (argument 0, default 8) empties the compactor; the reward is the packed rows, shown as
+// cardboxes by the result dialog (no currency is paid). A block that does not fit any more, or the end of the time
+// (if a duration is given), fails the game.
 public class UITetrisGame : UIGame<int, int>
 {
     public const int GRID_WIDTH = 8;
@@ -17,8 +18,6 @@ public class UITetrisGame : UIGame<int, int>
     public const int DEFAULT_ROW_COUNT = 8;
 
     public const int BUTTON_CLOSE = 0;
-
-    public const int REWARD_PER_ROW = 10;
 
     public const float FALL_INTERVAL = 1f;
 
@@ -332,7 +331,6 @@ public class UITetrisGame : UIGame<int, int>
         if (success)
         {
             Singleton<GameManager>.GetInstance().Market.WasteProgress = 0f;
-            CashManager.GetInstance().DoTransaction(Currency.MONEY, reward * REWARD_PER_ROW);
         }
 
         Singleton<GameManager>.GetInstance().Market.UI_ADAPTER.SetTetrisGameVisibility(false);
