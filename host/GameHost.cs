@@ -22,7 +22,11 @@ namespace GarderenHost
         private readonly bool m_Debug;
         private readonly TextWriter m_Log;
 
-        public bool HasQuit { get; private set; }
+        // NOTE: The player quit, or the game quit itself (Application.Quit, e.g. the exit dialog's OK).
+        public bool HasQuit
+        {
+            get { return Headless.QuitRequested; }
+        }
 
         public GameHost(string dataPath, bool debug = false, TextWriter log = null)
         {
@@ -116,7 +120,6 @@ namespace GarderenHost
                     return Tree(Require(argument).transform, 0, true);
                 case "quit":
                     Headless.Quit();
-                    HasQuit = true;
                     return "bye";
                 default:
                     return "unknown command: " + command;

@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // NOTE: A language or country in a list: its flag (Image "Flag"), its country's name (the LocalizedText, shown with
-// showText) and a selection mark (child "Selected"); Button is the item's button.
+// showText) and a selection mark (child "Selected"); Button is the item's button. The item is named after its country
+// code ("DE"), so that one item of a list can be told from the others.
 public class LanguageItem : MonoBehaviour
 {
     private Button m_Button;
@@ -43,6 +44,7 @@ public class LanguageItem : MonoBehaviour
         m_Flag.sprite = SpriteLoader.GetInstance().TryGetSprite("Textures/UI/Flags/ui_flag_" + code);
         m_Text.Key = "ui_country_" + code;
         m_Text.gameObject.SetActive(showText);
+        name = country.ToString();
         Selected = selected;
     }
 }

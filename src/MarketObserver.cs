@@ -136,12 +136,13 @@ public class MarketObserver : MonoBehaviour
             {
                 ShowProfileDialog();
             }
-            else if (!Context.Entity.IsPendingUpgrade && !Tutorial.GetInstance().IsActive)
+            else if (!Context.Entity.IsPendingUpgrade && !Tutorial.GetInstance().IsActive && (!Options.GetInstance().GetBool(Option.DAILY_REWARD_CLAIMED) || Options.GetInstance().GetInt(Option.DAILY_REWARD_LAST_CLAIM_DATE, 1) < DateTime.Now.GetTotalDays()))
             {
-                if (!Options.GetInstance().GetBool(Option.DAILY_REWARD_CLAIMED) || Options.GetInstance().GetInt(Option.DAILY_REWARD_LAST_CLAIM_DATE, 1) < DateTime.Now.GetTotalDays())
-                {
-                    Invoke("ShowDailyRewardDialog", 1.0f);
-                }
+                Invoke("ShowDailyRewardDialog", 1.0f);
+            }
+            else if (!Context.Entity.IsPendingUpgrade && Scenes.Previous != Scene.BARCODEGAME)
+            {
+                ShowWelcomeBackDialog();
             }
         }
 

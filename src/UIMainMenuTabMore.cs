@@ -18,6 +18,8 @@ public class UIMainMenuTabMore : UIMainMenuTab
 
     private Button m_LikeButton;
 
+    private Button m_LanguageButton;
+
     private List<UISwitch> m_Toggles;
 
     public override void Init(CanvasTag canvas, bool active = true)
@@ -28,6 +30,9 @@ public class UIMainMenuTabMore : UIMainMenuTab
         m_LikeButton = GetComponentsInChildren<Button>(true)[4];
         m_LikeButton.onClick.RemoveAllListeners();
         m_LikeButton.onClick.AddListener(OnLikeButtonClicked);
+        m_LanguageButton = GetComponentsInChildren<Button>(true).First(b => b.name.Equals("LanguageSelect"));
+        m_LanguageButton.onClick.RemoveAllListeners();
+        m_LanguageButton.onClick.AddListener(OnLanguageButtonClicked);
         m_Toggles = Enumerable.ToList(GetComponentsInChildren<UISwitch>());
         base.Init(canvas, active);
         InitToggles();
@@ -111,6 +116,11 @@ public class UIMainMenuTabMore : UIMainMenuTab
 
     public void OnLikeButtonClicked()
     {
+    }
+
+    public void OnLanguageButtonClicked()
+    {
+        DialogManager.GetInstance().CreateLanguageSelectDialog();
     }
 
     public void OnDialogClicked(UIDialog dialog, int id)

@@ -23,9 +23,9 @@ namespace Garderen.Tests
             ResetStatics();
         }
 
-        protected string Boot()
+        protected string Boot(bool debug = false)
         {
-            Host = new GameHost(DataPath);
+            Host = new GameHost(DataPath, debug);
             return Host.Boot();
         }
 
@@ -34,19 +34,20 @@ namespace Garderen.Tests
             return Host.Execute(command);
         }
 
-        // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs.
-        protected void StartMarket()
+        // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs (the quest
+        // dialog comes 1.5 s after the profile).
+        protected void StartMarket(bool debug = false)
         {
-            Boot();
+            Boot(debug);
             for (int i = 0; i < 3; i++)
             {
                 Run("tap NextButton");
             }
             Run("wait 3");
-            for (int i = 0; i < 3; i++)
-            {
-                Run("tap ButtonOk");
-            }
+            Run("tap ButtonOk");
+            Run("tap ButtonOk");
+            Run("wait 1");
+            Run("tap ButtonOk");
         }
 
         protected string Cheat(string cheat)
@@ -56,9 +57,13 @@ namespace Garderen.Tests
         }
 
         // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics.
-        protected string Restart()
+        // Without quit the process dies (a crash): only what the game saved before is there.
+        protected string Restart(bool quit = true)
         {
-            Run("quit");
+            if (quit)
+            {
+                Run("quit");
+            }
             Headless.Reset();
             ResetStatics();
             return Boot();

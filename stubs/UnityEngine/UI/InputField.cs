@@ -1,6 +1,7 @@
 // Headless UnityEngine stand-in: a text input. Setting text (validated, limited) invokes onValueChanged; ActivateInputField,
 // a press or being selected focuses it; DeactivateInputField (or losing the selection) ends the edit: onEndEdit, unfocused.
-// The host types into InputField.Focused through Headless.TypeText (set the text, then end the edit).
+// The host types into InputField.Focused through Headless.TypeText (set the text, then end the edit); keys pressed while
+// it is focused type into it as in Unity (see LateUpdate).
 using System;
 using System.Linq;
 using UnityEngine.Events;
@@ -91,6 +92,7 @@ namespace UnityEngine.UI
         private bool m_AllowInput;
         private int m_CaretPosition;
         private int m_SelectionAnchorPosition;
+        private int m_FocusFrame = -1;
         private OnValidateInput m_OnValidateInput;
 
         public static InputField Focused
@@ -340,6 +342,35 @@ namespace UnityEngine.UI
             }
             m_AllowInput = true;
             s_Focused = this;
+            m_FocusFrame = Time.frameCount;
+            m_CaretPosition = m_SelectionAnchorPosition = m_Text.Length;
+        }
+
+        // NOTE: The keys typed while focused, as Unity's InputField takes them: a printable character's key (KeyCodes
+        // 32…126 are the characters' codes) adds it at the end, Backspace removes the last one, Return or Enter ends the
+        // edit of a single-line field. A key of the frame that focused the field does not count (Unity takes it first).
+        protected virtual void LateUpdate()
+        {
+            if (!m_AllowInput || m_ReadOnly || m_FocusFrame == Time.frameCount)
+            {
+                return;
+            }
+            if (m_LineType != LineType.MultiLineNewline && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+            {
+                DeactivateInputField();
+                return;
+            }
+            if (Input.GetKeyDown(KeyCode.Backspace) && m_Text.Length > 0)
+            {
+                text = m_Text.Substring(0, m_Text.Length - 1);
+            }
+            for (int code = (int)KeyCode.Space; code <= 126; code++)
+            {
+                if (Input.GetKeyDown((KeyCode)code))
+                {
+                    text = m_Text + (char)code;
+                }
+            }
             m_CaretPosition = m_SelectionAnchorPosition = m_Text.Length;
         }
 
