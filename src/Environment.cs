@@ -314,6 +314,7 @@ public class Environment : MonoBehaviour
     {
         var toys = GetComponentsInChildren<EnvironmentToy>(true);
         toys.ForEach(t => t.transform.SetLayer(Layers.ENVIRONMENT_TOY));
+        toys.Where(t => t.name == "lukas_cart").ForEach(t => t.OnClickEvent.AddListener(() => EasterEggs.GetInstance().Increment(t, EasterEggTag.LUKAS_CART, true)));
     }
 
     private void InitTombolaSign()

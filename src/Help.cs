@@ -104,6 +104,7 @@ public class Help
         Options.GetInstance().SetBool(GetKey(tag), true);
         Logger.Log.General.PrintDebug("Help " + tag);
 
+        WakeBubble();
         DialogManager.GetInstance().CreateHelpDialog(entity, SoundTag.FX_UI_OPEN, (dialog, id) =>
         {
             if (listener != null)
@@ -115,6 +116,19 @@ public class Help
                 Validate(context, tag + 1, listener, FOLLOWER_DELAY);
             }
         });
+    }
+
+    // NOTE: DialogManager reuses the bubble and initialises it (which starts its layout routine) before it shows it, and a
+    // hidden bubble is inactive: the shown one is closed here as DialogManager would, then the bubble is made active.
+    private static void WakeBubble()
+    {
+        DialogManager dialogManager = DialogManager.GetInstance();
+        dialogManager.Cancel(dialogManager[DialogManager.DIALOG_TYPE_HELP]);
+        UIDialogHelp bubble = UI.GetInstance().Find<UIDialogHelp>();
+        if (bubble != null)
+        {
+            bubble.gameObject.SetActive(true);
+        }
     }
 
     // NOTE: The bubbles waiting for their delay are not shown.
