@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Garderen.Tests
+{
+    public class DailyRewardTests : GameTest
+    {
+        private static int[] Goods()
+        {
+            return Enum.GetValues(typeof(Currency)).Cast<Currency>().Select(c => CashManager.GetInstance().GetValue(c)).ToArray();
+        }
+
+        private void Market()
+        {
+            StartMarket();
+            Run("wait 1");
+            Run("tap ButtonOk");
+        }
+
+        // NOTE: Opens today's present of the calendar and collects it; the present's answer when opened.
+        private string ClaimToday()
+        {
+            Run("tap ButtonOpen");
+            string opened = Run("tap Present") + Run("wait 2");
+            Run("tap Present");
+            return opened;
+        }
+
+        [Fact]
+        public void ClaimingTodayOpensThePresentAndCreditsItsGoods()
+        {
+            Market();
+            int[] before = Goods();
+            string calendar = Run("tap DailyRewardButton");
+            Assert.Contains("Day_1/Title \"Today\"", calendar);
+            Assert.Contains("Day_1/ButtonOpen [button]", calendar);
+            Run("tap Bubble");
+
+            Assert.Contains("UIDialogPresent/Present [button]", Run("tap ButtonOpen"));
+            string opened = Run("tap Present") + Run("wait 2");
+            int amount = int.Parse(Regex.Match(opened, "Reward_1/Amount \"(\\d+)\"").Groups[1].Value);
+            int[] after = Goods();
+            Assert.Equal(new[] { amount }, after.Zip(before, (a, b) => a - b).Where(d => d != 0));
+
+            Assert.Contains("- CanvasScreen/UIDialogPresent/Present [button]", Run("tap Present"));
+            Assert.DoesNotContain("DailyRewardButton", Run("screen"));
+        }
+
+        [Fact]
+        public void TodaysPresentIsClaimedOnceAndTheStreakGrowsDayByDay()
+        {
+            Market();
+            Cheat("tutorial skip");
+            Run("tap DailyRewardButton");
+            Run("tap Bubble");
+            ClaimToday();
+
+            Restart();
+            Run("wait 2");
+            string screen = Run("screen");
+            Assert.DoesNotContain("UIDialogDailyReward", screen);
+            Assert.DoesNotContain("DailyRewardButton", screen);
+
+            string calendar = Cheat("daily next");
+            Assert.Contains("Day_2/Title \"Today\"", calendar);
+            Assert.Contains("Day_2/ButtonOpen [button]", calendar);
+            Assert.DoesNotContain("Day_1/ButtonOpen", calendar);
+        }
+
+        [Fact]
+        public void AMissedDayStartsTheStreakAgain()
+        {
+            Market();
+            Options.GetInstance().SetInt(Option.DAILY_REWARD_DAYS, 3);
+            Options.GetInstance().SetBool(Option.DAILY_REWARD_CLAIMED, true);
+            Options.GetInstance().SetLong(Option.DAILY_REWARD_LAST_CLAIM_DATE, DateTime.Today.GetTotalDays() - 2);
+            string calendar = Cheat("daily");
+            Assert.Contains("Day_1/Title \"Today\"", calendar);
+            Assert.Contains("Day_1/ButtonOpen [button]", calendar);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using Xunit;
+
+namespace Garderen.Tests
+{
+    public class EasterEggTests : GameTest
+    {
+        private void Market()
+        {
+            StartMarket();
+            Run("wait 1");
+            Run("tap ButtonOk");
+        }
+
+        [Fact]
+        public void ThreeQuickTapsOnLukasCartTellItsStory()
+        {
+            Market();
+            Run("tap lukas_cart");
+            Run("tap lukas_cart");
+            string answer = Run("tap lukas_cart");
+            Assert.Contains("You found Lukas' old cart!", answer);
+            Assert.Empty(Headless.Errors);
+        }
+
+        [Fact]
+        public void SlowTapsAndOtherToysFindNothing()
+        {
+            Market();
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.DoesNotContain("Lukas' old cart", Run("tap lukas_cart") + Run("wait 1"));
+                Assert.DoesNotContain("Lukas' old cart", Run("tap grass_1"));
+            }
+            Run("tap lukas_cart");
+            Assert.Contains("Lukas' old cart", Run("tap lukas_cart") + Run("tap lukas_cart"));
+        }
+    }
+}
