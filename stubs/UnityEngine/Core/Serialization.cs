@@ -74,6 +74,20 @@ namespace UnityEngine
                 : RuntimeHelpers.GetUninitializedObject(type);
         }
 
+        // NOTE: Unity's serialization never leaves a field null: an empty string, array, list or serializable object.
+        private static object Empty(Type type, int depth)
+        {
+            if (type == typeof(string))
+            {
+                return "";
+            }
+            if (typeof(Object).IsAssignableFrom(type) || depth > 10)
+            {
+                return null;
+            }
+            return type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Create(type);
+        }
+
         // NOTE: Copies serialized state; references to objects in the map point to their copies.
         internal static void CopyFields(object source, object target, IDictionary<object, object> map, int depth = 0)
         {
@@ -87,7 +101,7 @@ namespace UnityEngine
         {
             if (value == null)
             {
-                return null;
+                return Empty(type, depth);
             }
             var reference = value as Object;
             if (reference != null)
