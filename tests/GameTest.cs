@@ -34,8 +34,7 @@ namespace Garderen.Tests
             return Host.Execute(command);
         }
 
-        // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs (the quest
-        // dialog comes 1.5 s after the profile).
+        // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs.
         protected void StartMarket(bool debug = false)
         {
             Boot(debug);
@@ -44,8 +43,16 @@ namespace Garderen.Tests
                 Run("tap NextButton");
             }
             Run("wait 3");
-            Run("tap ButtonOk");
-            Run("tap ButtonOk");
+            for (int i = 0; i < 3; i++)
+            {
+                Run("tap ButtonOk");
+            }
+        }
+
+        // NOTE: The first start played into the bare market: the first quest dialog, 1.5 s after the profile, closed too.
+        protected void StartBareMarket(bool debug = false)
+        {
+            StartMarket(debug);
             Run("wait 1");
             Run("tap ButtonOk");
         }
@@ -56,8 +63,9 @@ namespace Garderen.Tests
             return Run("type " + cheat);
         }
 
-        // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics.
-        // Without quit the process dies (a crash): only what the game saved before is there.
+        // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics; the
+        // start's screen is returned and its welcome-back dialog closed (back key). Without quit the process dies (a
+        // crash): only what the game saved before is there.
         protected string Restart(bool quit = true)
         {
             if (quit)
@@ -66,7 +74,12 @@ namespace Garderen.Tests
             }
             Headless.Reset();
             ResetStatics();
-            return Boot();
+            string screen = Boot();
+            if (DialogManager.GetInstance()[DialogManager.DIALOG_TYPE_NORMAL] is UIDialogLukas && DialogManager.GetInstance().IsDialogShown(DialogManager.DIALOG_TYPE_NORMAL))
+            {
+                Run("key Escape");
+            }
+            return screen;
         }
 
         // NOTE: A new process would start without the game's plain singletons and static caches.

@@ -64,7 +64,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheLanguageChosenInTheMoreTabChangesTheTexts()
         {
-            StartMarket();
+            StartBareMarket();
             Run("tap MainMenuButton");
             Run("tap ToggleMore");
             Assert.Contains("Germany", Run("tap LanguageSelect"));
@@ -79,7 +79,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheBackKeyLeavesTheLanguageAsItWas()
         {
-            StartMarket();
+            StartBareMarket();
             Run("tap MainMenuButton");
             Run("tap ToggleMore");
             Run("tap LanguageSelect");

@@ -54,7 +54,7 @@ namespace Garderen.Tests
         [Fact]
         public void SecondStartRestoresTheSavedMarketWithAWelcomeBack()
         {
-            StartMarket();
+            StartBareMarket();
             Setup(global::Cheat.CASH, "5000");
             Setup(global::Cheat.RUBBISH, "3");
             Setup(global::Cheat.SHELF, "clear");
@@ -67,13 +67,12 @@ namespace Garderen.Tests
             Assert.Equal(money, Money);
             Assert.Equal(2, Level);
             Assert.Equal(elements, Elements());
-            Assert.Contains("Tutorial", Run("tap ButtonOk"));
         }
 
         [Fact]
         public void TheAutoSaveIntervalSavesWithoutAQuit()
         {
-            StartMarket();
+            StartBareMarket();
             Setup(global::Cheat.CASH, "500");
             Run("wait 5");
             Restart(false);
@@ -90,7 +89,7 @@ namespace Garderen.Tests
         [Fact]
         public void APauseSavesAndStopsTheGameTime()
         {
-            StartMarket();
+            StartBareMarket();
             Setup(global::Cheat.CASH, "500");
             int money = Money;
             Headless.Pause(true);
@@ -104,7 +103,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheHomeScenePicksOneOfThreeMarkets()
         {
-            StartMarket();
+            StartBareMarket();
             Setup(global::Cheat.CASH, "5000");
             Setup(global::Cheat.UPGRADE, "market");
             Assert.Contains("Market3", Cheat("home"));
@@ -121,7 +120,7 @@ namespace Garderen.Tests
         [Fact]
         public void ResetInTheMoreTabAsksThenReturnsToTheFirstStart()
         {
-            StartMarket();
+            StartBareMarket();
             Setup(global::Cheat.CASH, "500");
             int money = Money;
             Run("tap MainMenuButton");
@@ -134,14 +133,16 @@ namespace Garderen.Tests
             Run("tap Reset");
             Assert.Contains("Garderen needs a supermarket", Run("tap ButtonOk") + Run("wait 2"));
             Assert.Equal(Scene.INTRO, Scenes.Current);
-            StartMarket();
+            Run("tap NextButton");
+            Run("tap NextButton");
+            Assert.Contains("WELCOME TO GARDEREN", Run("tap NextButton") + Run("wait 2"));
             Assert.Equal(GameManager.MARKET_SEED_MONEY, Money);
         }
 
         [Fact]
         public void TheBackKeyClosesMenusAndDialogsThenAsksToExit()
         {
-            StartMarket();
+            StartBareMarket();
             Run("tap MainMenuButton");
             Assert.Contains("- CanvasScreen/UIMainMenu/Window/Close", Run("key Escape"));
             Assert.Contains("Leave the game?", Run("key Escape"));

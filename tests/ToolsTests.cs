@@ -22,7 +22,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheConsoleAppliesACheatTypedAfterReturn()
         {
-            StartMarket();
+            StartBareMarket();
             Assert.Contains("UIConsole/Input", Run("key Return"));
             Run("type cash 500");
             Assert.Equal(GameManager.MARKET_SEED_MONEY + 500, Money);
@@ -31,7 +31,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheConsoleReportsAndIgnoresAnUnknownCheat()
         {
-            StartMarket();
+            StartBareMarket();
             var log = new StringWriter();
             Headless.LogWriter = log;
             Cheat("nonsense 500");
@@ -46,7 +46,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheConsoleRecallsHistoryAndCompletesWithTab()
         {
-            StartMarket();
+            StartBareMarket();
             Cheat("speed 2");
             Cheat("speed 3");
             Run("key Return");
@@ -67,7 +67,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheDebugOverlayShowsElementInfoGameSpeedAndFps()
         {
-            StartMarket(true);
+            StartBareMarket(true);
             Assert.Contains("Hide Console", Run("tap FoldButton"));
             Assert.Contains("Canvas/Info/Text", Run("tap InfoToggle"));
             Assert.Contains("\"x10.0\"", Run("tap FastButton"));
@@ -81,7 +81,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheMarketSchedulesOnePushReminder()
         {
-            StartMarket();
+            StartBareMarket();
             Restart();
             var reminder = NotificationManager.Scheduled.Single();
             Assert.Equal(1, reminder.Id);
