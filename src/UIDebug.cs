@@ -27,8 +27,6 @@ public class UIDebug : UIComponent
   public override void Init(CanvasTag canvas, bool active = true)
   {
     base.Init(canvas, active);
-    GetComponentInChildren<UISpeed>(true).Init(canvas);
-    GetComponentInChildren<UIFPS>(true).Init(canvas);
     m_FoldOutButton = CanvasGroup.transform.GetChild(0).GetComponentInChildren<Button>();
     m_FoldOutButton.onClick.RemoveAllListeners();
     m_FoldOutButton.onClick.AddListener(new UnityEngine.Events.UnityAction(OnVisibilityButtonClick));

@@ -28,7 +28,6 @@ public class UIFPS : UIComponent
 		m_Text = texts[0];
 		m_SubText = texts[1];
 		m_Image = GetComponentInChildren<Image>();	
-		CancelInvoke("UpdateFPS");
 		InvokeRepeating("UpdateFPS", 0.5f, m_Frequency);
 	}
 
