@@ -83,6 +83,11 @@ namespace GarderenHost
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
             canvas.AddComponent<GraphicRaycaster>();
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            if (mode == RenderMode.ScreenSpaceOverlay)
+            {
+                // as Unity places it: its centre on the screen's centre, so a UI object's position is its screen position
+                canvas.transform.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+            }
             return canvas;
         }
 

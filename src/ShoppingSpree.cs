@@ -1,7 +1,7 @@
 using System.Linq;
 
 // NOTE: A product event: every new customer wants extra of one product on sale in the market (Customer asks
-// SpecialEventManager.GetEventProduct); sell the target number of it before the time is up.
+// SpecialEventManager.GetEventProduct); sell the target number of it (units paid at the checkouts) before the time is up.
 public class ShoppingSpree : SpecialEvent
 {
     private const int PRODUCTS_PER_LEVEL = 5;
@@ -30,14 +30,14 @@ public class ShoppingSpree : SpecialEvent
     {
         base.OnStart();
 
-        Singleton<ElementManager>.GetInstance().OnAddToCartEvent += OnAddToCart;
+        Singleton<ActorManager>.GetInstance().OnCustomerPurchaseCompletedEvent += OnCustomerPurchaseCompleted;
     }
 
     public override void OnEnd(bool success)
     {
         base.OnEnd(success);
 
-        Singleton<ElementManager>.GetInstance().OnAddToCartEvent -= OnAddToCart;
+        Singleton<ActorManager>.GetInstance().OnCustomerPurchaseCompletedEvent -= OnCustomerPurchaseCompleted;
     }
 
     public override ProductEntity GetEventProduct()
@@ -45,12 +45,15 @@ public class ShoppingSpree : SpecialEvent
         return m_Product;
     }
 
-    private void OnAddToCart(Shelf shelf)
+    // A customer leaving in a rage (not yet on the way out) pays nothing.
+    private void OnCustomerPurchaseCompleted(Customer customer)
     {
-        if (m_Product != null && shelf.Product != null && m_Product.Product.Equals(shelf.Product.Product))
+        if (m_Product == null || customer.ShoppingList == null || customer.CurrentIntent != Intent.LEAVE_MARKET)
         {
-            Progress++;
+            return;
         }
+
+        Progress += customer.ShoppingList.Items.Where(i => i.Product.Equals(m_Product.Product)).Sum(i => i.Amount);
     }
 
     public override Quantity[] GetReward()
