@@ -49,12 +49,10 @@ namespace Garderen.Tests
             CashManager.GetInstance().OnValueChangedEvent += (currency, newValue, oldValue) => m_Changes.Add(new KeyValuePair<Currency, int>(currency, newValue - oldValue));
         }
 
-        // NOTE: The first start into the market, its first quest dialog closed; cheats applied and recorded from then on.
+        // NOTE: The first start into the bare market, cheats applied; currencies recorded from then on.
         private void OpenMarket(params string[] cheats)
         {
-            StartMarket();
-            Run("wait 2");
-            Run("tap UIDialogQuest/Window/ButtonOk");
+            StartBareMarket();
             foreach (string cheat in cheats)
             {
                 Cheat(cheat);
@@ -332,10 +330,13 @@ namespace Garderen.Tests
             OpenMarket();
             OpenScanner();
             Run("tap ButtonCountry");
-            Run("tap Content/Country");
+            Run("tap Content/DE");
             Run("tap CountrySelect/Accept");
-            Run("wait 2");
-            Assert.StartsWith("380", Product(0).Code);
+            for (int i = 0; i < 20 && (Product(0) == null || !Product(0).Code.StartsWith("400")); i++)
+            {
+                Run("wait 1");
+            }
+            Assert.StartsWith("400", Product(0).Code);
 
             Run("tap Products/Product");
             Run("scan " + Product(0).Code);
