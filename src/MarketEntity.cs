@@ -268,8 +268,9 @@ public class MarketEntity : Entity
         return shelves.Count(s => s.GlobalUpgradeLevel >= Level);
     }
 
-    // NOTE: Records the next level (or the last one) of the entity's kind; applyOnEntity turns the entity itself
-    // into that level (keeping its place and noticed flag).
+    // NOTE: Records the next level (or the last one) of the entity's kind; applyOnEntity gives the entity itself that
+    // level's ID and level (the inventory finds its item by it), while its upgrade costs stay those of the upgrade
+    // being bought, which the market pays and counts after this.
     public void UpdateUpgradeInfo(ElementEntity entity, bool applyOnEntity = false, bool maxLevel = false)
     {
         if (entity == null)
@@ -292,17 +293,8 @@ public class MarketEntity : Entity
 
         if (applyOnEntity)
         {
-            ElementEntity upgraded = Loader.TryGetElement(id);
-            if (upgraded != null)
-            {
-                Vector2 position = entity.Position;
-                bool flipped = entity.IsFlipped;
-                bool noticed = entity.Noticed;
-                entity.CopyFrom(upgraded);
-                entity.Position = position;
-                entity.IsFlipped = flipped;
-                entity.Noticed = noticed;
-            }
+            entity.ID = id;
+            entity.Level = level;
         }
     }
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // NOTE: The one current selection (an element or an actor) and its level: 0 = tap (menus), 1 = long press (construction
-// mode). Every change, reselecting the same object included, goes out as a SelectionEvent; the UI reacts to it.
+// mode). Every change, reselecting the same object included, goes out as a SelectionEvent; the UI reacts to it. An
+// element bought but not yet placed (pending construction) is always selected in construction mode.
 public class Selector : Singleton<Selector>
 {
     private ISelectable m_Selection;
@@ -28,6 +29,10 @@ public class Selector : Singleton<Selector>
         {
             selectable = null;
             level = 0;
+        }
+        else if (selectable is Element && ((Element)selectable).IsPendingConstruction)
+        {
+            level = (int)CanvasTag.WORLD;
         }
 
         m_Selection = selectable;

@@ -7,7 +7,8 @@ using UnityEngine;
 // callbacks (deactivated at the end of the frame, so that the rest of the Init still finds its children). A
 // component that nobody initialised and that has no UIComponent above it initialises itself on Start.
 // IsActive is the shown state: setting it to another value calls OnActiveStateChanged, whose base (de)activates the
-// GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation. The slide and fade
+// GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation. A shown fragment that is
+// enabled again with a parent (its own state unchanged) resumes as well, as Unity's OnEnable tells it. The slide and fade
 // animations are played by code over ANIMATION_DURATION of unscaled time (an Animator on the object is not used for
 // them) and end with OnAnimationEnd(name). Content is the child named "Content", else the object itself;
 // CanvasGroup, Alpha and Clickable act on the Content's CanvasGroup.
@@ -30,6 +31,7 @@ public abstract class UIComponent : MonoBehaviour
 
     private bool m_IsActive = true;
     private bool m_Initialized;
+    private bool m_Switching;
     private RectTransform m_Content;
     private CanvasGroup m_CanvasGroup;
     private Vector2 m_ContentOrigin;
@@ -126,6 +128,14 @@ public abstract class UIComponent : MonoBehaviour
         Init(canvas != null && canvas.name == "CanvasWorld" ? CanvasTag.WORLD : CanvasTag.SCREEN);
     }
 
+    public virtual void OnEnable()
+    {
+        if (m_Initialized && m_IsActive && !m_Switching)
+        {
+            OnResume();
+        }
+    }
+
     public virtual void OnDestroy()
     {
     }
@@ -164,7 +174,9 @@ public abstract class UIComponent : MonoBehaviour
         {
             Alpha = 1f;
         }
+        m_Switching = true;
         gameObject.SetActive(active);
+        m_Switching = false;
         if (active)
         {
             OnResume();

@@ -69,6 +69,7 @@ public class UISupplierMenu : UIComponent
 		m_Buttons[0].onClick.AddListener(() => OnClick(0));
 		m_Buttons[2].onClick.AddListener(() => OnClick(0));
 		m_Buttons[BUTTON_UPGRADE].onClick.AddListener(() => OnClick(BUTTON_UPGRADE));
+		m_Buttons[BUTTON_CHANGE_GOODS].onClick.AddListener(() => DialogManager.GetInstance().CreateChangeGoodsDialog());
 
 		m_Luigi = Content.GetComponentInChildren<Luigi>(true);
 		m_Layouts = new RectTransform[]
