@@ -23,9 +23,9 @@ namespace Garderen.Tests
             ResetStatics();
         }
 
-        protected string Boot()
+        protected string Boot(bool debug = false)
         {
-            Host = new GameHost(DataPath);
+            Host = new GameHost(DataPath, debug);
             return Host.Boot();
         }
 
@@ -35,9 +35,9 @@ namespace Garderen.Tests
         }
 
         // NOTE: A first start played through: the intro, then the welcome, profile and first quest dialogs.
-        protected void StartMarket()
+        protected void StartMarket(bool debug = false)
         {
-            Boot();
+            Boot(debug);
             for (int i = 0; i < 3; i++)
             {
                 Run("tap NextButton");
@@ -49,19 +49,37 @@ namespace Garderen.Tests
             }
         }
 
+        // NOTE: The first start played into the bare market: the first quest dialog, 1.5 s after the profile, closed too.
+        protected void StartBareMarket(bool debug = false)
+        {
+            StartMarket(debug);
+            Run("wait 1");
+            Run("tap ButtonOk");
+        }
+
         protected string Cheat(string cheat)
         {
             Run("key Return");
             return Run("type " + cheat);
         }
 
-        // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics.
-        protected string Restart()
+        // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics; the
+        // start's screen is returned and its welcome-back dialog closed (back key). Without quit the process dies (a
+        // crash): only what the game saved before is there.
+        protected string Restart(bool quit = true)
         {
-            Run("quit");
+            if (quit)
+            {
+                Run("quit");
+            }
             Headless.Reset();
             ResetStatics();
-            return Boot();
+            string screen = Boot();
+            if (DialogManager.GetInstance()[DialogManager.DIALOG_TYPE_NORMAL] is UIDialogLukas && DialogManager.GetInstance().IsDialogShown(DialogManager.DIALOG_TYPE_NORMAL))
+            {
+                Run("key Escape");
+            }
+            return screen;
         }
 
         // NOTE: A new process would start without the game's plain singletons and static caches.
