@@ -7,10 +7,10 @@ using UnityEngine;
 // callbacks (deactivated at the end of the frame, so that the rest of the Init still finds its children). A
 // component that nobody initialised and that has no UIComponent above it initialises itself on Start.
 // IsActive is the shown state: setting it to another value calls OnActiveStateChanged, whose base (de)activates the
-// GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation. A shown fragment that is
-// enabled again with a parent (its own state unchanged) resumes as well, as Unity's OnEnable tells it. The slide and fade
-// animations are played by code over ANIMATION_DURATION of unscaled time (an Animator on the object is not used for
-// them) and end with OnAnimationEnd(name). Content is the child named "Content", else the object itself;
+// GameObject and calls OnResume/OnPause; subclasses may delay the hide with a slide animation. A shown fragment
+// enabled again with a parent (its own state unchanged) resumes as well, as Unity's OnEnable tells it. The slide and
+// fade animations are played by code over ANIMATION_DURATION of unscaled time (an Animator on the object is not used
+// for them) and end with OnAnimationEnd(name). Content is the child named "Content", else the object itself;
 // CanvasGroup, Alpha and Clickable act on the Content's CanvasGroup.
 [RequireComponent(typeof(RectTransform))]
 public abstract class UIComponent : MonoBehaviour

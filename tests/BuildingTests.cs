@@ -23,19 +23,16 @@ namespace Garderen.Tests
             get { return ElementManager.GetInstance().GetElements<Shelf>().Single(); }
         }
 
-        // NOTE: The first start played into the market, its first quest read; no help bubbles and no customers, who
-        // would buy, pay and drop rubbish meanwhile.
-        private void StartBareMarket()
+        // NOTE: The bare market without help bubbles and customers, who would buy, pay and drop rubbish meanwhile.
+        private void StartQuietMarket()
         {
-            StartMarket();
-            Run("wait 1");
-            Run("tap ButtonOk");
+            StartBareMarket();
             Quiet();
         }
 
         private void StartMarketLevel2()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Cheat("upgrade market");
             Run("wait 3");
             Run("tap ButtonOk");
@@ -49,7 +46,7 @@ namespace Garderen.Tests
             Cheat("customer remove 99");
         }
 
-        // NOTE: The first money won also wins the "Coin treasure" trophy, whose reward dialog hides the HUD until collected.
+        // NOTE: Money that reaches a coin trophy's target wins it; its reward dialog hides the HUD until collected.
         private void Give(Currency currency, int amount)
         {
             Cash.DoTransaction(currency, amount);
@@ -67,7 +64,7 @@ namespace Garderen.Tests
         [Fact]
         public void AShelfTappedInTheInventoryIsMovedTurnedAndPaidOnApply()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Run("tap InventoryButton");
             Assert.Contains("ApplyButton", Run("tap Items/Item/Button"));
             var shelf = TheShelf;
@@ -87,12 +84,13 @@ namespace Garderen.Tests
             Run("tap ButtonCollect");
             Run("tap CancelButton");
             Assert.Contains("Count \"X 1\"", Run("tap InventoryButton"));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void DecorDraggedOutOfItsTabIsBuiltAndSoldForHalfItsPrice()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Run("tap InventoryButton");
             Assert.Contains("Flower pot", Run("tap Tab(Clone)"));
             Assert.Contains("ApplyButton", Run("drag Items(Clone)/Item/Button 1000 0"));
@@ -106,12 +104,13 @@ namespace Garderen.Tests
 
             Assert.Empty(ElementManager.GetInstance().GetElements<Decor>());
             Assert.Equal(150, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void LockedOrUnaffordableItemsAreNotBuiltAndACancelledOneIsNotPaid()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Run("tap InventoryButton");
             Run("tap Tab(Clone)");
             Run("tap Items(Clone)/Item(Clone)#4/Button");
@@ -128,12 +127,13 @@ namespace Garderen.Tests
 
             Assert.Empty(ElementManager.GetInstance().GetElements<Shelf>());
             Assert.Equal(50, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void APlacedShelfMovedAndCancelledGoesBackAndTheLastShelfIsNotForSale()
         {
-            StartBareMarket();
+            StartQuietMarket();
             BuyShelf();
             Run("tap CancelButton");
             var start = TheShelf.Position;
@@ -147,12 +147,13 @@ namespace Garderen.Tests
 
             Assert.Equal(start, TheShelf.Position);
             Assert.Equal(150, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void TheShelfMenuFillsUpUpgradesDonatesAndMoves()
         {
-            StartBareMarket();
+            StartQuietMarket();
             BuyShelf();
             Run("tap ProductWheel/Product/Button");
             Assert.Equal(10, TheShelf.Amount);
@@ -172,12 +173,13 @@ namespace Garderen.Tests
 
             Assert.Contains("ApplyButton", Run("tap ActionWheel/Action/Button"));
             Assert.True(TheShelf.IsInConstructionMode());
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void ShelfFillUpAndUpgradeWithoutMoneyAreRefused()
         {
-            StartBareMarket();
+            StartQuietMarket();
             BuyShelf();
             Cash.DoTransaction(Currency.MONEY, 150, true);
 
@@ -189,6 +191,7 @@ namespace Garderen.Tests
             Assert.Equal(0, TheShelf.Amount);
             Assert.Equal(1, TheShelf.Level);
             Assert.Equal(0, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
@@ -215,18 +218,20 @@ namespace Garderen.Tests
             Assert.Equal(1, TheShelf.Product.Index);
             Assert.Equal(2, Cash.GetValue(Currency.GARDEREN_POINTS));
             Assert.Equal(money - 5 - 14, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void ACheckoutUpgradeIsCharged()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Run("tap Checkout_1");
             Assert.Contains("for 150?", Run("tap ActionWheel/Action(Clone)/Button"));
             Run("tap ButtonOk");
 
             Assert.Equal(2, ElementManager.GetInstance().GetElements<Checkout>().Single().Level);
             Assert.Equal(50, Cash.GetValue(Currency.MONEY));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
@@ -253,6 +258,7 @@ namespace Garderen.Tests
             Assert.Equal(staff + 1, ActorManager.GetInstance().Staff.Count);
             Assert.Equal(money - 500 - 400 - 500, Cash.GetValue(Currency.MONEY));
             Assert.Equal(0, Cash.GetValue(Currency.GARDEREN_POINTS));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
@@ -275,12 +281,13 @@ namespace Garderen.Tests
             Assert.Equal(money - 600, Cash.GetValue(Currency.MONEY));
             Assert.Equal(0, Cash.GetValue(Currency.WOOD));
             Assert.False(snacks.IsLocked());
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void TheMarketTabShowsTheRequirementsAndUpgradesOnceTheyAreMet()
         {
-            StartBareMarket();
+            StartQuietMarket();
             Run("tap MainMenuButton");
             var tab = Run("tap ToggleMarket");
             Assert.Contains("Amount \"200/1500\"", tab);
@@ -303,12 +310,13 @@ namespace Garderen.Tests
             Assert.Equal(2, Market.Level);
             Assert.Equal(money - 1500, Cash.GetValue(Currency.MONEY));
             Assert.Equal(0, Cash.GetValue(Currency.WOOD));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
         public void BoostersBoughtWithPointsCleanUpFillUpAndCheerUpTheMarket()
         {
-            StartBareMarket();
+            StartQuietMarket();
             BuyShelf();
             Run("tap ProductWheel/Product/Button");
             Cheat("shelf clear");
@@ -341,6 +349,7 @@ namespace Garderen.Tests
             Run("wait 3");
             Assert.Equal(1f, Market.Happiness);
             Assert.Equal(0, Cash.GetValue(Currency.BOOSTER_FILL_UP) + Cash.GetValue(Currency.BOOSTER_HAPPINESS));
+            Assert.Empty(Headless.Errors);
         }
 
         [Fact]
@@ -361,6 +370,7 @@ namespace Garderen.Tests
             Run("wait 3");
             Assert.Equal(1, Cash.GetValue(Currency.WOOD));
             Assert.Equal(1, Cash.GetValue(Currency.GLAS));
+            Assert.Empty(Headless.Errors);
         }
     }
 }

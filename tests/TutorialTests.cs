@@ -22,7 +22,8 @@ namespace Garderen.Tests
 
             Assert.Contains("In the inventory you buy shelves", Run("tap InventoryButton"));
             Assert.Contains("New product groups are waiting for you", Run("tap Bubble"));
-            Assert.Contains("Choose the product of this shelf in the wheel.", Run("tap Item/Button"));
+            Run("tap Item/Button");
+            Assert.Contains("Choose the product of this shelf in the wheel.", Run("tap ApplyButton"));
             Run("tap Bubble");
 
             Assert.Contains("You have completed the quest \"Fill up a shelf\"", Run("tap ProductWheel/Product/Button"));
