@@ -150,16 +150,17 @@ namespace GarderenHost
             return text.Length > 0 ? text : "(no change)";
         }
 
-        // NOTE: Finds an active object by names, '/' between levels; the first name may be at any depth.
+        // NOTE: Finds an active object by names, '/' between levels; the first name may be at any depth. "Name#N" is the
+        // N-th active sibling of that name (from 1), as clones of one template all carry the same name.
         public static GameObject Find(string path)
         {
             var names = path.Split('/');
-            foreach (var start in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == names[0]))
+            foreach (var start in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => Matches(t, names[0])))
             {
                 var current = start;
                 foreach (var name in names.Skip(1))
                 {
-                    current = current == null ? null : current.Cast<Transform>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+                    current = current == null ? null : current.Cast<Transform>().FirstOrDefault(c => Matches(c, name));
                 }
                 if (current != null)
                 {
@@ -167,6 +168,22 @@ namespace GarderenHost
                 }
             }
             return null;
+        }
+
+        private static bool Matches(Transform t, string name)
+        {
+            int split = name.LastIndexOf('#');
+            string plain = split < 0 ? name : name.Substring(0, split);
+            if (t.name != plain || !t.gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            if (split < 0 || t.parent == null)
+            {
+                return split < 0 || name.Substring(split + 1) == "1";
+            }
+            var siblings = t.parent.Cast<Transform>().Where(c => c.name == plain && c.gameObject.activeInHierarchy).ToList();
+            return (siblings.IndexOf(t) + 1).ToString(CultureInfo.InvariantCulture) == name.Substring(split + 1);
         }
 
         private static GameObject Require(string path)

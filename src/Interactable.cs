@@ -69,7 +69,7 @@ public abstract class Interactable : Indicatable
         List<Actor> targetQueue = queue > 0 ? Queue2 : Queue1;
 
         List<Actor> remove = targetQueue
-            .Where(actor => actor != null && actor.CurrentInteractable != this)
+            .Where(actor => actor == null || actor.CurrentInteractable != this)
             .ToList();
 
         foreach (Actor actor in remove)

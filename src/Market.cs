@@ -387,7 +387,7 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 
 		Entity.UpdateUpgradeInfo(entity, applyOnEntity);
 
-		CashManager.GetInstance().DoTransaction(entity.UpgradeCosts);
+		CashManager.GetInstance().DoTransaction(entity.UpgradeCosts, true);
 		AchievableManager.GetInstance().Increment(AchievableTag.QUEST_SPEND_MONEY, entity.UpgradePrice);
 
 		var elements = Singleton<ElementManager>.GetInstance().GetElements<Element>().Where(e => e.Entity.GetType().IsTypeOrSubType(entity.GetType())).ToList();
