@@ -25,6 +25,8 @@ namespace Garderen.Tests
 
         protected string Boot(bool debug = false)
         {
+            // NOTE: Unity seeds its random numbers at start; tests seed them alike, so that a run can be repeated.
+            UnityEngine.Random.InitState(7);
             Host = new GameHost(DataPath, debug);
             return Host.Boot();
         }

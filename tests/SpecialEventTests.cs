@@ -69,9 +69,20 @@ namespace Garderen.Tests
             Assert.Contains("SpecialEventBar/Timer/Text \"0:59\"", bar);
             Assert.Contains("SpecialEventBar/Progress/Text \"0/5\"", bar);
 
+            // NOTE: The cheat stops early when a random free cell is (0, 0), the map's "no cell"; top it up as needed.
             Cheat("rubbish 5");
             Assert.Contains("Progress/Text \"1/5\"", Run("tap Rubbish_1") + Run("tap ButtonCollect"));
-            var answer = string.Join("", Enumerable.Range(2, 4).Select(i => Run("tap Rubbish_" + i)));
+            var answer = "";
+            while (Current != null)
+            {
+                var rubbish = UnityEngine.Object.FindObjectsOfType<Rubbish>();
+                if (rubbish.Length == 0)
+                {
+                    Cheat("rubbish 1");
+                    continue;
+                }
+                answer += Run("tap " + rubbish[0].name);
+            }
             Assert.Contains("mastered the event \"Cleaning day\"", answer);
 
             Assert.Contains("UIDialogPresent", Run("tap UIDialogReward/ButtonCollect"));
