@@ -294,7 +294,7 @@ public class UIMarketMain : UIComponent
             {
                 m_HintArrow.transform.SetSiblingIndex(this.transform.GetSiblingIndex());
             }
-            else if (adapter.MarketMenu != null && !adapter.MarketMenu.IsActive && m_HintArrow.ValidateActive(HintTag.MARKET_MENU, Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_SLOT_MACHINE), this.m_Buttons[BUTTON_MARKET_MENU].transform.parent.TryGetRectTransform(), 45f))
+            else if (!adapter.MarketMenu.IsActive && m_HintArrow.ValidateActive(HintTag.MARKET_MENU, Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_SLOT_MACHINE), this.m_Buttons[BUTTON_MARKET_MENU].transform.parent.TryGetRectTransform(), 45f))
             {
                 m_HintArrow.transform.SetSiblingIndex(this.transform.GetSiblingIndex());
             }

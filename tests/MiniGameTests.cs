@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Garderen.Tests
 {
-    // NOTE: The mini-games, played from the market: baking (level 4, demo market), the compactor game (level 3 on),
+    // NOTE: The mini-games, played from the market: baking (level 4), the compactor game (level 3 on),
     // the slot machine and the barcode scanner (market menu), the code hunter (scanner, in Portuguese).
     public class MiniGameTests : GameTest
     {
@@ -27,14 +27,21 @@ namespace Garderen.Tests
             return m_Changes.Contains(new KeyValuePair<Currency, int>(currency, amount));
         }
 
-        // NOTE: The demo-market cheat builds the market up level by level (a reload each); then the customers leave, so
-        // that only the player's actions change the money. Every change of a currency from then on is recorded.
-        private void DemoMarket(int level)
+        // NOTE: The market built up level by level with the cheats the demo-market routine uses (a reload each, the staff
+        // room upgraded from level 2 on); then the customers leave, so that only the player's actions change the money.
+        // Every change of a currency from then on is recorded.
+        private void UpgradedMarket(int level)
         {
-            StartMarket();
-            Cheat("demo market " + level);
-            for (int i = 0; i < 30 && (Market == null || Market.Level < level || Singleton<ActorManager>.GetInstance().Staff.Count < level - 1); i++)
+            StartBareMarket();
+            Cheat("help off");
+            Cheat("tutorial off");
+            for (int i = 0; i < 30 && Market.Level < level; i++)
             {
+                if (Market.Level >= GameManager.MARKET_LEVEL_STAFF_ROOM)
+                {
+                    Cheat("upgrade staff");
+                }
+                Cheat("upgrade market");
                 Run("wait 5");
             }
             Run("wait 3");
@@ -99,7 +106,7 @@ namespace Garderen.Tests
         [Fact]
         public void BakingAtTheRightLevelAndTakenOutInTimeWinsPackages()
         {
-            DemoMarket(4);
+            UpgradedMarket(4);
             Assert.Contains("UIBakingGame/Content/Ovens/Oven_1/Door", StartBaking());
 
             Run("drag Plate_1 -200 580");
@@ -118,7 +125,7 @@ namespace Garderen.Tests
         [Fact]
         public void BakingAtTheWrongLevelOrTooLongBurnsThePlateAndTheGameFails()
         {
-            DemoMarket(4);
+            UpgradedMarket(4);
             StartBaking();
 
             Run("drag Plate_2 -200 580");
@@ -132,7 +139,7 @@ namespace Garderen.Tests
         [Fact]
         public void BakingWithoutTheMoneyIsRefusedAndCancellingKeepsThePackagesBaked()
         {
-            DemoMarket(4);
+            UpgradedMarket(4);
             Cheat("cash 0 -" + Value(Currency.MONEY));
             Run("tap BakingStation_1");
             Run("tap UIElementMenu/ProductWheel/Product/Button");
@@ -226,7 +233,7 @@ namespace Garderen.Tests
         [Fact]
         public void PackingTheFullCompactorsWasteIntoRowsEmptiesIt()
         {
-            DemoMarket(3);
+            UpgradedMarket(3);
             Assert.Contains("The compactor is full", Cheat("compactor fill 100"));
             Run("tap ButtonCancel");
             Assert.Contains("Counter \"0/8\"", Run("tap Compactor_1/Canvas/Indicator"));
@@ -247,7 +254,7 @@ namespace Garderen.Tests
         [Fact]
         public void WasteThatDoesNotFitAnyMoreFailsTheGameAndTheCompactorStaysFull()
         {
-            DemoMarket(3);
+            UpgradedMarket(3);
             Cheat("compactor fill 100");
             Run("tap ButtonOk");
             Run("tap UITetrisGame/Close");
