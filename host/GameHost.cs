@@ -119,6 +119,8 @@ namespace GarderenHost
                 case "tree":
                     return Tree(Require(argument).transform, 0, true);
                 case "quit":
+                    // NOTE: The player leaves the game as on a phone: the app is paused (it saves), then ended.
+                    Headless.Pause(true);
                     Headless.Quit();
                     return "bye";
                 default:

@@ -37,7 +37,7 @@ public class ElementManager : Singleton<ElementManager> {
     public StaffRoom StaffRoom => Singleton<GameManager>.GetInstance().Market.Environment.StaffRoom;
     public Advertisement Advertisement => Singleton<GameManager>.GetInstance().Market.Environment.Advertisement;
 
-    public BakingStation BakingStation => GetElements<BakingStation>().FirstOrDefault();
+    public BakingStation BakingStation => GetElements<BakingStation>().First();
     public bool ConstructionMode { get; private set; }
 
     // Public

@@ -79,7 +79,7 @@ public class PlayerManager : Singleton<PlayerManager> {
   }
 
   public void UpdatePlayerScore() {
-    if (!HasPlayerId() || !GameManager.GetInstance().Market) {
+    if (!HasPlayerId()) {
       return;
     }
     m_Service.UpdateUserScore(GetPlayer(), null);
