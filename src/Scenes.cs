@@ -1,6 +1,6 @@
-// NOTE: Switches between the game's scenes behind the loading screen. Leaving the market saves the game first (unless
-// a new game starts) and keeps a picture of it for the barcode game; the new scene hides the loader when it is ready
-// (the home scene has nobody to do so, the loader hides itself there).
+// NOTE: Switches between the game's scenes behind the loading screen. Leaving the market ends a running special event
+// without result and saves the game first (unless a new game starts) and keeps a picture of it for the barcode game;
+// the new scene hides the loader when it is ready (the home scene has nobody to do so, the loader hides itself there).
 public static class Scenes
 {
     public static Scene Current { get; set; }
@@ -13,6 +13,10 @@ public static class Scenes
     {
         SceneLoader loader = Singleton<SceneLoader>.GetInstance();
         bool leavesMarket = Current == Scene.MARKET;
+        if (leavesMarket)
+        {
+            Singleton<SpecialEventManager>.GetInstance().CancelEvent();
+        }
         if (leavesMarket && !newGame)
         {
             Singleton<GameManager>.GetInstance().Save();

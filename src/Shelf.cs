@@ -196,20 +196,14 @@ public class Shelf : Element
 
     public bool FillUp(Actor actor = null, bool doTransaction = false)
     {
-        if (!IsFillUpPossible())
+        if (!IsFillUpPossible(doTransaction))
         {
             return false;
         }
 
         if (doTransaction)
         {
-            Currency currency = GetFillUpCurrency();
-            int price = GetFillUpPrice();
-            if (!CashManager.GetInstance().Validate(currency, price, true))
-            {
-                return false;
-            }
-            CashManager.GetInstance().DoTransaction(currency, price, true);
+            CashManager.GetInstance().DoTransaction(GetFillUpCurrency(), GetFillUpPrice(), true);
         }
 
         if (actor is Staff)

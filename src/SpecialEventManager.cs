@@ -1,13 +1,12 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 // NOTE: Starts the market's special events: one at a time, a random one when the MarketObserver finds the interval
 // (by market level, or as set by the cheat) passed since the market opened and since the latest event ended, or a
 // given one (cheat, debug). A started event announces itself in the start dialog (with what it pays) and runs once
 // that is dismissed; at a successful end the reward dialog pays (a present follows where the event gives one), a
-// failed event says so and opens its present if it gives one anyway. A scene load cancels the current event.
+// failed event says so and opens its present if it gives one anyway. Leaving the market cancels the current event.
 public class SpecialEventManager : Singleton<SpecialEventManager>
 {
     public delegate void OnSpecialEventListener(SpecialEvent specialEvent);
@@ -64,21 +63,6 @@ public class SpecialEventManager : Singleton<SpecialEventManager>
     public bool IsProductEventActive
     {
         get { return IsRunning && m_CurrentEvent.GetEventProduct() != null; }
-    }
-
-    public override void OnCreate()
-    {
-        base.OnCreate();
-
-        SceneManager.sceneLoaded -= OnSceneLoaded;
-        SceneManager.sceneLoaded += OnSceneLoaded;
-    }
-
-    public override void OnDestroy()
-    {
-        base.OnDestroy();
-
-        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     public bool IsEventRunning(SpecialEventTag tag)
@@ -211,17 +195,18 @@ public class SpecialEventManager : Singleton<SpecialEventManager>
     private void ShowResult(SpecialEvent specialEvent)
     {
         PresentTag present = specialEvent.GetPresentTag();
+        DialogManager.OnDialogClickListener openPresent = (dialog, id) =>
+        {
+            if (present != PresentTag.NONE)
+            {
+                Singleton<DialogManager>.GetInstance().CreatePresentDialog(present);
+            }
+        };
 
         if (specialEvent.IsSuccessful)
         {
             // the reward dialog pays the quantities; a present is opened (and paid) after it
-            Singleton<DialogManager>.GetInstance().CreateRewardDialog(specialEvent, (dialog, id) =>
-            {
-                if (present != PresentTag.NONE)
-                {
-                    Singleton<DialogManager>.GetInstance().CreatePresentDialog(present);
-                }
-            });
+            Singleton<DialogManager>.GetInstance().CreateRewardDialog(specialEvent, openPresent);
             return;
         }
 
@@ -232,13 +217,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>
             UIDialogDual.MODE_POSTIVE,
             SoundTag.FX_UI_NOTIFICATION_ERROR,
             ICON_FAIL,
-            (dialog, id) =>
-            {
-                if (present != PresentTag.NONE)
-                {
-                    Singleton<DialogManager>.GetInstance().CreatePresentDialog(present);
-                }
-            });
+            openPresent);
     }
 
     private SpecialEvent CreateEvent(GameObject holder, SpecialEventTag tag)
@@ -268,16 +247,4 @@ public class SpecialEventManager : Singleton<SpecialEventManager>
         return null;
     }
 
-    // The event's objects went with the old scene: it ends without result, whatever its own clean-up still finds.
-    private void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
-    {
-        try
-        {
-            CancelEvent();
-        }
-        catch (Exception e)
-        {
-            Logger.Log.General.PrintDebug("SpecialEventManager: event cancelled with the scene: " + e.Message);
-        }
-    }
 }
