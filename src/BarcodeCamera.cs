@@ -3,7 +3,7 @@ using ZXing;
 using ZXing.Common;
 
 // NOTE: Not of the game: the host's "scan EAN". Draws the barcode of an EAN (EAN-13 from 12 or 13 digits, EAN-8 from
-// 7 or 8) with ZXing, black on white, and holds it before the camera (Headless.ShowToCamera); Clear takes it away.
+// 7 or 8) with ZXing, black on white, and holds it before the camera (Headless.ShowToCamera).
 public static class BarcodeCamera
 {
     public const int WIDTH = 400;
@@ -32,10 +32,5 @@ public static class BarcodeCamera
         }
 
         Headless.ShowToCamera(pixels, width, height);
-    }
-
-    public static void Clear()
-    {
-        Headless.ShowToCamera(null, 0, 0);
     }
 }

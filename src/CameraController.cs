@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 // NOTE: The market camera: an orthographic camera looking at CameraTarget from the isometric angle, Zoom being its
 // orthographic size. It centres on objects (and may follow them), pans when the world is dragged (not while an element
 // is moved), zooms on pinch, and keeps the zooms it left to go back to (PopZoom). It is an input handler of the elements,
-// vehicles and environment objects. Needs a Camera on its object (UICamera defaults to it).
+// vehicles and environment objects. Needs a Camera on its object (also its UICamera).
 public class CameraController : InputEventHandler
 {
     public const float ZOOM_MIN = 1.5f;
@@ -19,9 +19,6 @@ public class CameraController : InputEventHandler
     private const float BOUNDS_MARGIN = 4f;
 
     private static readonly Vector3 ROTATION = new Vector3(30f, 45f, 0f);
-
-    [SerializeField]
-    private Camera m_UICamera;
 
     [SerializeField]
     private Transform m_CameraTarget;
@@ -67,7 +64,7 @@ public class CameraController : InputEventHandler
 
     public Camera UICamera
     {
-        get { return m_UICamera ? m_UICamera : Camera; }
+        get { return Camera; }
     }
 
     public Transform CameraTarget

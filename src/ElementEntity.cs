@@ -136,14 +136,7 @@ public class ElementEntity : Entity, IElementMapable
 
     public List<SVector2> FlippedParts
     {
-        get
-        {
-            return Parts.Select(p =>
-            {
-                Vector2 part = (Vector2)p;
-                return (SVector2)new Vector2(part.y, part.x);
-            }).ToList();
-        }
+        get { return Parts.Select(p => (SVector2)((Vector2)p).Invert()).ToList(); }
     }
 
     public List<SVector2> FlipDependendParts

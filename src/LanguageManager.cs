@@ -61,39 +61,10 @@ public class LanguageManager
         }
     }
 
+    // NOTE: The country of a language: the region of its resource code (GB where it has none).
     public CountryCode GetCountryCode(Language language)
     {
-        switch (language)
-        {
-            case Language.BG: return CountryCode.BG;
-            case Language.CS: return CountryCode.CZ;
-            case Language.DA: return CountryCode.DK;
-            case Language.AT: return CountryCode.AT;
-            case Language.CH: return CountryCode.CH;
-            case Language.DE: return CountryCode.DE;
-            case Language.EL: return CountryCode.GR;
-            case Language.ES: return CountryCode.ES;
-            case Language.FI: return CountryCode.FI;
-            case Language.FR: return CountryCode.FR;
-            case Language.GA: return CountryCode.IE;
-            case Language.HR: return CountryCode.HR;
-            case Language.HU: return CountryCode.HU;
-            case Language.IT: return CountryCode.IT;
-            case Language.LB: return CountryCode.LU;
-            case Language.LT: return CountryCode.LT;
-            case Language.MT: return CountryCode.MT;
-            case Language.NL: return CountryCode.NL;
-            case Language.PL: return CountryCode.PL;
-            case Language.PT: return CountryCode.PT;
-            case Language.RO: return CountryCode.RO;
-            case Language.SK: return CountryCode.SK;
-            case Language.SL: return CountryCode.SI;
-            case Language.SV: return CountryCode.SE;
-            case Language.IT_CH: return CountryCode.CH;
-            case Language.FR_CH: return CountryCode.CH;
-            case Language.IE_EN: return CountryCode.IE;
-            case Language.IE_GA: return CountryCode.IE;
-        }
-        return CountryCode.GB;
+        string code = language.GetResourceCode() ?? string.Empty;
+        return CountryCode.GB.TryParse(code.Substring(code.IndexOf('-') + 1), CountryCode.GB);
     }
 }

@@ -6,6 +6,5 @@ namespace Logger
         public static readonly LogChannel General = new LogChannel("General");
         public static readonly LogChannel JJA = new LogChannel("JJA");
         public static readonly LogChannel PRO = new LogChannel("PRO");
-        public static readonly LogChannel HHU = new LogChannel("HHU");
     }
 }
