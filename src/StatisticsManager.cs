@@ -13,7 +13,6 @@ public class StatisticsManager : Singleton<StatisticsManager>, ISaveable<Statist
     public const int PERIOD_MONTH = 1;
     public const int PERIOD_YEAR = 2;
     public const int WEEK_DAYS = 7;
-    public const int MONTH_DAYS = 30;
     public const int YEAR_MONTHS = 12;
 
     private StatisticsEntity m_Entity = new StatisticsEntity();
@@ -107,8 +106,8 @@ public class StatisticsManager : Singleton<StatisticsManager>, ISaveable<Statist
     public float[][] GetHappiness(int period)
     {
         bool months = period == PERIOD_YEAR;
-        int count = months ? YEAR_MONTHS : (period == PERIOD_MONTH ? MONTH_DAYS : WEEK_DAYS);
-        int length = months ? MONTH_DAYS : 1;
+        int count = months ? YEAR_MONTHS : (period == PERIOD_MONTH ? GameClock.MONTH_DAYS : WEEK_DAYS);
+        int length = months ? GameClock.MONTH_DAYS : 1;
         int last = months ? GameClock.GetInstance().Months : GameClock.GetInstance().Days;
         float[][] values = new float[AGE_GROUPS][];
         for (int i = 0; i < AGE_GROUPS; i++)

@@ -11,11 +11,4 @@ public class StringStringDict
 
     [SerializeField]
     private List<string> m_Values = new List<string>();
-
-    public bool TryGetValue(string key, out string value)
-    {
-        int index = m_Keys.IndexOf(key);
-        value = index >= 0 && index < m_Values.Count ? m_Values[index] : null;
-        return value != null;
-    }
 }

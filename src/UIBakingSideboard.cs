@@ -15,12 +15,8 @@ public class UIBakingSideboard : UIComponent
         get { return m_Plates ?? (m_Plates = GetComponentsInChildren<UIBakingPlate>(true).ToList()); }
     }
 
-    public int ProductIndex { get; private set; }
-
     public void InitPlates(int productIndex)
     {
-        ProductIndex = productIndex;
-
         IDFactory idFactory = new IDFactory();
         for (int i = 0; i < Plates.Count; i++)
         {

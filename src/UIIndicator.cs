@@ -16,8 +16,6 @@ public class UIIndicator : MonoBehaviour
     private Button m_Button;
     private Image m_Image;
 
-    public CanvasTag Canvas { get; private set; }
-
     public IndicatorTag Tag { get; private set; }
 
     public string SubTag { get; private set; }
@@ -32,7 +30,6 @@ public class UIIndicator : MonoBehaviour
 
     public void Init(CanvasTag canvas, bool active = true, bool clickable = true)
     {
-        Canvas = canvas;
         Clickable = clickable;
 
         m_Button = GetComponentInChildren<Button>(true);

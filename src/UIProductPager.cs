@@ -38,7 +38,7 @@ public class UIProductPager : UIComponent
 
     private Transform Products
     {
-        get { return GetComponentsInChildren<Transform>(true).First(t => t.name == "Products"); }
+        get { return transform.FindInChildren("Products"); }
     }
 
     public void Init()

@@ -19,21 +19,18 @@ public class UIReward : UIComponent
 
     public void SetReward(Quantity quantity)
     {
-        SetReward(quantity, false);
-    }
-
-    public void SetReward(Quantity quantity, bool package)
-    {
         if (quantity == null)
         {
             SetReward((Sprite)null, 0);
             return;
         }
-        int currency = (int)quantity.Currency;
-        Sprite icon = package
-            ? SpriteLoader.GetInstance().TryGetPackageSprite((ProductGroup)(currency / 100), currency % 100)
-            : SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_currency_" + currency);
-        SetReward(icon, quantity.Amount);
+        SetReward(SpriteLoader.GetInstance().TryGetSprite(ResourceManager.TEXTURE_UI_ICON_CURRENCY + (int)quantity.Currency), quantity.Amount);
+    }
+
+    // NOTE: A package is a currency too (100 x group + index) and shows the same currency icon.
+    public void SetReward(Quantity quantity, bool package)
+    {
+        SetReward(quantity);
     }
 
     public void SetReward(QuestEntity quest)
@@ -50,7 +47,7 @@ public class UIReward : UIComponent
 
     public void SetReward(PresentTag present)
     {
-        SetReward(SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_present_" + (int)present), 1);
+        SetReward(SpriteLoader.GetInstance().TryGetSprite(ResourceManager.TEXTURE_UI_ICON_PRESENT + (int)present), 1);
     }
 
     public void SetReward(Sprite icon, int amount)

@@ -67,19 +67,9 @@ public class UITetrisGame : UIGame<int, int>
         get { return m_Grid; }
     }
 
-    public UITetrisBlockGroup CurrentBlock
-    {
-        get { return m_CurrentBlock; }
-    }
-
     public Vector2Int[] CurrentCells
     {
         get { return GetCells(m_CurrentPivot, m_CurrentOffsets); }
-    }
-
-    public BlockShape NextShape
-    {
-        get { return m_NextShape; }
     }
 
     public override void Init(CanvasTag canvas, bool active = true)
@@ -116,7 +106,6 @@ public class UITetrisGame : UIGame<int, int>
 
         m_TimerView.gameObject.SetActive(duration > 0f);
         m_TimerView.InitText((int)duration);
-        m_TimerView.Time = (int)duration;
 
         base.StartGame(args, duration);
 
