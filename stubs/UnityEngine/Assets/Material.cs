@@ -13,16 +13,10 @@ namespace UnityEngine
             name = source.name;
             color = source.color;
             mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale;
         }
 
         public Color color { get; set; }
 
         public Texture mainTexture { get; set; }
-
-        public Vector2 mainTextureOffset { get; set; }
-
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
     }
 }

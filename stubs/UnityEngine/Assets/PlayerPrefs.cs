@@ -174,9 +174,9 @@ namespace UnityEngine
             Write();
         }
 
+        // NOTE: Every change is already on disk (written by Set, DeleteKey and DeleteAll); nothing left to save.
         public static void Save()
         {
-            Write();
         }
     }
 }

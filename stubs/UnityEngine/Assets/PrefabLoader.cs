@@ -308,10 +308,7 @@ namespace UnityEngine
 
         protected override void Unknown(object target, string key)
         {
-            if (key != "type")
-            {
-                Debug.LogWarning("Prefab " + m_Path + ": " + target.GetType().Name + " has no field or property '" + key + "'.");
-            }
+            Debug.LogWarning("Prefab " + m_Path + ": " + target.GetType().Name + " has no field or property '" + key + "'.");
         }
 
         protected override void Defer(string path, Type type, Action<object> assign)

@@ -19,11 +19,6 @@ namespace UnityEngine
             s_Loading.Clear();
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
@@ -66,11 +61,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
         public static T[] LoadAll<T>(string path) where T : Object
         {
             return LoadAll(path, typeof(T)).Cast<T>().ToArray();
@@ -99,7 +89,7 @@ namespace UnityEngine
             var result = new List<Object>();
             foreach (var name in names)
             {
-                var node = File.Exists(Path.Combine(Headless.ResourcesPath, name + ".json")) ? PrefabLoader.ReadJson(name) : null;
+                var node = PrefabLoader.ReadJson(name);
                 bool prefab = node != null && PrefabLoader.IsPrefab(node);
                 Object asset = null;
                 if (type == typeof(Object) || type == typeof(TextAsset))
@@ -110,7 +100,7 @@ namespace UnityEngine
                 {
                     asset = prefab ? Load(name, type) : null;
                 }
-                else if (typeof(ScriptableObject).IsAssignableFrom(type) && node != null && !prefab && FitsScriptable(node, type))
+                else if (typeof(ScriptableObject).IsAssignableFrom(type) && node != null && !prefab)
                 {
                     asset = Load(name, type);
                 }
@@ -127,21 +117,6 @@ namespace UnityEngine
             var operation = new AsyncOperation();
             operation.Complete();
             return operation;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        private static bool FitsScriptable(Dictionary<string, object> node, Type type)
-        {
-            object typeName;
-            if (!node.TryGetValue("type", out typeName) || !(typeName is string))
-            {
-                return true;
-            }
-            var declared = PrefabLoader.FindType((string)typeName, typeof(ScriptableObject));
-            return declared == null || type.IsAssignableFrom(declared);
         }
 
         private static GameObject LoadPrefab(string path)
@@ -172,7 +147,6 @@ namespace UnityEngine
             }
         }
 
-        // NOTE: An instance of the requested type, or of the more derived type named by a top-level "type" key.
         private static ScriptableObject LoadScriptable(string path, Type type)
         {
             var key = "ScriptableObject|" + path;
@@ -183,19 +157,6 @@ namespace UnityEngine
             }
             var node = PrefabLoader.ReadJson(path);
             if (node == null)
-            {
-                return null;
-            }
-            object typeName;
-            if (node.TryGetValue("type", out typeName) && typeName is string)
-            {
-                var declared = PrefabLoader.FindType((string)typeName, typeof(ScriptableObject));
-                if (declared != null && type.IsAssignableFrom(declared))
-                {
-                    type = declared;
-                }
-            }
-            if (type.IsAbstract)
             {
                 return null;
             }

@@ -12,10 +12,5 @@ namespace UnityEngine
         {
             get { return Headless.ScreenHeight; }
         }
-
-        public static float dpi
-        {
-            get { return Headless.ScreenDpi; }
-        }
     }
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        private Texture2D m_Texture;
         private Rect m_Rect;
         private Vector2 m_Pivot;
         private float m_PixelsPerUnit = 100f;
@@ -20,36 +19,10 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             var sprite = new Sprite();
-            sprite.m_Texture = texture;
             sprite.m_Rect = rect;
             sprite.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             sprite.m_PixelsPerUnit = pixelsPerUnit;
             return sprite;
-        }
-
-        public Texture2D texture
-        {
-            get { return m_Texture; }
-        }
-
-        public Rect rect
-        {
-            get { return m_Rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return m_Rect; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return m_PixelsPerUnit; }
         }
 
         public Bounds bounds

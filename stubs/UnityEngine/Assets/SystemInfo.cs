@@ -1,6 +1,4 @@
 // Headless UnityEngine stand-in: SystemInfo, the device's description (a capable phone).
-using System;
-
 namespace UnityEngine
 {
     public static class SystemInfo
@@ -13,31 +11,6 @@ namespace UnityEngine
         public static int processorFrequency
         {
             get { return 2400; }
-        }
-
-        public static int processorCount
-        {
-            get { return Environment.ProcessorCount; }
-        }
-
-        public static string deviceUniqueIdentifier
-        {
-            get { return "headless-0001"; }
-        }
-
-        public static string deviceModel
-        {
-            get { return "Headless"; }
-        }
-
-        public static string deviceName
-        {
-            get { return "Headless"; }
-        }
-
-        public static string operatingSystem
-        {
-            get { return "Linux (headless)"; }
         }
     }
 }

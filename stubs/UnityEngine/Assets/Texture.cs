@@ -9,7 +9,6 @@ namespace UnityEngine
         protected Texture()
         {
             filterMode = FilterMode.Bilinear;
-            anisoLevel = 1;
         }
 
         public virtual int width
@@ -27,12 +26,5 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; }
 
         public TextureWrapMode wrapMode { get; set; }
-
-        public int anisoLevel { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(width == 0 ? 0f : 1f / width, height == 0 ? 0f : 1f / height); }
-        }
     }
 }

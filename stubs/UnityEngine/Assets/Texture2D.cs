@@ -6,8 +6,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color32[] m_Pixels;
-        private TextureFormat m_Format;
-        private int m_MipmapCount;
 
         // NOTE: The blank placeholder Resources returns for absent art: 8×8 white.
         private Texture2D() : this(8, 8)
@@ -29,10 +27,10 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            Allocate(width, height, textureFormat, mipChain);
+            Allocate(width, height);
         }
 
-        private void Allocate(int width, int height, TextureFormat format, bool mipChain)
+        private void Allocate(int width, int height)
         {
             if (width < 0 || height < 0)
             {
@@ -40,8 +38,6 @@ namespace UnityEngine
             }
             m_Width = width;
             m_Height = height;
-            m_Format = format;
-            m_MipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
             m_Pixels = new Color32[width * height];
         }
 
@@ -55,16 +51,6 @@ namespace UnityEngine
         {
             get { return m_Height; }
             set { throw new NotSupportedException("Texture2D.height can't be set; use Resize."); }
-        }
-
-        public TextureFormat format
-        {
-            get { return m_Format; }
-        }
-
-        public int mipmapCount
-        {
-            get { return m_MipmapCount; }
         }
 
         private int Index(int x, int y)
@@ -109,78 +95,6 @@ namespace UnityEngine
             }
         }
 
-        public Color[] GetPixels()
-        {
-            return GetPixels(0, 0, m_Width, m_Height);
-        }
-
-        public Color[] GetPixels(int miplevel)
-        {
-            return GetPixels();
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    result[j * blockWidth + i] = m_Pixels[(y + j) * m_Width + x + i];
-                }
-            }
-            return result;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(0, 0, m_Width, m_Height, colors);
-        }
-
-        public void SetPixels(Color[] colors, int miplevel)
-        {
-            SetPixels(colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    m_Pixels[(y + j) * m_Width + x + i] = colors[j * blockWidth + i];
-                }
-            }
-        }
-
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])m_Pixels.Clone();
-        }
-
-        public Color32[] GetPixels32(int miplevel)
-        {
-            return GetPixels32();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < m_Pixels.Length)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            Array.Copy(colors, m_Pixels, m_Pixels.Length);
-        }
-
-        public void SetPixels32(Color32[] colors, int miplevel)
-        {
-            SetPixels32(colors);
-        }
-
         // NOTE: Nothing is rendered headless, so the screen reads as black pixels.
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -189,36 +103,13 @@ namespace UnityEngine
             {
                 for (int x = 0; x < (int)source.width; x++)
                 {
-                    if (destX + x < width && destY + y < height)
-                    {
-                        SetPixel(destX + x, destY + y, black);
-                    }
+                    SetPixel(destX + x, destY + y, black);
                 }
             }
         }
 
         public void Apply()
         {
-        }
-
-        public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-        }
-
-        public bool Resize(int width, int height)
-        {
-            Allocate(width, height, m_Format, m_MipmapCount > 1);
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            Allocate(width, height, format, hasMipMap);
-            return true;
         }
 
         public bool LoadImage(byte[] data)
@@ -235,7 +126,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            Allocate(w, h, TextureFormat.RGBA32, m_MipmapCount > 1);
+            Allocate(w, h);
             m_Pixels = pixels;
             return true;
         }

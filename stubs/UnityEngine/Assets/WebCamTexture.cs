@@ -5,55 +5,12 @@ namespace UnityEngine
 {
     public sealed class WebCamTexture : Texture
     {
-        internal const string DEVICE_NAME = "Headless Camera";
         private const int EMPTY_SIZE = 16;
 
         private bool m_IsPlaying;
 
-        public WebCamTexture() : this("", 0, 0, 0)
+        public WebCamTexture()
         {
-        }
-
-        public WebCamTexture(string deviceName) : this(deviceName, 0, 0, 0)
-        {
-        }
-
-        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight, 0)
-        {
-        }
-
-        public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) : this("", requestedWidth, requestedHeight, requestedFPS)
-        {
-        }
-
-        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 0)
-        {
-        }
-
-        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
-        {
-            this.deviceName = string.IsNullOrEmpty(deviceName) ? DEVICE_NAME : deviceName;
-            this.requestedWidth = requestedWidth;
-            this.requestedHeight = requestedHeight;
-            this.requestedFPS = requestedFPS;
-        }
-
-        public static WebCamDevice[] devices
-        {
-            get { return new[] { new WebCamDevice(DEVICE_NAME, false) }; }
-        }
-
-        public string deviceName { get; set; }
-
-        public int requestedWidth { get; set; }
-
-        public int requestedHeight { get; set; }
-
-        public float requestedFPS { get; set; }
-
-        public bool isPlaying
-        {
-            get { return m_IsPlaying; }
         }
 
         private bool HasImage
@@ -80,24 +37,9 @@ namespace UnityEngine
             get { return HasImage; }
         }
 
-        public int videoRotationAngle
-        {
-            get { return 0; }
-        }
-
-        public bool videoVerticallyMirrored
-        {
-            get { return false; }
-        }
-
         public void Play()
         {
             m_IsPlaying = true;
-        }
-
-        public void Pause()
-        {
-            m_IsPlaying = false;
         }
 
         public void Stop()
@@ -129,22 +71,6 @@ namespace UnityEngine
                 }
             }
             return colors;
-        }
-
-        public Color[] GetPixels()
-        {
-            return Array.ConvertAll(GetPixels32(), c => (Color)c);
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (!HasImage)
-            {
-                return Color.black;
-            }
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return Headless.s_CameraPixels[y * width + x];
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
         // NOTE: What Screen reports (the game is landscape: Camera.main.aspect 1.3–1.8 in UIDialogHelp).
         public static int ScreenWidth = 1920;
         public static int ScreenHeight = 1080;
-        public static float ScreenDpi = 420f;
 
         internal static Color32[] s_CameraPixels;
         internal static int s_CameraWidth;

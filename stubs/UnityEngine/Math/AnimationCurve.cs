@@ -8,34 +8,9 @@ namespace UnityEngine
     {
         public Keyframe[] m_Curve;
 
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
         public AnimationCurve()
         {
             m_Curve = new Keyframe[0];
-        }
-
-        public Keyframe[] keys
-        {
-            get { return m_Curve == null ? new Keyframe[0] : (Keyframe[])m_Curve.Clone(); }
-            set
-            {
-                m_Curve = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length
-        {
-            get { return m_Curve == null ? 0 : m_Curve.Length; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Curve[index]; }
         }
 
         public float Evaluate(float time)
