@@ -7,16 +7,14 @@ public static class NotificationManager
 {
     private static readonly List<Notification> s_Scheduled = new List<Notification>();
 
-    public static bool IsAuthorized { get; private set; }
-
     public static IList<Notification> Scheduled
     {
         get { return s_Scheduled.AsReadOnly(); }
     }
 
+    // NOTE: The device allows notifications; there is nothing to ask.
     public static void RequestAuthorization()
     {
-        IsAuthorized = true;
     }
 
     public static void ClearAll()

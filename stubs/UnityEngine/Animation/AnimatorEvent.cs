@@ -8,14 +8,9 @@ namespace UnityEngine
     {
         public string parameter = "";
         public bool value;
-        public string state = "";
-        public string ifParameter = "";
-        public float ifValue;
         public string method = "";
         public float delay;
-        public int intArgument;
         public float floatArgument;
         public string stringArgument = "";
-        public Object objectArgument;
     }
 }

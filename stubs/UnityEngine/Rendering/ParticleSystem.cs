@@ -1,39 +1,9 @@
 // Headless UnityEngine stand-in: ParticleSystem, a clock without particles: playing from Play (or on becoming
 // active with playOnAwake) until duration + start lifetime of scaled time pass, unless looping.
-using System.Linq;
-
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
-
-            public float duration
-            {
-                get { return m_System.m_Duration; }
-                set { m_System.m_Duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return m_System.m_Loop; }
-                set { m_System.m_Loop = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return m_System.m_PlayOnAwake; }
-                set { m_System.playOnAwake = value; }
-            }
-        }
-
         private enum State
         {
             Stopped,
@@ -54,11 +24,6 @@ namespace UnityEngine
         private State m_State;
         private float m_Time;
         private int m_PlayFrame = -1;
-
-        public MainModule main
-        {
-            get { return new MainModule(this); }
-        }
 
         public float duration
         {
@@ -84,36 +49,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return Current() == State.Playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return Current() == State.Stopped; }
-        }
-
-        public bool isPaused
-        {
-            get { return Current() == State.Paused; }
-        }
-
-        public bool isEmitting
-        {
-            get { return Current() == State.Playing && (m_Loop || m_Time < m_Duration); }
-        }
-
-        public float time
-        {
-            get
-            {
-                Sync();
-                return m_Loop && m_Duration > 0f ? m_Time % m_Duration : Mathf.Min(m_Time, m_Duration);
-            }
-            set { m_Time = Mathf.Max(0f, value); }
-        }
-
-        public int particleCount
-        {
-            get { return 0; }
         }
 
         public void Play()
@@ -179,16 +114,6 @@ namespace UnityEngine
             {
                 system.Sync();
             }
-        }
-
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
-
-        public bool IsAlive(bool withChildren)
-        {
-            return Systems(withChildren).Any(s => s.Current() != State.Stopped);
         }
 
         private ParticleSystem[] Systems(bool withChildren)

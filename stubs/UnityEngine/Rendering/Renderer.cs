@@ -9,12 +9,6 @@ namespace UnityEngine
         private bool m_Enabled = true;
         [SerializeField]
         private Material[] m_Materials = new Material[0];
-        [SerializeField]
-        private int m_SortingOrder;
-        [SerializeField]
-        private string m_SortingLayerName = "Default";
-        [SerializeField]
-        private int m_SortingLayerID;
 
         private readonly List<Material> m_Instances = new List<Material>();
 
@@ -22,41 +16,6 @@ namespace UnityEngine
         {
             get { return m_Enabled; }
             set { m_Enabled = value; }
-        }
-
-        public bool isVisible
-        {
-            get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy && !m_GameObject.m_IsAsset; }
-        }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
-        }
-
-        public string sortingLayerName
-        {
-            get { return m_SortingLayerName; }
-            set { m_SortingLayerName = value; }
-        }
-
-        public int sortingLayerID
-        {
-            get { return m_SortingLayerID; }
-            set { m_SortingLayerID = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { SetMaterial(value, false); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
         public Material material
@@ -68,43 +27,6 @@ namespace UnityEngine
                     m_Materials = new Material[1];
                 }
                 return Own(0);
-            }
-            set { SetMaterial(value, true); }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                var result = new Material[m_Materials.Length];
-                for (int i = 0; i < result.Length; i++)
-                {
-                    result[i] = Own(i);
-                }
-                return result;
-            }
-            set
-            {
-                m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
-                m_Instances.AddRange(m_Materials);
-            }
-        }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
-        private void SetMaterial(Material value, bool own)
-        {
-            if (m_Materials.Length == 0)
-            {
-                m_Materials = new Material[1];
-            }
-            m_Materials[0] = value;
-            if (own)
-            {
-                m_Instances.Add(value);
             }
         }
 

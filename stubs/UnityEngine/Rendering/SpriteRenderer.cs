@@ -9,8 +9,6 @@ namespace UnityEngine
         private Color m_Color = Color.white;
         [SerializeField]
         private bool m_FlipX;
-        [SerializeField]
-        private bool m_FlipY;
 
         public Sprite sprite
         {
@@ -28,23 +26,6 @@ namespace UnityEngine
         {
             get { return m_FlipX; }
             set { m_FlipX = value; }
-        }
-
-        public bool flipY
-        {
-            get { return m_FlipY; }
-            set { m_FlipY = value; }
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Bounds local;
-                return LocalSpriteBounds(out local)
-                    ? OrientedBox.FromLocal(transform, local.center, local.size).ToBounds()
-                    : base.bounds;
-            }
         }
 
         // NOTE: The sprite's bounds in the renderer's space; false without a sprite.
