@@ -40,7 +40,6 @@ namespace GarderenHost
             Headless.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             StartServer();
             Headless.DataPath = m_DataPath;
-            Headless.BuildScenes = SceneRoots.NAMES;
             Headless.SceneBuilder = SceneRoots.Build;
             Headless.LogWriter = m_Log ?? TextWriter.Null;
             Headless.Reset();

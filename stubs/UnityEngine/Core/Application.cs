@@ -22,11 +22,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.LinuxPlayer; }

@@ -12,13 +12,10 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;
         internal bool m_DontDestroyOnLoad;
-        internal int m_SceneHandle;
 
         public int layer { get; set; }
 
         public string tag { get; set; }
-
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object")
         {
@@ -57,11 +54,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this; }
-        }
-
-        public SceneManagement.Scene scene
-        {
-            get { return SceneManagement.SceneManager.GetSceneOf(this); }
         }
 
         public bool activeSelf
@@ -108,12 +100,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             if (componentType == typeof(RectTransform))
@@ -167,31 +156,9 @@ namespace UnityEngine
             return m_Components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public Component GetComponent(string type)
-        {
-            return m_Components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return m_Components.OfType<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.Where(type.IsInstanceOfType).ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(m_Components.OfType<T>());
         }
 
         public T GetComponentInChildren<T>()
@@ -214,20 +181,20 @@ namespace UnityEngine
             return InChildren<T>(includeInactive).ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(InChildren<T>(includeInactive));
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return Descendants(this, includeInactive).SelectMany(g => g.m_Components).FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public T GetComponentInParent<T>()
         {
-            return GetComponentsInParent<T>(false).FirstOrDefault();
+            for (var t = transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.activeInHierarchy)
+                {
+                    var component = t.gameObject.GetComponent<T>();
+                    if (component != null)
+                    {
+                        return component;
+                    }
+                }
+            }
+            return default(T);
         }
 
         public T[] GetComponentsInParent<T>(bool includeInactive)
@@ -265,54 +232,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            bool received = false;
-            foreach (var behaviour in m_Components.OfType<MonoBehaviour>().ToArray())
-            {
-                received |= Messages.Send(behaviour, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Descendants(this, false).ToArray())
-            {
-                g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -334,35 +253,5 @@ namespace UnityEngine
             }
             return Headless.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Headless.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            return new GameObject(type.ToString());
-        }
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
     }
 }

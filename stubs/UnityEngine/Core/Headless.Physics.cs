@@ -1,5 +1,5 @@
 // Headless UnityEngine stand-in: not a Unity type. The physics step: overlapping colliders send
-// OnTriggerEnter/Stay/Exit to the scripts of both objects (and of their rigidbodies' objects).
+// OnTriggerEnter/Exit to the scripts of both objects (and of their rigidbodies' objects).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,12 +9,10 @@ namespace UnityEngine
     {
         private static List<KeyValuePair<Collider, Collider>> s_TriggerPairs = new List<KeyValuePair<Collider, Collider>>();
 
-        // NOTE: Forgets trigger contacts and the physics/audio statics; for ResetSubsystems to call.
+        // NOTE: Forgets trigger contacts and the audio listener's pause; for ResetSubsystems to call.
         internal static void ResetPhysicsAndAudio()
         {
             s_TriggerPairs.Clear();
-            Physics.queriesHitTriggers = true;
-            AudioListener.volume = 1f;
             AudioListener.pause = false;
         }
 
@@ -42,9 +40,9 @@ namespace UnityEngine
             {
                 SendTrigger(pair, "OnTriggerExit");
             }
-            foreach (var pair in current.ToArray())
+            foreach (var pair in current.Where(c => !previous.Any(p => Same(p, c))).ToArray())
             {
-                SendTrigger(pair, previous.Any(p => Same(p, pair)) ? "OnTriggerStay" : "OnTriggerEnter");
+                SendTrigger(pair, "OnTriggerEnter");
             }
         }
 
@@ -69,7 +67,7 @@ namespace UnityEngine
                 return;
             }
             var targets = new List<GameObject> { owner };
-            var body = owner.GetComponentInParent<Rigidbody>();
+            var body = self.attachedRigidbody;
             if (body != null && body.gameObject != owner)
             {
                 targets.Add(body.gameObject);

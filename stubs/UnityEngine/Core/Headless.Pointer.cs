@@ -62,7 +62,6 @@ namespace UnityEngine
             data.dragging = false;
             data.pointerCurrentRaycast = Hit(target, position);
             data.pointerPressRaycast = data.pointerCurrentRaycast;
-            Input.mousePosition = position;
             s_Pointer = data;
             s_PointerTarget = target;
 
@@ -127,7 +126,6 @@ namespace UnityEngine
                 var step = moves[i];
                 data.position += step;
                 data.delta = step;
-                Input.mousePosition = data.position;
                 var over = i == moves.Count - 1 && dropTarget != null ? dropTarget : target;
                 data.pointerCurrentRaycast = Hit(over, data.position);
                 if (data.pointerDrag != null)

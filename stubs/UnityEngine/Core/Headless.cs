@@ -23,8 +23,7 @@ namespace UnityEngine
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string DataPath = Path.Combine(Path.GetTempPath(), "garderen-data");
 
-        // NOTE: Names of the scenes in build order, and who fills a scene when it loads (scenes are not written).
-        public static string[] BuildScenes = new string[0];
+        // NOTE: Who fills a scene when it loads (scenes are not written).
         public static Action<string> SceneBuilder;
 
         // NOTE: Debug output, and every error or exception logged while the game runs.
@@ -83,13 +82,6 @@ namespace UnityEngine
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Time.BeginFixedStep();
                 Broadcast("FixedUpdate");
-                foreach (var component in s_Components.ToArray())
-                {
-                    if (component)
-                    {
-                        component.EngineFixedUpdate();
-                    }
-                }
                 StepPhysics();
                 Coroutines.Resume(CoroutinePhase.FixedUpdate);
                 Time.EndFixedStep();
@@ -112,14 +104,9 @@ namespace UnityEngine
             ProcessDestroyQueue();
         }
 
-        private static IEnumerable<MonoBehaviour> LiveBehaviours()
-        {
-            return s_Components.OfType<MonoBehaviour>().ToArray();
-        }
-
         private static void RunStarts()
         {
-            foreach (var behaviour in LiveBehaviours())
+            foreach (var behaviour in Live<MonoBehaviour>())
             {
                 if (!behaviour.m_Started && behaviour.m_Awoken && behaviour.isActiveAndEnabled)
                 {
@@ -135,7 +122,7 @@ namespace UnityEngine
 
         private static void Broadcast(string message)
         {
-            foreach (var behaviour in LiveBehaviours())
+            foreach (var behaviour in Live<MonoBehaviour>())
             {
                 if (behaviour.m_Started && behaviour.isActiveAndEnabled)
                 {
@@ -147,7 +134,7 @@ namespace UnityEngine
         // NOTE: Sends an application message (OnApplicationPause, OnApplicationQuit…) to every live script.
         public static void SendToAll(string message, Type parameter = null, object argument = null)
         {
-            foreach (var behaviour in LiveBehaviours())
+            foreach (var behaviour in Live<MonoBehaviour>())
             {
                 if (behaviour.isActiveAndEnabled)
                 {
@@ -173,7 +160,6 @@ namespace UnityEngine
             s_Objects.Add(go);
             s_Roots.Add(go);
             s_Components.Add(go.transform);
-            go.m_SceneHandle = SceneManagement.SceneManager.ActiveHandle;
         }
 
         // NOTE: Turns a hierarchy built in asset mode (an Instantiate copy) into scene objects.
@@ -207,7 +193,6 @@ namespace UnityEngine
             if (!go.m_IsAsset && !go.m_Destroyed && !s_Roots.Contains(go))
             {
                 s_Roots.Add(go);
-                go.m_SceneHandle = SceneManagement.SceneManager.ActiveHandle;
             }
         }
 
@@ -237,13 +222,13 @@ namespace UnityEngine
             return s_Components.OfType<T>().ToArray();
         }
 
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindObjects(Type type)
         {
             if (type == typeof(GameObject))
             {
-                return s_Objects.Where(g => includeInactive || g.activeInHierarchy).ToArray();
+                return s_Objects.Where(g => g.activeInHierarchy).ToArray();
             }
-            return s_Components.Where(c => type.IsInstanceOfType(c) && (includeInactive || c.gameObject.activeInHierarchy)).ToArray();
+            return s_Components.Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
         }
 
         // NOTE: Awake, OnEnable and OnDisable as an object's activation or a script's enabled state changes.
@@ -258,7 +243,7 @@ namespace UnityEngine
             {
                 foreach (var behaviour in g.m_Components.OfType<MonoBehaviour>().ToArray())
                 {
-                    if (behaviour.m_Destroyed || behaviour.m_GameObject != g)
+                    if (behaviour.m_Destroyed)
                     {
                         continue;
                     }
@@ -268,7 +253,7 @@ namespace UnityEngine
                         behaviour.m_Awoken = true;
                         Messages.Call(behaviour, "Awake");
                     }
-                    bool enable = g.activeInHierarchy && behaviour.enabled && !behaviour.m_Destroyed;
+                    bool enable = behaviour.isActiveAndEnabled;
                     if (enable && !behaviour.m_OnEnableCalled)
                     {
                         behaviour.m_OnEnableCalled = true;

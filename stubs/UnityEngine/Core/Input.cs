@@ -8,20 +8,12 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_Release = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 
         public static bool anyKey
         {
             get { return s_Held.Count > 0; }
         }
-
-        public static bool anyKeyDown
-        {
-            get { return s_Down.Count > 0; }
-        }
-
-        public static Vector3 mousePosition { get; internal set; }
 
         public static int touchCount
         {
@@ -53,17 +45,15 @@ namespace UnityEngine
             s_Pending.Clear();
             s_Down.Clear();
             s_Up.Clear();
-            s_Release.Clear();
             s_Held.Clear();
         }
 
         internal static void BeginFrame()
         {
-            s_Up = s_Release;
+            s_Up = s_Down;
             s_Held.ExceptWith(s_Up);
             s_Down = new HashSet<KeyCode>(s_Pending);
             s_Held.UnionWith(s_Down);
-            s_Release = new HashSet<KeyCode>(s_Down);
             s_Pending.Clear();
         }
     }

@@ -36,11 +36,6 @@ namespace UnityEngine
             s_Pending.RemoveAll(p => p.m_Target == (object)target && (method == null || p.m_Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Pending.Any(p => p.m_Target == (object)target && (method == null || p.m_Method == method));
-        }
-
         internal static void Run()
         {
             foreach (var pending in s_Pending.OrderBy(p => p.m_Time).ToArray())

@@ -61,11 +61,6 @@ namespace UnityEngine
             return Invoke(behaviour, method, parameter == null ? null : new[] { argument });
         }
 
-        internal static bool Has(MonoBehaviour behaviour, string name)
-        {
-            return FindTyped(behaviour.GetType(), name, null) != null;
-        }
-
         internal static bool Send(MonoBehaviour behaviour, string name, object argument)
         {
             var method = Find(behaviour.GetType(), name, argument);

@@ -127,11 +127,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original, null, false, null, null);
@@ -152,11 +147,6 @@ namespace UnityEngine
             return Cloner.Clone(original, null, false, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, position, rotation);
-        }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
@@ -164,17 +154,12 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return Headless.FindObjects(type, false).FirstOrDefault();
+            return Headless.FindObjects(type).FirstOrDefault();
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Headless.FindObjects(typeof(T), false).Cast<T>().ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Headless.FindObjects(type, false).ToArray();
+            return Headless.FindObjects(typeof(T)).Cast<T>().ToArray();
         }
     }
 

@@ -12,7 +12,10 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float realtimeSinceStartup { get; private set; }
+        public static float realtimeSinceStartup
+        {
+            get { return unscaledTime; }
+        }
 
         public static float fixedTime { get; private set; }
 
@@ -22,21 +25,9 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time - s_LevelLoadTime; }
-        }
-
-        private static float s_LevelLoadTime;
-
         public static float deltaTime
         {
             get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
         }
 
         static Time()
@@ -46,7 +37,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = s_DeltaTime = s_LevelLoadTime = 0f;
+            time = unscaledTime = unscaledDeltaTime = fixedTime = s_DeltaTime = 0f;
             fixedDeltaTime = Headless.FRAME_TIME;
             timeScale = 1f;
             frameCount = 0;
@@ -58,7 +49,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = unscaled;
             unscaledTime += unscaled;
-            realtimeSinceStartup += unscaled;
             s_DeltaTime = unscaled * timeScale;
             time += s_DeltaTime;
         }
@@ -72,11 +62,6 @@ namespace UnityEngine
         internal static void EndFixedStep()
         {
             s_InFixedStep = false;
-        }
-
-        internal static void MarkLevelLoad()
-        {
-            s_LevelLoadTime = time;
         }
     }
 }

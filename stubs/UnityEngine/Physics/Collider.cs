@@ -25,23 +25,6 @@ namespace UnityEngine
             get { return m_GameObject != null ? m_GameObject.GetComponentInParent<Rigidbody>() : null; }
         }
 
-        public Bounds bounds
-        {
-            get { return IsLive() ? WorldBox().ToBounds() : new Bounds(Vector3.zero, Vector3.zero); }
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            return IsLive() && Hit(ray.origin, ray.direction, maxDistance, out hitInfo);
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            var b = bounds;
-            return Vector3.Max(b.min, Vector3.Min(b.max, position));
-        }
-
         // NOTE: Enabled, on an active scene object and not destroyed: takes part in raycasts and triggers.
         internal bool IsLive()
         {

@@ -1,4 +1,4 @@
-// Headless UnityEngine stand-in: RaycastHit, what Physics.Raycast reports.
+// Headless UnityEngine stand-in: RaycastHit, what Physics.RaycastAll reports.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -24,29 +24,16 @@ namespace UnityEngine
         public Vector3 point
         {
             get { return m_Point; }
-            set { m_Point = value; }
         }
 
         public Vector3 normal
         {
             get { return m_Normal; }
-            set { m_Normal = value; }
         }
 
         public float distance
         {
             get { return m_Distance; }
-            set { m_Distance = value; }
-        }
-
-        public Transform transform
-        {
-            get { return m_Collider != null ? m_Collider.transform : null; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return m_Collider != null ? m_Collider.attachedRigidbody : null; }
         }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
         private bool m_IsKinematic;
         [SerializeField]
         private bool m_UseGravity = true;
-        [SerializeField]
-        private float m_Mass = 1f;
 
         public bool isKinematic
         {
@@ -20,27 +18,6 @@ namespace UnityEngine
         {
             get { return m_UseGravity; }
             set { m_UseGravity = value; }
-        }
-
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = value; }
-        }
-
-        public Vector3 velocity { get; set; }
-
-        public Vector3 angularVelocity { get; set; }
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
         }
     }
 }
