@@ -9,8 +9,6 @@ namespace GarderenHost
 {
     public static class SceneRoots
     {
-        public static readonly string[] NAMES = { "Intro", "Market", "Home", "BarcodeGame" };
-
         public static void Build(string scene)
         {
             switch (scene)

@@ -9,11 +9,10 @@ namespace UnityEngine
     {
         private static List<KeyValuePair<Collider, Collider>> s_TriggerPairs = new List<KeyValuePair<Collider, Collider>>();
 
-        // NOTE: Forgets trigger contacts and the audio listener's pause; for ResetSubsystems to call.
-        internal static void ResetPhysicsAndAudio()
+        // NOTE: Forgets trigger contacts; for ResetSubsystems to call.
+        internal static void ResetPhysics()
         {
             s_TriggerPairs.Clear();
-            AudioListener.pause = false;
         }
 
         static partial void StepPhysics()

@@ -31,7 +31,7 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.Unload();
             ShowToCamera(null, 0, 0);
-            ResetPhysicsAndAudio();
+            ResetPhysics();
         }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
         [SerializeField]
         private Color m_BackgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
 
-        private float m_Aspect = -1f;
-
         // NOTE: The first enabled camera tagged MainCamera on an active object, else the first enabled camera.
         public static Camera main
         {
@@ -42,21 +40,10 @@ namespace UnityEngine
             set { m_BackgroundColor = value; }
         }
 
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
-        }
-
-        // NOTE: The screen's width over height unless set.
+        // NOTE: The screen's width over height.
         public float aspect
         {
-            get { return m_Aspect > 0f ? m_Aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
-            set { m_Aspect = value; }
+            get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
         }
     }
 }
