@@ -16,12 +16,6 @@ namespace UnityEngine
         private static GameObject s_LastPress;
         private static float s_LastClickTime = float.MinValue;
 
-        // NOTE: The object under the host's pointer while it is pressed (EventSystem.IsPointerOverGameObject).
-        internal static GameObject PointerOver
-        {
-            get { return s_Pointer != null ? s_Pointer.pointerEnter : null; }
-        }
-
         // NOTE: Whether a pointer can hit the object: active, and no CanvasGroup above it blocks raycasts.
         public static bool CanPoint(GameObject target)
         {

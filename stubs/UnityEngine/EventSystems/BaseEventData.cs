@@ -1,4 +1,4 @@
-// Headless UnityEngine stand-in: event data tied to an EventSystem (select, deselect, submit, cancel…).
+// Headless UnityEngine stand-in: event data tied to an EventSystem (select, deselect).
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData : AbstractEventData
@@ -8,23 +8,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             m_EventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentInputModule : null; }
-        }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (m_EventSystem != null)
-                {
-                    m_EventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 }

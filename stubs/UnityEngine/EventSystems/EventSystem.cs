@@ -1,7 +1,6 @@
-// Headless UnityEngine stand-in: the event system: the current selection (Select/Deselect) and raycasts. Pointer input
+// Headless UnityEngine stand-in: the event system: the current selection (Select/Deselect). Pointer input
 // itself comes from the host through Headless.Tap/PointerDown/PointerUp/Drag.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -10,10 +9,6 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
-        [SerializeField]
-        private GameObject m_FirstSelected;
-        [SerializeField]
-        private bool m_sendNavigationEvents = true;
         [SerializeField]
         private int m_DragThreshold = 10;
 
@@ -35,37 +30,15 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
         public int pixelDragThreshold
         {
             get { return m_DragThreshold; }
             set { m_DragThreshold = value; }
         }
 
-        public BaseInputModule currentInputModule
-        {
-            get { return GetComponent<BaseInputModule>(); }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }
-        }
-
-        public bool isFocused
-        {
-            get { return true; }
         }
 
         public bool alreadySelecting
@@ -107,40 +80,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (var raycaster in BaseRaycaster.s_Raycasters.ToArray())
-            {
-                if (raycaster != null && raycaster.IsActive())
-                {
-                    raycaster.Raycast(eventData, raycastResults);
-                }
-            }
-            var sorted = raycastResults.OrderByDescending(r => r.module != null ? r.module.sortOrderPriority : 0)
-                .ThenByDescending(r => r.module != null ? r.module.renderOrderPriority : 0)
-                .ThenByDescending(r => r.sortingLayer)
-                .ThenByDescending(r => r.sortingOrder)
-                .ThenByDescending(r => r.depth)
-                .ThenBy(r => r.distance)
-                .ThenBy(r => r.index)
-                .ToList();
-            raycastResults.Clear();
-            raycastResults.AddRange(sorted);
-        }
-
-        // NOTE: True while the host's pointer (Headless.PointerDown… PointerUp) is over a UI object (one with a RectTransform).
-        public bool IsPointerOverGameObject()
-        {
-            return IsPointerOverGameObject(-1);
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            var over = Headless.PointerOver;
-            return over != null && over.transform is RectTransform;
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -151,29 +90,6 @@ namespace UnityEngine.EventSystems
         {
             s_EventSystems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_FirstSelected != null && m_CurrentSelected == null)
-            {
-                SetSelectedGameObject(m_FirstSelected);
-            }
-        }
-
-        protected virtual void Update()
-        {
-            if (current != this || m_CurrentSelected == null)
-            {
-                return;
-            }
-            ExecuteEvents.Execute(m_CurrentSelected, baseEventDataCache, ExecuteEvents.updateSelectedHandler);
-        }
-
-        public override string ToString()
-        {
-            return "<b>Selected:</b>" + currentSelectedGameObject;
         }
     }
 }

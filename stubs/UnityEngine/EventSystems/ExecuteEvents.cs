@@ -19,13 +19,8 @@ namespace UnityEngine.EventSystems
         private static readonly EventFunction<IDragHandler> s_DragHandler = (h, e) => h.OnDrag(ValidateEventData<PointerEventData>(e));
         private static readonly EventFunction<IEndDragHandler> s_EndDragHandler = (h, e) => h.OnEndDrag(ValidateEventData<PointerEventData>(e));
         private static readonly EventFunction<IDropHandler> s_DropHandler = (h, e) => h.OnDrop(ValidateEventData<PointerEventData>(e));
-        private static readonly EventFunction<IScrollHandler> s_ScrollHandler = (h, e) => h.OnScroll(ValidateEventData<PointerEventData>(e));
-        private static readonly EventFunction<IUpdateSelectedHandler> s_UpdateSelectedHandler = (h, e) => h.OnUpdateSelected(e);
         private static readonly EventFunction<ISelectHandler> s_SelectHandler = (h, e) => h.OnSelect(e);
         private static readonly EventFunction<IDeselectHandler> s_DeselectHandler = (h, e) => h.OnDeselect(e);
-        private static readonly EventFunction<IMoveHandler> s_MoveHandler = (h, e) => h.OnMove(ValidateEventData<AxisEventData>(e));
-        private static readonly EventFunction<ISubmitHandler> s_SubmitHandler = (h, e) => h.OnSubmit(e);
-        private static readonly EventFunction<ICancelHandler> s_CancelHandler = (h, e) => h.OnCancel(e);
 
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get { return s_PointerEnterHandler; } }
 
@@ -47,19 +42,9 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IDropHandler> dropHandler { get { return s_DropHandler; } }
 
-        public static EventFunction<IScrollHandler> scrollHandler { get { return s_ScrollHandler; } }
-
-        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get { return s_UpdateSelectedHandler; } }
-
         public static EventFunction<ISelectHandler> selectHandler { get { return s_SelectHandler; } }
 
         public static EventFunction<IDeselectHandler> deselectHandler { get { return s_DeselectHandler; } }
-
-        public static EventFunction<IMoveHandler> moveHandler { get { return s_MoveHandler; } }
-
-        public static EventFunction<ISubmitHandler> submitHandler { get { return s_SubmitHandler; } }
-
-        public static EventFunction<ICancelHandler> cancelHandler { get { return s_CancelHandler; } }
 
         public static T ValidateEventData<T>(BaseEventData data) where T : class
         {

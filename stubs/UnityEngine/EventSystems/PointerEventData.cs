@@ -1,6 +1,5 @@
 // Headless UnityEngine stand-in: the state of one pointer (touch or mouse) as the input module fills it.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine.EventSystems
 {
@@ -13,16 +12,6 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
-        }
-
-        private GameObject m_PointerPress;
-
         public List<GameObject> hovered = new List<GameObject>();
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -34,15 +23,12 @@ namespace UnityEngine.EventSystems
             pressPosition = Vector2.zero;
             clickTime = 0f;
             clickCount = 0;
-            scrollDelta = Vector2.zero;
             useDragThreshold = true;
             dragging = false;
             button = InputButton.Left;
         }
 
         public GameObject pointerEnter { get; set; }
-
-        public GameObject lastPress { get; private set; }
 
         public GameObject rawPointerPress { get; set; }
 
@@ -66,51 +52,12 @@ namespace UnityEngine.EventSystems
 
         public int clickCount { get; set; }
 
-        public Vector2 scrollDelta { get; set; }
-
         public bool useDragThreshold { get; set; }
 
         public bool dragging { get; set; }
 
         public InputButton button { get; set; }
 
-        public GameObject pointerPress
-        {
-            get { return m_PointerPress; }
-            set
-            {
-                if (m_PointerPress == value)
-                {
-                    return;
-                }
-                lastPress = m_PointerPress;
-                m_PointerPress = value;
-            }
-        }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
-        }
-
-        public override string ToString()
-        {
-            var sb = new StringBuilder();
-            sb.AppendLine("<b>Position</b>: " + position);
-            sb.AppendLine("<b>delta</b>: " + delta);
-            sb.AppendLine("<b>eligibleForClick</b>: " + eligibleForClick);
-            sb.AppendLine("<b>pointerEnter</b>: " + pointerEnter);
-            sb.AppendLine("<b>pointerPress</b>: " + pointerPress);
-            sb.AppendLine("<b>pointerDrag</b>: " + pointerDrag);
-            sb.AppendLine("<b>Use Drag Threshold</b>: " + useDragThreshold);
-            sb.AppendLine("<b>Current Raycast:</b>");
-            sb.AppendLine(pointerCurrentRaycast.ToString());
-            return sb.ToString();
-        }
+        public GameObject pointerPress { get; set; }
     }
 }

@@ -8,9 +8,6 @@ namespace UnityEngine.EventSystems
         public BaseRaycaster module;
         public float distance;
         public float index;
-        public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
         public Vector3 worldPosition;
         public Vector3 worldNormal;
         public Vector2 screenPosition;
@@ -19,37 +16,6 @@ namespace UnityEngine.EventSystems
         {
             get { return m_GameObject; }
             set { m_GameObject = value; }
-        }
-
-        // NOTE: Unity also asks for a module; a headless hit (named by the host) has none, so the object decides.
-        public bool isValid
-        {
-            get { return m_GameObject != null; }
-        }
-
-        public void Clear()
-        {
-            m_GameObject = null;
-            module = null;
-            distance = 0f;
-            index = 0f;
-            depth = 0;
-            sortingLayer = 0;
-            sortingOrder = 0;
-            worldNormal = Vector3.up;
-            worldPosition = Vector3.zero;
-            screenPosition = Vector2.zero;
-        }
-
-        public override string ToString()
-        {
-            if (!isValid)
-            {
-                return "";
-            }
-            return "Name: " + m_GameObject + "\nmodule: " + module + "\ndistance: " + distance + "\nindex: " + index
-                + "\ndepth: " + depth + "\nworldNormal: " + worldNormal + "\nworldPosition: " + worldPosition
-                + "\nscreenPosition: " + screenPosition;
         }
     }
 }

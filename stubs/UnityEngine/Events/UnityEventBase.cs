@@ -22,21 +22,6 @@ namespace UnityEngine.Events
             get { return m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>()); }
         }
 
-        public int GetPersistentEventCount()
-        {
-            return PersistentCalls.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return PersistentCalls[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return PersistentCalls[index].method;
-        }
-
         public void RemoveAllListeners()
         {
             Listeners.Clear();
@@ -73,11 +58,6 @@ namespace UnityEngine.Events
             {
                 callListener(listener);
             }
-        }
-
-        public override string ToString()
-        {
-            return base.ToString() + " " + GetType().FullName;
         }
     }
 }

@@ -1,11 +1,11 @@
-// Headless UnityEngine stand-in: a button; a click (or submit) invokes onClick when it is active, enabled and interactable.
+// Headless UnityEngine stand-in: a button; a click invokes onClick when it is active, enabled and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -36,11 +36,6 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             Press();
         }
     }

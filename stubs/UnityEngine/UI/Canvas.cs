@@ -8,20 +8,6 @@ namespace UnityEngine
         private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField]
         private Camera m_Camera;
-        [SerializeField]
-        private float m_PlaneDistance = 100f;
-        [SerializeField]
-        private bool m_PixelPerfect;
-        [SerializeField]
-        private bool m_OverrideSorting;
-        [SerializeField]
-        private int m_SortingOrder;
-        [SerializeField]
-        private string m_SortingLayerName = "Default";
-        [SerializeField]
-        private float m_ScaleFactor = 1f;
-        [SerializeField]
-        private float m_ReferencePixelsPerUnit = 100f;
 
         public RenderMode renderMode
         {
@@ -33,74 +19,6 @@ namespace UnityEngine
         {
             get { return m_Camera; }
             set { m_Camera = value; }
-        }
-
-        public float planeDistance
-        {
-            get { return m_PlaneDistance; }
-            set { m_PlaneDistance = value; }
-        }
-
-        public bool pixelPerfect
-        {
-            get { return m_PixelPerfect; }
-            set { m_PixelPerfect = value; }
-        }
-
-        public bool overrideSorting
-        {
-            get { return m_OverrideSorting; }
-            set { m_OverrideSorting = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
-        }
-
-        public string sortingLayerName
-        {
-            get { return m_SortingLayerName; }
-            set { m_SortingLayerName = value; }
-        }
-
-        public float scaleFactor
-        {
-            get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; }
-        }
-
-        public float referencePixelsPerUnit
-        {
-            get { return m_ReferencePixelsPerUnit; }
-            set { m_ReferencePixelsPerUnit = value; }
-        }
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                var parent = transform.parent;
-                return parent == null || parent.GetComponentInParent<Canvas>() == null;
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                var root = this;
-                foreach (var canvas in GetComponentsInParent<Canvas>(true))
-                {
-                    root = canvas;
-                }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases()
-        {
         }
     }
 

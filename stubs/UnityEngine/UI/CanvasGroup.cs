@@ -9,8 +9,6 @@ namespace UnityEngine
         private bool m_Interactable = true;
         [SerializeField]
         private bool m_BlocksRaycasts = true;
-        [SerializeField]
-        private bool m_IgnoreParentGroups;
 
         public float alpha
         {
@@ -30,13 +28,7 @@ namespace UnityEngine
             set { m_BlocksRaycasts = value; }
         }
 
-        public bool ignoreParentGroups
-        {
-            get { return m_IgnoreParentGroups; }
-            set { m_IgnoreParentGroups = value; }
-        }
-
-        // NOTE: Whether the groups from this object up (until one ignores its parents) all allow the property.
+        // NOTE: Whether the groups from this object up all allow the property.
         internal static bool Allows(GameObject go, bool raycasts)
         {
             for (var t = go.transform; t != null; t = t.parent)
@@ -50,10 +42,6 @@ namespace UnityEngine
                     if (!(raycasts ? group.m_BlocksRaycasts : group.m_Interactable))
                     {
                         return false;
-                    }
-                    if (group.m_IgnoreParentGroups)
-                    {
-                        return true;
                     }
                 }
             }

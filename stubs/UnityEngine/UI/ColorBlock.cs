@@ -43,18 +43,6 @@ namespace UnityEngine.UI
             set { m_DisabledColor = value; }
         }
 
-        public float colorMultiplier
-        {
-            get { return m_ColorMultiplier; }
-            set { m_ColorMultiplier = value; }
-        }
-
-        public float fadeDuration
-        {
-            get { return m_FadeDuration; }
-            set { m_FadeDuration = value; }
-        }
-
         public static ColorBlock defaultColorBlock
         {
             get
@@ -74,7 +62,7 @@ namespace UnityEngine.UI
         public bool Equals(ColorBlock other)
         {
             return normalColor == other.normalColor && highlightedColor == other.highlightedColor && pressedColor == other.pressedColor
-                && disabledColor == other.disabledColor && colorMultiplier == other.colorMultiplier && fadeDuration == other.fadeDuration;
+                && disabledColor == other.disabledColor && m_ColorMultiplier == other.m_ColorMultiplier && m_FadeDuration == other.m_FadeDuration;
         }
 
         public override bool Equals(object obj)

@@ -1,4 +1,4 @@
-// Headless UnityEngine stand-in: an image showing a sprite, with its fill settings as plain state.
+// Headless UnityEngine stand-in: an image showing a sprite, with its type and fill amount as plain state.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
@@ -11,44 +11,17 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
         [SerializeField]
         private Type m_Type = Type.Simple;
         [SerializeField]
-        private bool m_PreserveAspect;
-        [SerializeField]
-        private bool m_FillCenter = true;
-        [SerializeField]
-        private FillMethod m_FillMethod = FillMethod.Radial360;
-        [SerializeField]
         private float m_FillAmount = 1f;
-        [SerializeField]
-        private bool m_FillClockwise = true;
-        [SerializeField]
-        private int m_FillOrigin;
-
-        private Sprite m_OverrideSprite;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public Sprite overrideSprite
-        {
-            get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
-            set { m_OverrideSprite = value; }
         }
 
         public Type type
@@ -57,45 +30,10 @@ namespace UnityEngine.UI
             set { m_Type = value; }
         }
 
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
-        }
-
-        public bool fillCenter
-        {
-            get { return m_FillCenter; }
-            set { m_FillCenter = value; }
-        }
-
-        public FillMethod fillMethod
-        {
-            get { return m_FillMethod; }
-            set { m_FillMethod = value; }
-        }
-
         public float fillAmount
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool fillClockwise
-        {
-            get { return m_FillClockwise; }
-            set { m_FillClockwise = value; }
-        }
-
-        public int fillOrigin
-        {
-            get { return m_FillOrigin; }
-            set { m_FillOrigin = value; }
-        }
-
-        public bool hasBorder
-        {
-            get { return false; }
         }
     }
 }

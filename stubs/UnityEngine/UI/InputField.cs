@@ -1,56 +1,16 @@
-// Headless UnityEngine stand-in: a text input. Setting text (validated, limited) invokes onValueChanged; ActivateInputField,
-// a press or being selected focuses it; DeactivateInputField (or losing the selection) ends the edit: onEndEdit, unfocused.
+// Headless UnityEngine stand-in: a single-line text input. Setting text (newlines and tabs dropped) invokes onValueChanged;
+// ActivateInputField, a press or being selected focuses it; DeactivateInputField (or losing the selection) ends the edit:
+// onEndEdit, unfocused.
 // The host types into InputField.Focused through Headless.TypeText (set the text, then end the edit); keys pressed while
 // it is focused type into it as in Unity (see LateUpdate).
 using System;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class InputField : Selectable, IPointerClickHandler, ISubmitHandler, IUpdateSelectedHandler
+    public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType
-        {
-            Standard = 0,
-            Autocorrected = 1,
-            IntegerNumber = 2,
-            DecimalNumber = 3,
-            Alphanumeric = 4,
-            Name = 5,
-            EmailAddress = 6,
-            Password = 7,
-            Pin = 8,
-            Custom = 9
-        }
-
-        public enum InputType
-        {
-            Standard = 0,
-            AutoCorrect = 1,
-            Password = 2
-        }
-
-        public enum CharacterValidation
-        {
-            None = 0,
-            Integer = 1,
-            Decimal = 2,
-            Alphanumeric = 3,
-            Name = 4,
-            EmailAddress = 5
-        }
-
-        public enum LineType
-        {
-            SingleLine = 0,
-            MultiLineSubmit = 1,
-            MultiLineNewline = 2
-        }
-
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
@@ -69,23 +29,9 @@ namespace UnityEngine.UI
         [SerializeField]
         protected Graphic m_Placeholder;
         [SerializeField]
-        private ContentType m_ContentType = ContentType.Standard;
-        [SerializeField]
-        private InputType m_InputType = InputType.Standard;
-        [SerializeField]
-        private char m_AsteriskChar = '*';
-        [SerializeField]
-        private LineType m_LineType = LineType.SingleLine;
-        [SerializeField]
-        private CharacterValidation m_CharacterValidation = CharacterValidation.None;
-        [SerializeField]
-        private int m_CharacterLimit;
-        [SerializeField]
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField]
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField]
-        private bool m_ReadOnly;
         [SerializeField]
         protected string m_Text = string.Empty;
 
@@ -93,7 +39,6 @@ namespace UnityEngine.UI
         private int m_CaretPosition;
         private int m_SelectionAnchorPosition;
         private int m_FocusFrame = -1;
-        private OnValidateInput m_OnValidateInput;
 
         public static InputField Focused
         {
@@ -126,69 +71,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public ContentType contentType
-        {
-            get { return m_ContentType; }
-            set
-            {
-                m_ContentType = value;
-                EnforceContentType();
-            }
-        }
-
-        public InputType inputType
-        {
-            get { return m_InputType; }
-            set { m_InputType = value; }
-        }
-
-        public LineType lineType
-        {
-            get { return m_LineType; }
-            set { m_LineType = value; }
-        }
-
-        public CharacterValidation characterValidation
-        {
-            get { return m_CharacterValidation; }
-            set { m_CharacterValidation = value; }
-        }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit)
-                {
-                    SetText(m_Text.Substring(0, m_CharacterLimit));
-                }
-            }
-        }
-
-        public char asteriskChar
-        {
-            get { return m_AsteriskChar; }
-            set { m_AsteriskChar = value; }
-        }
-
-        public bool readOnly
-        {
-            get { return m_ReadOnly; }
-            set { m_ReadOnly = value; }
-        }
-
-        public bool multiLine
-        {
-            get { return m_LineType != LineType.SingleLine; }
-        }
-
-        public bool isFocused
-        {
-            get { return m_AllowInput; }
-        }
-
         public bool wasCanceled
         {
             get { return false; }
@@ -204,12 +86,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public OnValidateInput onValidateInput
-        {
-            get { return m_OnValidateInput; }
-            set { m_OnValidateInput = value; }
         }
 
         public int caretPosition
@@ -236,28 +112,7 @@ namespace UnityEngine.UI
 
         private void SetText(string value)
         {
-            value = value ?? string.Empty;
-            if (m_LineType == LineType.SingleLine)
-            {
-                value = value.Replace("\n", "").Replace("\t", "");
-            }
-            if (m_OnValidateInput != null || m_CharacterValidation != CharacterValidation.None)
-            {
-                var validated = "";
-                foreach (var c in value)
-                {
-                    char accepted = m_OnValidateInput != null ? m_OnValidateInput(validated, validated.Length, c) : Validate(validated, c);
-                    if (accepted != 0)
-                    {
-                        validated += accepted;
-                    }
-                }
-                value = validated;
-            }
-            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit)
-            {
-                value = value.Substring(0, m_CharacterLimit);
-            }
+            value = (value ?? string.Empty).Replace("\n", "").Replace("\t", "");
             if (m_Text == value)
             {
                 return;
@@ -269,60 +124,12 @@ namespace UnityEngine.UI
             m_OnValueChanged.Invoke(m_Text);
         }
 
-        private char Validate(string current, char c)
-        {
-            switch (m_CharacterValidation)
-            {
-                case CharacterValidation.Integer:
-                    return char.IsDigit(c) || (c == '-' && current.Length == 0) ? c : (char)0;
-                case CharacterValidation.Decimal:
-                    return char.IsDigit(c) || (c == '-' && current.Length == 0) || (c == '.' && !current.Contains('.')) ? c : (char)0;
-                case CharacterValidation.Alphanumeric:
-                    return char.IsLetterOrDigit(c) && c < 128 ? c : (char)0;
-                case CharacterValidation.Name:
-                    return char.IsLetter(c) || c == ' ' || c == '\'' || c == '-' ? c : (char)0;
-                case CharacterValidation.EmailAddress:
-                    return char.IsLetterOrDigit(c) || "@.!#$%&'*+-/=?^_`{|}~".IndexOf(c) >= 0 ? c : (char)0;
-            }
-            return c;
-        }
-
-        private void EnforceContentType()
-        {
-            switch (m_ContentType)
-            {
-                case ContentType.IntegerNumber:
-                case ContentType.Pin:
-                    m_CharacterValidation = CharacterValidation.Integer;
-                    break;
-                case ContentType.DecimalNumber:
-                    m_CharacterValidation = CharacterValidation.Decimal;
-                    break;
-                case ContentType.Alphanumeric:
-                    m_CharacterValidation = CharacterValidation.Alphanumeric;
-                    break;
-                case ContentType.Name:
-                    m_CharacterValidation = CharacterValidation.Name;
-                    break;
-                case ContentType.EmailAddress:
-                    m_CharacterValidation = CharacterValidation.EmailAddress;
-                    break;
-                case ContentType.Standard:
-                case ContentType.Autocorrected:
-                case ContentType.Password:
-                    m_CharacterValidation = CharacterValidation.None;
-                    break;
-            }
-            m_LineType = m_ContentType == ContentType.Custom || m_ContentType == ContentType.Standard || m_ContentType == ContentType.Autocorrected ? m_LineType : LineType.SingleLine;
-            m_InputType = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? InputType.Password : m_ContentType == ContentType.Custom ? m_InputType : InputType.Standard;
-        }
-
-        // NOTE: The label shows the text (asterisks for passwords); the placeholder shows while the text is empty.
+        // NOTE: The label shows the text; the placeholder shows while the text is empty.
         private void UpdateLabel()
         {
             if (m_TextComponent != null)
             {
-                m_TextComponent.text = m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text;
+                m_TextComponent.text = m_Text;
             }
             if (m_Placeholder != null)
             {
@@ -348,14 +155,14 @@ namespace UnityEngine.UI
 
         // NOTE: The keys typed while focused, as Unity's InputField takes them: a printable character's key (KeyCodes
         // 32…126 are the characters' codes) adds it at the end, Backspace removes the last one, Return or Enter ends the
-        // edit of a single-line field. A key of the frame that focused the field does not count (Unity takes it first).
+        // edit. A key of the frame that focused the field does not count (Unity takes it first).
         protected virtual void LateUpdate()
         {
-            if (!m_AllowInput || m_ReadOnly || m_FocusFrame == Time.frameCount)
+            if (!m_AllowInput || m_FocusFrame == Time.frameCount)
             {
                 return;
             }
-            if (m_LineType != LineType.MultiLineNewline && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
             {
                 DeactivateInputField();
                 return;
@@ -390,29 +197,6 @@ namespace UnityEngine.UI
             m_OnEndEdit.Invoke(m_Text);
         }
 
-        public void ForceLabelUpdate()
-        {
-            UpdateLabel();
-        }
-
-        public void MoveTextEnd(bool shift)
-        {
-            m_CaretPosition = m_Text.Length;
-            if (!shift)
-            {
-                m_SelectionAnchorPosition = m_CaretPosition;
-            }
-        }
-
-        public void MoveTextStart(bool shift)
-        {
-            m_CaretPosition = 0;
-            if (!shift)
-            {
-                m_SelectionAnchorPosition = 0;
-            }
-        }
-
         public override void Select()
         {
             base.Select();
@@ -422,7 +206,6 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
-            EnforceContentType();
             UpdateLabel();
         }
 
@@ -455,18 +238,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-        }
-
-        public virtual void OnUpdateSelected(BaseEventData eventData)
-        {
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (IsActive() && IsInteractable() && !isFocused)
-            {
-                ActivateInputField();
-            }
         }
     }
 }

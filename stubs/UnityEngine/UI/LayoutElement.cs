@@ -16,12 +16,6 @@ namespace UnityEngine.UI
         private float m_PreferredWidth = -1f;
         [SerializeField]
         private float m_PreferredHeight = -1f;
-        [SerializeField]
-        private float m_FlexibleWidth = -1f;
-        [SerializeField]
-        private float m_FlexibleHeight = -1f;
-        [SerializeField]
-        private int m_LayoutPriority = 1;
 
         public virtual bool ignoreLayout
         {
@@ -51,24 +45,6 @@ namespace UnityEngine.UI
         {
             get { return m_PreferredHeight; }
             set { m_PreferredHeight = value; }
-        }
-
-        public virtual float flexibleWidth
-        {
-            get { return m_FlexibleWidth; }
-            set { m_FlexibleWidth = value; }
-        }
-
-        public virtual float flexibleHeight
-        {
-            get { return m_FlexibleHeight; }
-            set { m_FlexibleHeight = value; }
-        }
-
-        public virtual int layoutPriority
-        {
-            get { return m_LayoutPriority; }
-            set { m_LayoutPriority = value; }
         }
     }
 }

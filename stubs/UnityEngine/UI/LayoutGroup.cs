@@ -1,5 +1,5 @@
-// Headless UnityEngine stand-in: the base of layout groups: padding and alignment as state; nothing is laid out, but the
-// preferred size is estimated from the children (LayoutElement, nested groups, texts, else their rect).
+// Headless UnityEngine stand-in: the base of layout groups: padding as state; nothing is laid out, but the preferred
+// size is estimated from the children (LayoutElement, nested groups, texts, else their rect).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -12,19 +12,11 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         protected RectOffset m_Padding = new RectOffset();
-        [SerializeField]
-        protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
         public RectOffset padding
         {
             get { return m_Padding ?? (m_Padding = new RectOffset()); }
             set { m_Padding = value; }
-        }
-
-        public TextAnchor childAlignment
-        {
-            get { return m_ChildAlignment; }
-            set { m_ChildAlignment = value; }
         }
 
         protected RectTransform rectTransform
@@ -55,11 +47,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual float minWidth
-        {
-            get { return padding.horizontal; }
-        }
-
         public virtual float minHeight
         {
             get { return padding.vertical; }
@@ -75,38 +62,7 @@ namespace UnityEngine.UI
             get { return PreferredSize(1); }
         }
 
-        public virtual float flexibleWidth
-        {
-            get { return -1f; }
-        }
-
-        public virtual float flexibleHeight
-        {
-            get { return -1f; }
-        }
-
-        public virtual int layoutPriority
-        {
-            get { return 0; }
-        }
-
         protected abstract float PreferredSize(int axis);
-
-        public virtual void CalculateLayoutInputHorizontal()
-        {
-        }
-
-        public virtual void CalculateLayoutInputVertical()
-        {
-        }
-
-        public virtual void SetLayoutHorizontal()
-        {
-        }
-
-        public virtual void SetLayoutVertical()
-        {
-        }
 
         // NOTE: A child's preferred size along an axis (0 = width, 1 = height).
         internal static float ChildPreferred(RectTransform child, int axis)

@@ -3,10 +3,6 @@ namespace UnityEngine.UI
 {
     public class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-        }
-
         public static void MarkLayoutForRebuild(RectTransform rect)
         {
         }

@@ -1,23 +1,7 @@
-// Headless UnityEngine stand-in: a graphic that masks may clip (plain state).
+// Headless UnityEngine stand-in: a graphic that masks may clip (nothing is clipped headless).
 namespace UnityEngine.UI
 {
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-
-        public virtual void RecalculateClipping()
-        {
-        }
-
-        public virtual void RecalculateMasking()
-        {
-        }
     }
 }

@@ -60,20 +60,5 @@ namespace UnityEngine
         {
             get { return m_Top + m_Bottom; }
         }
-
-        public Rect Add(Rect rect)
-        {
-            return new Rect(rect.x - m_Left, rect.y - m_Bottom, rect.width + horizontal, rect.height + vertical);
-        }
-
-        public Rect Remove(Rect rect)
-        {
-            return new Rect(rect.x + m_Left, rect.y + m_Bottom, rect.width - horizontal, rect.height - vertical);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", m_Left, m_Right, m_Top, m_Bottom);
-        }
     }
 }

@@ -1,8 +1,8 @@
 // Headless UnityEngine stand-in: a scroll view. The normalized position is kept as state (0 = left/bottom, 1 = right/top);
 // setting it moves the content where the content is larger than the viewport. A drag moves content.anchoredPosition by
 // the pointer's delta along the enabled axes (held inside the scrollable range unless Unrestricted) and updates the
-// normalized position; velocity and inertia follow in LateUpdate. Content sizes come from its rect, or from its layout
-// group's estimate where a ContentSizeFitter asks for the preferred size (there is no layout pass).
+// normalized position; velocity and inertia follow in LateUpdate. Content sizes come from its rect (there is no layout
+// pass).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,20 +11,13 @@ namespace UnityEngine.UI
 {
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
     {
         public enum MovementType
         {
             Unrestricted = 0,
             Elastic = 1,
             Clamped = 2
-        }
-
-        public enum ScrollbarVisibility
-        {
-            Permanent = 0,
-            AutoHide = 1,
-            AutoHideAndExpandViewport = 2
         }
 
         [Serializable]
@@ -47,17 +40,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private float m_DecelerationRate = 0.135f;
         [SerializeField]
-        private float m_ScrollSensitivity = 1f;
-        [SerializeField]
         private RectTransform m_Viewport;
-        [SerializeField]
-        private Scrollbar m_HorizontalScrollbar;
-        [SerializeField]
-        private Scrollbar m_VerticalScrollbar;
-        [SerializeField]
-        private ScrollbarVisibility m_HorizontalScrollbarVisibility;
-        [SerializeField]
-        private ScrollbarVisibility m_VerticalScrollbarVisibility;
         [SerializeField]
         private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -110,50 +93,10 @@ namespace UnityEngine.UI
             set { m_DecelerationRate = value; }
         }
 
-        public float scrollSensitivity
-        {
-            get { return m_ScrollSensitivity; }
-            set { m_ScrollSensitivity = value; }
-        }
-
         public RectTransform viewport
         {
             get { return m_Viewport; }
             set { m_Viewport = value; }
-        }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set
-            {
-                Listen(m_HorizontalScrollbar, false, SetHorizontalNormalizedPosition);
-                m_HorizontalScrollbar = value;
-                Listen(m_HorizontalScrollbar, IsActive(), SetHorizontalNormalizedPosition);
-            }
-        }
-
-        public Scrollbar verticalScrollbar
-        {
-            get { return m_VerticalScrollbar; }
-            set
-            {
-                Listen(m_VerticalScrollbar, false, SetVerticalNormalizedPosition);
-                m_VerticalScrollbar = value;
-                Listen(m_VerticalScrollbar, IsActive(), SetVerticalNormalizedPosition);
-            }
-        }
-
-        public ScrollbarVisibility horizontalScrollbarVisibility
-        {
-            get { return m_HorizontalScrollbarVisibility; }
-            set { m_HorizontalScrollbarVisibility = value; }
-        }
-
-        public ScrollbarVisibility verticalScrollbarVisibility
-        {
-            get { return m_VerticalScrollbarVisibility; }
-            set { m_VerticalScrollbarVisibility = value; }
         }
 
         public ScrollRectEvent onValueChanged
@@ -200,43 +143,11 @@ namespace UnityEngine.UI
             m_Velocity = Vector2.zero;
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            Listen(m_HorizontalScrollbar, true, SetHorizontalNormalizedPosition);
-            Listen(m_VerticalScrollbar, true, SetVerticalNormalizedPosition);
-        }
-
         protected override void OnDisable()
         {
-            Listen(m_HorizontalScrollbar, false, SetHorizontalNormalizedPosition);
-            Listen(m_VerticalScrollbar, false, SetVerticalNormalizedPosition);
             m_Dragging = false;
             m_Velocity = Vector2.zero;
             base.OnDisable();
-        }
-
-        private static void Listen(Scrollbar scrollbar, bool add, UnityAction<float> call)
-        {
-            if (scrollbar == null)
-            {
-                return;
-            }
-            scrollbar.onValueChanged.RemoveListener(call);
-            if (add)
-            {
-                scrollbar.onValueChanged.AddListener(call);
-            }
-        }
-
-        private void SetHorizontalNormalizedPosition(float value)
-        {
-            SetNormalizedPosition(value, 0);
-        }
-
-        private void SetVerticalNormalizedPosition(float value)
-        {
-            SetNormalizedPosition(value, 1);
         }
 
         protected virtual void SetNormalizedPosition(float value, int axis)
@@ -261,11 +172,6 @@ namespace UnityEngine.UI
             var position = m_NormalizedPosition;
             position[axis] = value;
             m_NormalizedPosition = position;
-            var scrollbar = axis == 0 ? m_HorizontalScrollbar : m_VerticalScrollbar;
-            if (scrollbar != null)
-            {
-                scrollbar.value = value;
-            }
             m_OnValueChanged.Invoke(m_NormalizedPosition);
         }
 
@@ -287,8 +193,8 @@ namespace UnityEngine.UI
             return true;
         }
 
-        // NOTE: Where the pivot sits as Unity places it: the parent's anchor reference point plus anchoredPosition (whatever
-        // part of that the transform's localPosition already holds is not added twice).
+        // NOTE: Where the pivot sits as Unity places it: the parent's anchor reference point plus anchoredPosition (which
+        // headless is the transform's localPosition x and y).
         private static Vector3 PivotWorldPosition(RectTransform rect)
         {
             var parent = rect.parent as RectTransform;
@@ -299,19 +205,11 @@ namespace UnityEngine.UI
             var parentRect = parent.rect;
             var reference = parentRect.min + Vector2.Scale(parentRect.size, rect.anchorMin + Vector2.Scale(rect.anchorMax - rect.anchorMin, rect.pivot));
             var local = rect.localPosition;
-            var held = new Vector2(local.x, local.y) - rect.anchoredPosition;
-            var offset = reference - held;
-            return parent.TransformPoint(new Vector3(local.x + offset.x, local.y + offset.y, local.z));
+            return parent.TransformPoint(new Vector3(local.x + reference.x, local.y + reference.y, local.z));
         }
 
         private float ContentSize(int axis)
         {
-            var fitter = m_Content.GetComponent<ContentSizeFitter>();
-            var group = m_Content.GetComponent<LayoutGroup>();
-            if (fitter != null && group != null && (axis == 0 ? fitter.horizontalFit : fitter.verticalFit) != ContentSizeFitter.FitMode.Unconstrained)
-            {
-                return axis == 0 ? group.preferredWidth : group.preferredHeight;
-            }
             return m_Content.rect.size[axis];
         }
 
@@ -398,33 +296,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_Dragging = false;
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (!IsActive() || m_Content == null)
-            {
-                return;
-            }
-            var delta = data.scrollDelta;
-            delta.y *= -1f;
-            if (m_Vertical && !m_Horizontal)
-            {
-                if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
-                {
-                    delta.y = delta.x;
-                }
-                delta.x = 0f;
-            }
-            if (m_Horizontal && !m_Vertical)
-            {
-                if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x))
-                {
-                    delta.x = delta.y;
-                }
-                delta.y = 0f;
-            }
-            SetContentAnchoredPosition(m_Content.anchoredPosition + delta * m_ScrollSensitivity);
         }
 
         protected virtual void LateUpdate()

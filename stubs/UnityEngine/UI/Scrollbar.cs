@@ -1,5 +1,5 @@
-// Headless UnityEngine stand-in: a scrollbar: value in [0, 1] (stepped if numberOfSteps > 1), handle size and its event;
-// a drag moves it by the pointer's delta over the free length.
+// Headless UnityEngine stand-in: a scrollbar: value in [0, 1], handle size and its event; a drag moves it by the
+// pointer's delta over the free length.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -22,41 +22,17 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private RectTransform m_HandleRect;
-        [SerializeField]
         private Direction m_Direction = Direction.LeftToRight;
         [SerializeField]
         private float m_Value;
         [SerializeField]
         private float m_Size = 0.2f;
         [SerializeField]
-        private int m_NumberOfSteps;
-        [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public RectTransform handleRect
-        {
-            get { return m_HandleRect; }
-            set { m_HandleRect = value; }
-        }
-
-        public Direction direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
 
         public float value
         {
-            get
-            {
-                float stepped = m_Value;
-                if (m_NumberOfSteps > 1)
-                {
-                    stepped = Mathf.Round(stepped * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                }
-                return stepped;
-            }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
@@ -66,25 +42,10 @@ namespace UnityEngine.UI
             set { m_Size = Mathf.Clamp01(value); }
         }
 
-        public int numberOfSteps
-        {
-            get { return m_NumberOfSteps; }
-            set
-            {
-                m_NumberOfSteps = value;
-                Set(m_Value, true);
-            }
-        }
-
         public ScrollEvent onValueChanged
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private void Set(float input, bool sendCallback)

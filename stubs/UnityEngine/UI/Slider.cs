@@ -1,5 +1,5 @@
-// Headless UnityEngine stand-in: a slider: a value clamped to [minValue, maxValue] (whole numbers if asked) and its event;
-// a drag moves it by the pointer's delta over the slider's length.
+// Headless UnityEngine stand-in: a slider: a value clamped to [minValue, maxValue] and its event; a drag moves it by
+// the pointer's delta over the slider's length.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -22,39 +22,15 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private RectTransform m_FillRect;
-        [SerializeField]
-        private RectTransform m_HandleRect;
-        [SerializeField]
         private Direction m_Direction = Direction.LeftToRight;
         [SerializeField]
         private float m_MinValue;
         [SerializeField]
         private float m_MaxValue = 1f;
         [SerializeField]
-        private bool m_WholeNumbers;
-        [SerializeField]
         protected float m_Value;
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public RectTransform fillRect
-        {
-            get { return m_FillRect; }
-            set { m_FillRect = value; }
-        }
-
-        public RectTransform handleRect
-        {
-            get { return m_HandleRect; }
-            set { m_HandleRect = value; }
-        }
-
-        public Direction direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
 
         public float minValue
         {
@@ -76,19 +52,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
@@ -104,18 +70,9 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
         protected virtual void Set(float input, bool sendCallback)
         {
             float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;

@@ -5,21 +5,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition
-        {
-            None = 0,
-            Fade = 1
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         [SerializeField]
@@ -30,11 +22,7 @@ namespace UnityEngine.UI
         public ToggleGroup group
         {
             get { return m_Group; }
-            set
-            {
-                SetToggleGroup(value, true);
-                PlayEffect();
-            }
+            set { SetToggleGroup(value, true); }
         }
 
         public bool isOn
@@ -52,19 +40,12 @@ namespace UnityEngine.UI
         {
             base.OnEnable();
             SetToggleGroup(m_Group, false);
-            PlayEffect();
         }
 
         protected override void OnDisable()
         {
             SetToggleGroup(null, false);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            PlayEffect();
         }
 
         private void SetToggleGroup(ToggleGroup newGroup, bool setMemberValue)
@@ -103,18 +84,9 @@ namespace UnityEngine.UI
                     m_Group.NotifyToggleOn(this, sendCallback);
                 }
             }
-            PlayEffect();
             if (sendCallback)
             {
                 onValueChanged.Invoke(m_IsOn);
-            }
-        }
-
-        private void PlayEffect()
-        {
-            if (graphic != null)
-            {
-                graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
             }
         }
 
@@ -133,11 +105,6 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            InternalToggle();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             InternalToggle();
         }
     }

@@ -76,39 +76,5 @@ namespace UnityEngine.UI
         {
             return Toggles.Any(t => t.isOn);
         }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return Toggles.Where(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            SetAllTogglesOff(true);
-        }
-
-        public void SetAllTogglesOff(bool sendCallback)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            try
-            {
-                foreach (var toggle in Toggles.ToArray())
-                {
-                    if (sendCallback)
-                    {
-                        toggle.isOn = false;
-                    }
-                    else
-                    {
-                        toggle.SetIsOnWithoutNotify(false);
-                    }
-                }
-            }
-            finally
-            {
-                m_AllowSwitchOff = oldAllowSwitchOff;
-            }
-        }
     }
 }
