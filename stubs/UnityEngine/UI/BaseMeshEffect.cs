@@ -6,9 +6,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class BaseMeshEffect : UIBehaviour
     {
-        protected Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
     }
 }

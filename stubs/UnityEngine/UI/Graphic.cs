@@ -1,4 +1,4 @@
-// Headless UnityEngine stand-in: the base of drawn UI elements: colour, material (nothing is drawn).
+// Headless UnityEngine stand-in: the base of drawn UI elements: colour (nothing is drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,20 +8,12 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField]
-        protected Material m_Material;
-        [SerializeField]
         private Color m_Color = Color.white;
 
         public virtual Color color
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
         }
 
         public RectTransform rectTransform

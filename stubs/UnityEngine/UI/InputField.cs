@@ -37,7 +37,6 @@ namespace UnityEngine.UI
 
         private bool m_AllowInput;
         private int m_CaretPosition;
-        private int m_SelectionAnchorPosition;
         private int m_FocusFrame = -1;
 
         public static InputField Focused
@@ -51,16 +50,6 @@ namespace UnityEngine.UI
             set { SetText(value); }
         }
 
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set
-            {
-                m_TextComponent = value;
-                UpdateLabel();
-            }
-        }
-
         public Graphic placeholder
         {
             get { return m_Placeholder; }
@@ -69,11 +58,6 @@ namespace UnityEngine.UI
                 m_Placeholder = value;
                 UpdateLabel();
             }
-        }
-
-        public bool wasCanceled
-        {
-            get { return false; }
         }
 
         public SubmitEvent onEndEdit
@@ -94,20 +78,7 @@ namespace UnityEngine.UI
             set
             {
                 m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length);
-                m_SelectionAnchorPosition = m_CaretPosition;
             }
-        }
-
-        public int selectionAnchorPosition
-        {
-            get { return m_SelectionAnchorPosition; }
-            set { m_SelectionAnchorPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        }
-
-        public int selectionFocusPosition
-        {
-            get { return m_CaretPosition; }
-            set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
         }
 
         private void SetText(string value)
@@ -119,7 +90,6 @@ namespace UnityEngine.UI
             }
             m_Text = value;
             m_CaretPosition = Mathf.Min(m_CaretPosition, m_Text.Length);
-            m_SelectionAnchorPosition = Mathf.Min(m_SelectionAnchorPosition, m_Text.Length);
             UpdateLabel();
             m_OnValueChanged.Invoke(m_Text);
         }
@@ -150,7 +120,7 @@ namespace UnityEngine.UI
             m_AllowInput = true;
             s_Focused = this;
             m_FocusFrame = Time.frameCount;
-            m_CaretPosition = m_SelectionAnchorPosition = m_Text.Length;
+            m_CaretPosition = m_Text.Length;
         }
 
         // NOTE: The keys typed while focused, as Unity's InputField takes them: a printable character's key (KeyCodes
@@ -178,7 +148,7 @@ namespace UnityEngine.UI
                     text = m_Text + (char)code;
                 }
             }
-            m_CaretPosition = m_SelectionAnchorPosition = m_Text.Length;
+            m_CaretPosition = m_Text.Length;
         }
 
         public void DeactivateInputField()
@@ -193,7 +163,7 @@ namespace UnityEngine.UI
                 s_Focused = null;
             }
             UpdateLabel();
-            m_CaretPosition = m_SelectionAnchorPosition = 0;
+            m_CaretPosition = 0;
             m_OnEndEdit.Invoke(m_Text);
         }
 

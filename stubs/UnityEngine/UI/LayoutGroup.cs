@@ -47,11 +47,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual float minHeight
-        {
-            get { return padding.vertical; }
-        }
-
         public virtual float preferredWidth
         {
             get { return PreferredSize(0); }
