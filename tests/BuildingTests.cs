@@ -8,16 +8,6 @@ namespace Garderen.Tests
 {
     public class BuildingTests : GameTest
     {
-        private static CashManager Cash
-        {
-            get { return CashManager.GetInstance(); }
-        }
-
-        private static Market Market
-        {
-            get { return GameManager.GetInstance().Market; }
-        }
-
         private static Shelf TheShelf
         {
             get { return ElementManager.GetInstance().GetElements<Shelf>().Single(); }
@@ -49,7 +39,7 @@ namespace Garderen.Tests
         // NOTE: Money that reaches a coin trophy's target wins it; its reward dialog hides the HUD until collected.
         private void Give(Currency currency, int amount)
         {
-            Cash.DoTransaction(currency, amount);
+            CashManager.GetInstance().DoTransaction(currency, amount);
             Run("tap ButtonCollect");
         }
 
@@ -70,7 +60,7 @@ namespace Garderen.Tests
             var shelf = TheShelf;
             var start = shelf.Position;
             Assert.True(shelf.IsPendingConstruction);
-            Assert.Equal(200, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(200, Money);
 
             Run("drag Shelf_1 200 0");
             Run("tap RotateButton");
@@ -79,7 +69,7 @@ namespace Garderen.Tests
             Assert.Equal(start + new Vector3(2f, 0f, 0f), shelf.Position);
             Assert.True(shelf.IsFlipped);
             Assert.False(shelf.IsPendingConstruction);
-            Assert.Equal(150, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(150, Money);
 
             Run("tap ButtonCollect");
             Run("tap CancelButton");
@@ -96,14 +86,14 @@ namespace Garderen.Tests
             Assert.Contains("ApplyButton", Run("drag Items(Clone)/Item/Button 1000 0"));
             Run("tap ApplyButton");
             Run("tap ButtonCollect");
-            Assert.Equal(100, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(100, Money);
 
             Assert.Contains("SellButton", Run("hold Decor_1 1.5"));
             Assert.Contains("sell this for 50", Run("tap SellButton"));
             Run("tap ButtonOk");
 
             Assert.Empty(ElementManager.GetInstance().GetElements<Decor>());
-            Assert.Equal(150, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(150, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -116,7 +106,7 @@ namespace Garderen.Tests
             Run("tap Items(Clone)/Item(Clone)#4/Button");
             Assert.Empty(ElementManager.GetInstance().GetElements<Decor>());
 
-            Cash.DoTransaction(Currency.MONEY, 150, true);
+            CashManager.GetInstance().DoTransaction(Currency.MONEY, 150, true);
             Assert.Contains("Not enough money", Run("tap Items(Clone)/Item/Button"));
             Assert.Empty(ElementManager.GetInstance().GetElements<Decor>());
 
@@ -126,7 +116,7 @@ namespace Garderen.Tests
             Run("tap UICancel");
 
             Assert.Empty(ElementManager.GetInstance().GetElements<Shelf>());
-            Assert.Equal(50, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(50, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -146,7 +136,7 @@ namespace Garderen.Tests
             Run("tap UICancel");
 
             Assert.Equal(start, TheShelf.Position);
-            Assert.Equal(150, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(150, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -157,19 +147,19 @@ namespace Garderen.Tests
             BuyShelf();
             Run("tap ProductWheel/Product/Button");
             Assert.Equal(10, TheShelf.Amount);
-            Assert.Equal(141, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(141, Money);
 
             Run("tap Shelf_1");
             Assert.Contains("for 100?", Run("tap ActionWheel/Action(Clone)#2/Button"));
             Run("tap ButtonOk");
             Assert.Equal(2, TheShelf.Level);
             Assert.Equal(15, TheShelf.Entity.Capacity);
-            Assert.Equal(41, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(41, Money);
 
             Run("tap Shelf_1");
             Run("tap ActionWheel/Action/Button");
             Assert.Equal(0, TheShelf.Amount);
-            Assert.Equal(1, Cash.GetValue(Currency.GARDEREN_POINTS));
+            Assert.Equal(1, Value(Currency.GARDEREN_POINTS));
 
             Assert.Contains("ApplyButton", Run("tap ActionWheel/Action/Button"));
             Assert.True(TheShelf.IsInConstructionMode());
@@ -181,7 +171,7 @@ namespace Garderen.Tests
         {
             StartQuietMarket();
             BuyShelf();
-            Cash.DoTransaction(Currency.MONEY, 150, true);
+            CashManager.GetInstance().DoTransaction(Currency.MONEY, 150, true);
 
             Assert.Contains("Not enough money", Run("tap ProductWheel/Product/Button"));
             Run("tap ButtonOk");
@@ -190,7 +180,7 @@ namespace Garderen.Tests
 
             Assert.Equal(0, TheShelf.Amount);
             Assert.Equal(1, TheShelf.Level);
-            Assert.Equal(0, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(0, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -201,14 +191,14 @@ namespace Garderen.Tests
             Give(Currency.MONEY, 1000);
             BuyShelf();
             Run("tap ProductWheel/Product/Button");
-            int money = Cash.GetValue(Currency.MONEY);
+            int money = Money;
 
             Run("tap Shelf_1");
             Run("tap ProductWheel/Product(Clone)/Button");
             Assert.Contains("Choice_1/Tag/Text \"14\"", Run("tap ProductWheel/Product(Clone)/Button"));
             Run("tap Choice_1/Button");
             Assert.Equal(2, TheShelf.Product.Index);
-            Assert.Equal(money + 14 - 19, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(money + 14 - 19, Money);
 
             Run("wait 1");
             Run("tap Shelf_1");
@@ -216,8 +206,8 @@ namespace Garderen.Tests
             Assert.Contains("Choice_2/Tag/Text \"2\"", Run("tap ProductWheel/Product/Button"));
             Run("tap Choice_2/Button");
             Assert.Equal(1, TheShelf.Product.Index);
-            Assert.Equal(2, Cash.GetValue(Currency.GARDEREN_POINTS));
-            Assert.Equal(money - 5 - 14, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(2, Value(Currency.GARDEREN_POINTS));
+            Assert.Equal(money - 5 - 14, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -230,7 +220,7 @@ namespace Garderen.Tests
             Run("tap ButtonOk");
 
             Assert.Equal(2, ElementManager.GetInstance().GetElements<Checkout>().Single().Level);
-            Assert.Equal(50, Cash.GetValue(Currency.MONEY));
+            Assert.Equal(50, Money);
             Assert.Empty(Headless.Errors);
         }
 
@@ -240,7 +230,7 @@ namespace Garderen.Tests
             StartMarketLevel2();
             Give(Currency.MONEY, 2000);
             Give(Currency.GARDEREN_POINTS, 10);
-            int money = Cash.GetValue(Currency.MONEY);
+            int money = Money;
             int staff = ActorManager.GetInstance().Staff.Count;
 
             Run("tap CartStation_1");
@@ -256,8 +246,8 @@ namespace Garderen.Tests
             Assert.Equal(2, Market.Environment.Parking.Level);
             Assert.Equal(2, Market.Environment.StaffRoom.Level);
             Assert.Equal(staff + 1, ActorManager.GetInstance().Staff.Count);
-            Assert.Equal(money - 500 - 400 - 500, Cash.GetValue(Currency.MONEY));
-            Assert.Equal(0, Cash.GetValue(Currency.GARDEREN_POINTS));
+            Assert.Equal(money - 500 - 400 - 500, Money);
+            Assert.Equal(0, Value(Currency.GARDEREN_POINTS));
             Assert.Empty(Headless.Errors);
         }
 
@@ -274,12 +264,12 @@ namespace Garderen.Tests
 
             Give(Currency.MONEY, 1000);
             Give(Currency.WOOD, 1);
-            int money = Cash.GetValue(Currency.MONEY);
+            int money = Money;
             Assert.Contains("Luigi delivers everything", Run("tap UpgradeButton"));
 
             Assert.Equal(2, ElementManager.GetInstance().Supplier.Level);
-            Assert.Equal(money - 600, Cash.GetValue(Currency.MONEY));
-            Assert.Equal(0, Cash.GetValue(Currency.WOOD));
+            Assert.Equal(money - 600, Money);
+            Assert.Equal(0, Value(Currency.WOOD));
             Assert.False(snacks.IsLocked());
             Assert.Empty(Headless.Errors);
         }
@@ -300,7 +290,7 @@ namespace Garderen.Tests
             Give(Currency.WOOD, 1);
             Cheat("upgrade shelves");
             Cheat("upgrade checkout");
-            int money = Cash.GetValue(Currency.MONEY);
+            int money = Money;
             Run("tap MainMenuButton");
             Run("tap ToggleMarket");
             var upgrade = Run("tap UpgradeButton") + Run("wait 3");
@@ -308,8 +298,8 @@ namespace Garderen.Tests
             Assert.Contains("New customers", upgrade);
             Assert.Contains("Teenagers", upgrade);
             Assert.Equal(2, Market.Level);
-            Assert.Equal(money - 1500, Cash.GetValue(Currency.MONEY));
-            Assert.Equal(0, Cash.GetValue(Currency.WOOD));
+            Assert.Equal(money - 1500, Money);
+            Assert.Equal(0, Value(Currency.WOOD));
             Assert.Empty(Headless.Errors);
         }
 
@@ -329,14 +319,14 @@ namespace Garderen.Tests
             Run("tap Items(Clone)/Item(Clone)#2/UIUpgradeButton");
             Run("tap Items(Clone)/Item/UIUpgradeButton");
             Assert.Contains("Count \"X 1\"", Run("screen"));
-            Assert.Equal(1, Cash.GetValue(Currency.BOOSTER_CLEAN_UP));
-            Assert.Equal(2, Cash.GetValue(Currency.GARDEREN_POINTS));
+            Assert.Equal(1, Value(Currency.BOOSTER_CLEAN_UP));
+            Assert.Equal(2, Value(Currency.GARDEREN_POINTS));
 
             Assert.Contains("activate the booster Clean up", Run("tap Items(Clone)/Item/Button"));
             Run("tap ButtonOk");
             Run("wait 3");
             Assert.Empty(ElementManager.GetInstance().GetElements<Rubbish>());
-            Assert.Equal(0, Cash.GetValue(Currency.BOOSTER_CLEAN_UP));
+            Assert.Equal(0, Value(Currency.BOOSTER_CLEAN_UP));
 
             Run("tap InventoryButton");
             Run("drag Items(Clone)/Item(Clone)/Button 1000 0");
@@ -348,7 +338,7 @@ namespace Garderen.Tests
             Run("tap ButtonOk");
             Run("wait 3");
             Assert.Equal(1f, Market.Happiness);
-            Assert.Equal(0, Cash.GetValue(Currency.BOOSTER_FILL_UP) + Cash.GetValue(Currency.BOOSTER_HAPPINESS));
+            Assert.Equal(0, Value(Currency.BOOSTER_FILL_UP) + Value(Currency.BOOSTER_HAPPINESS));
             Assert.Empty(Headless.Errors);
         }
 
@@ -363,13 +353,13 @@ namespace Garderen.Tests
             var trade = Run("tap ButtonChange") + Run("wait 3");
 
             Assert.Contains("Not enough goods", trade);
-            Assert.Equal(1, Cash.GetValue(Currency.WOOD));
-            Assert.Equal(1, Cash.GetValue(Currency.GLAS));
+            Assert.Equal(1, Value(Currency.WOOD));
+            Assert.Equal(1, Value(Currency.GLAS));
 
             Run("tap ButtonChange");
             Run("wait 3");
-            Assert.Equal(1, Cash.GetValue(Currency.WOOD));
-            Assert.Equal(1, Cash.GetValue(Currency.GLAS));
+            Assert.Equal(1, Value(Currency.WOOD));
+            Assert.Equal(1, Value(Currency.GLAS));
             Assert.Empty(Headless.Errors);
         }
     }

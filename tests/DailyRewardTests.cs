@@ -9,14 +9,7 @@ namespace Garderen.Tests
     {
         private static int[] Goods()
         {
-            return Enum.GetValues(typeof(Currency)).Cast<Currency>().Select(c => CashManager.GetInstance().GetValue(c)).ToArray();
-        }
-
-        private void Market()
-        {
-            StartMarket();
-            Run("wait 1");
-            Run("tap ButtonOk");
+            return Enum.GetValues(typeof(Currency)).Cast<Currency>().Select(Value).ToArray();
         }
 
         // NOTE: Opens today's present of the calendar and collects it; the present's answer when opened.
@@ -31,7 +24,7 @@ namespace Garderen.Tests
         [Fact]
         public void ClaimingTodayOpensThePresentAndCreditsItsGoods()
         {
-            Market();
+            StartBareMarket();
             int[] before = Goods();
             string calendar = Run("tap DailyRewardButton");
             Assert.Contains("Day_1/Title \"Today\"", calendar);
@@ -51,7 +44,7 @@ namespace Garderen.Tests
         [Fact]
         public void TodaysPresentIsClaimedOnceAndTheStreakGrowsDayByDay()
         {
-            Market();
+            StartBareMarket();
             Cheat("tutorial skip");
             Run("tap DailyRewardButton");
             Run("tap Bubble");
@@ -72,7 +65,7 @@ namespace Garderen.Tests
         [Fact]
         public void AMissedDayStartsTheStreakAgain()
         {
-            Market();
+            StartBareMarket();
             Options.GetInstance().SetInt(Option.DAILY_REWARD_DAYS, 3);
             Options.GetInstance().SetBool(Option.DAILY_REWARD_CLAIMED, true);
             Options.GetInstance().SetLong(Option.DAILY_REWARD_LAST_CLAIM_DATE, DateTime.Today.GetTotalDays() - 2);

@@ -5,17 +5,10 @@ namespace Garderen.Tests
 {
     public class EasterEggTests : GameTest
     {
-        private void Market()
-        {
-            StartMarket();
-            Run("wait 1");
-            Run("tap ButtonOk");
-        }
-
         [Fact]
         public void ThreeQuickTapsOnLukasCartTellItsStory()
         {
-            Market();
+            StartBareMarket();
             Run("tap lukas_cart");
             Run("tap lukas_cart");
             string answer = Run("tap lukas_cart");
@@ -26,7 +19,7 @@ namespace Garderen.Tests
         [Fact]
         public void SlowTapsAndOtherToysFindNothing()
         {
-            Market();
+            StartBareMarket();
             for (int i = 0; i < 3; i++)
             {
                 Assert.DoesNotContain("Lukas' old cart", Run("tap lukas_cart") + Run("wait 1"));

@@ -65,6 +65,31 @@ namespace Garderen.Tests
             return Run("type " + cheat);
         }
 
+        protected static Market Market
+        {
+            get { return GameManager.GetInstance().Market; }
+        }
+
+        protected static int Money
+        {
+            get { return Value(Currency.MONEY); }
+        }
+
+        protected static int Value(Currency currency)
+        {
+            return CashManager.GetInstance().GetValue(currency);
+        }
+
+        // NOTE: Runs the game a second at a time until done, for at most the seconds given; whether it is done.
+        protected static bool RunUntil(Func<bool> done, int seconds)
+        {
+            for (int i = 0; i < seconds && !done(); i++)
+            {
+                Headless.Run(1f);
+            }
+            return done();
+        }
+
         // NOTE: Quits the game (it saves) and starts it again in a new "process": a clean engine and fresh statics; the
         // start's screen is returned and its welcome-back dialog closed (back key). Without quit the process dies (a
         // crash): only what the game saved before is there.

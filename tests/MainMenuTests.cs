@@ -7,27 +7,15 @@ namespace Garderen.Tests
 {
     public class MainMenuTests : GameTest
     {
-        private static int Money
-        {
-            get { return CashManager.GetInstance().GetValue(Currency.MONEY); }
-        }
-
         private static QuestEntity CurrentQuest
         {
             get { return AchievableManager.GetInstance().CurrentQuest; }
         }
 
-        private void Market()
-        {
-            StartMarket();
-            Run("wait 1");
-            Run("tap ButtonOk");
-        }
-
         // NOTE: The tutorial ended, with a current quest that pays money (not a present).
         private void QuestMarket()
         {
-            Market();
+            StartBareMarket();
             Cheat("tutorial skip");
             while (CurrentQuest.PresentSize != PresentTag.NONE)
             {
@@ -68,7 +56,7 @@ namespace Garderen.Tests
         [Fact]
         public void SkipGivesANewQuestOnceADayAndNeverDuringTheTutorial()
         {
-            Market();
+            StartBareMarket();
             Assert.DoesNotContain("Skip quest", Run("tap MainMenuButton"));
             Run("tap ToggleHelp");
             Cheat("tutorial skip");
@@ -85,7 +73,7 @@ namespace Garderen.Tests
         [Fact]
         public void MarketTabRenamesTheMarketAndShowsWhatTheUpgradeNeeds()
         {
-            Market();
+            StartBareMarket();
             Run("tap MainMenuButton");
             string tab = Run("tap ToggleMarket");
             Assert.Contains("UpgradePrice/Resources/Resource/Amount \"200/1500\"", tab);
@@ -93,17 +81,17 @@ namespace Garderen.Tests
 
             Run("tap MarketName");
             Assert.Contains("Canvas/Text \"Kwik-E-Mart\"", Run("type Kwik-E-Mart"));
-            Assert.Equal("Kwik-E-Mart", GameManager.GetInstance().Market.Name);
+            Assert.Equal("Kwik-E-Mart", Market.Name);
 
             Run("tap MarketName");
             Run("type ");
-            Assert.Equal("Market name", GameManager.GetInstance().Market.Name);
+            Assert.Equal("Market name", Market.Name);
         }
 
         [Fact]
         public void TrophiesHelpAndStatisticsTabsShowTheirContent()
         {
-            Market();
+            StartBareMarket();
             StatisticsManager statistics = StatisticsManager.GetInstance();
             statistics.AddHappinessValue(1, 0.8f, GameClock.GetInstance().Days);
             statistics.AddHappinessValue(2, 0.6f, GameClock.GetInstance().Days);
@@ -124,7 +112,7 @@ namespace Garderen.Tests
         [Fact]
         public void MoreTabSwitchesAreKeptAcrossARestart()
         {
-            Market();
+            StartBareMarket();
             Run("tap MainMenuButton");
             Run("tap ToggleMore");
             foreach (string option in new[] { "Music", "Sound", "Push", "Tracking" })
@@ -145,7 +133,7 @@ namespace Garderen.Tests
         [Fact]
         public void LeaderboardShowsTopPlayersOfTheWorldOrOfTheCountry()
         {
-            Market();
+            StartBareMarket();
             string rival = "Rival" + Guid.NewGuid().ToString("N").Substring(0, 6);
             new GarderenService().CreateUser(new PlayerEntity().SetName(rival).SetAvatarId(1).SetMarketLevel(1).SetCountryCode("DE").SetScore(100000), null);
             Run("wait 1");

@@ -1,5 +1,4 @@
 // The market at work (JOBS 6–12): customers, checkouts, shelves, rubbish, staff, the customer menu, vehicles and toys.
-using System;
 using System.Linq;
 using GarderenHost;
 using UnityEngine;
@@ -43,23 +42,9 @@ namespace Garderen.Tests
             return int.Parse(number);
         }
 
-        private static int Money
-        {
-            get { return CashManager.GetInstance().GetValue(Currency.MONEY); }
-        }
-
         private static T Element<T>(string name) where T : Element
         {
             return ElementManager.GetInstance().GetElements<T>().Single(e => e.name == name);
-        }
-
-        private static bool RunUntil(Func<bool> done, int seconds)
-        {
-            for (int i = 0; i < seconds && !done(); i++)
-            {
-                Headless.Run(1f);
-            }
-            return done();
         }
 
         // NOTE: A staff member's job picked in the staff menu: the job wheel lists cash, clean, fill (compact from level 3,
@@ -260,7 +245,7 @@ namespace Garderen.Tests
 
             Assert.Equal(staff + 1, ActorManager.GetInstance().Staff.Count);
             Assert.Equal(700, Money);
-            Assert.Equal(10, CashManager.GetInstance().GetValue(Currency.GARDEREN_POINTS));
+            Assert.Equal(10, Value(Currency.GARDEREN_POINTS));
 
             var hired = ActorManager.GetInstance().Staff.Last();
             PickJob(hired, 1);
@@ -330,8 +315,8 @@ namespace Garderen.Tests
             Assert.Equal(Intent.COMPACT_UP, staff[1].JobConstraint);
             Cheat("compactor fill 50");
 
-            Assert.True(RunUntil(() => CashManager.GetInstance().GetValue(Currency.PACKAGES_BACKERY_1) > 0, 60));
-            Assert.True(RunUntil(() => GameManager.GetInstance().Market.WasteProgress < 0.5f, 60));
+            Assert.True(RunUntil(() => Value(Currency.PACKAGES_BACKERY_1) > 0, 60));
+            Assert.True(RunUntil(() => Market.WasteProgress < 0.5f, 60));
         }
 
         // JOBS 11

@@ -12,16 +12,6 @@ namespace Garderen.Tests
     {
         private readonly List<KeyValuePair<Currency, int>> m_Changes = new List<KeyValuePair<Currency, int>>();
 
-        private static Market Market
-        {
-            get { return Singleton<GameManager>.GetInstance().Market; }
-        }
-
-        private static int Value(Currency currency)
-        {
-            return CashManager.GetInstance().GetValue(currency);
-        }
-
         private bool Changed(Currency currency, int amount)
         {
             return m_Changes.Contains(new KeyValuePair<Currency, int>(currency, amount));
@@ -103,18 +93,25 @@ namespace Garderen.Tests
             return started;
         }
 
+        // NOTE: Both plates baked at the right level (the second oven's level switched) and taken out in time; the answer
+        // to the second door.
+        private string BakeBothPlates()
+        {
+            Run("drag Plate_1 -200 580");
+            Run("tap Oven_2/Control");
+            Run("drag Plate_2 -200 580");
+            Run("wait 8");
+            Run("tap Oven_1/Door");
+            return Run("tap Oven_2/Door");
+        }
+
         [Fact]
         public void BakingAtTheRightLevelAndTakenOutInTimeWinsPackages()
         {
             UpgradedMarket(4);
             Assert.Contains("UIBakingGame/Content/Ovens/Oven_1/Door", StartBaking());
 
-            Run("drag Plate_1 -200 580");
-            Run("tap Oven_2/Control");
-            Run("drag Plate_2 -200 580");
-            Run("wait 8");
-            Run("tap Oven_1/Door");
-            Assert.Contains("Counter/Text \"2\"", Run("tap Oven_2/Door"));
+            Assert.Contains("Counter/Text \"2\"", BakeBothPlates());
 
             string result = Run("wait 60");
             Assert.Contains("Well baked!", result);
@@ -150,12 +147,7 @@ namespace Garderen.Tests
 
             Cheat("cash 100");
             StartBaking();
-            Run("drag Plate_1 -200 580");
-            Run("tap Oven_2/Control");
-            Run("drag Plate_2 -200 580");
-            Run("wait 8");
-            Run("tap Oven_1/Door");
-            Run("tap Oven_2/Door");
+            BakeBothPlates();
             Run("tap UIBakingGame/Close");
             Assert.Contains("Well baked!", Run("tap UIDialogDual/Window/Positive/ButtonOk"));
             Assert.True(Changed(Currency.PACKAGES_BACKERY_1, 2));
@@ -339,10 +331,7 @@ namespace Garderen.Tests
             Run("tap ButtonCountry");
             Run("tap Content/DE");
             Run("tap CountrySelect/Accept");
-            for (int i = 0; i < 20 && (Product(0) == null || !Product(0).Code.StartsWith("400")); i++)
-            {
-                Run("wait 1");
-            }
+            RunUntil(() => Product(0) != null && Product(0).Code.StartsWith("400"), 20);
             Assert.StartsWith("400", Product(0).Code);
 
             Run("tap Products/Product");

@@ -15,9 +15,7 @@ namespace Garderen.Tests
         // NOTE: The first start played into the market, its first quest dialog dismissed.
         private void OpenMarket(bool demo = false)
         {
-            StartMarket();
-            Run("wait 2");
-            Run("tap ButtonOk");
+            StartBareMarket();
             if (demo)
             {
                 Cheat("demo market");
@@ -29,11 +27,6 @@ namespace Garderen.Tests
         {
             Cheat("event start " + tag);
             return Run("tap ButtonStart");
-        }
-
-        private static int Value(Currency currency)
-        {
-            return CashManager.GetInstance().GetValue(currency);
         }
 
         private static SpecialEvent Current
@@ -102,7 +95,7 @@ namespace Garderen.Tests
 
             Assert.Contains("Time is up", Run("wait 6"));
             Assert.Null(Current);
-            Assert.Null(HostFind("RAIN"));
+            Assert.Null(GameHost.Find("RAIN"));
             Assert.Equal(happiness, Value(Currency.HAPPINESS));
 
             Run("tap ButtonOk");
@@ -124,7 +117,7 @@ namespace Garderen.Tests
             for (int winner = 0; winner < 2; winner++)
             {
                 Run("wait 1");
-                var ticket = HostFind("UITombola/Ticket/Name").GetComponent<UnityEngine.UI.Text>().text;
+                var ticket = GameHost.Find("UITombola/Ticket/Name").GetComponent<UnityEngine.UI.Text>().text;
                 Run("tap UITombola/Close");
                 var customers = ActorManager.GetInstance().Customers;
                 foreach (var loser in customers.Where(c => c.Name != ticket))
@@ -152,7 +145,7 @@ namespace Garderen.Tests
             Run("wait 3");
             StartEvent(TOMBOLA);
             Run("wait 2");
-            var ticket = HostFind("UITombola/Ticket/Name").GetComponent<UnityEngine.UI.Text>().text;
+            var ticket = GameHost.Find("UITombola/Ticket/Name").GetComponent<UnityEngine.UI.Text>().text;
             Run("tap UITombola/Close");
             ActorManager.GetInstance().Customers.Where(c => c.Name == ticket).ToList().ForEach(c => Run("tap " + c.name));
             Run("wait 2");
@@ -198,12 +191,12 @@ namespace Garderen.Tests
             OpenMarket();
             var bar = StartEvent(SCREEN_POLLUTION);
             Assert.DoesNotContain("SpecialEventBar/Progress", bar);
-            var pieces = HostFind("UIScreenPollution").GetComponentsInChildren<UIPollutionObject>().Select(p => p.name).ToList();
+            var pieces = GameHost.Find("UIScreenPollution").GetComponentsInChildren<UIPollutionObject>().Select(p => p.name).ToList();
             Assert.NotEmpty(pieces);
 
             var answer = string.Join("", pieces.Select(p => Run("drag " + p + " 0 -300")));
             AssertPaid(answer, "Screen pollution", Currency.GARDEREN_POINTS, 10);
-            Assert.Null(HostFind("UIScreenPollution"));
+            Assert.Null(GameHost.Find("UIScreenPollution"));
         }
 
         [Fact]
@@ -250,8 +243,8 @@ namespace Garderen.Tests
 
             Assert.Equal(points, Value(Currency.GARDEREN_POINTS));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<Treasure>());
-            Assert.Null(HostFind("UIScreenPollution"));
-            Assert.Null(HostFind("UITombola"));
+            Assert.Null(GameHost.Find("UIScreenPollution"));
+            Assert.Null(GameHost.Find("UITombola"));
             Assert.All(UnityEngine.Object.FindObjectsOfType<Pug>(), p => Assert.Equal(Intent.LEAVE_MAP, p.CurrentIntent));
             Assert.All(UnityEngine.Object.FindObjectsOfType<Clown>(), c => Assert.Equal(Intent.LEAVE_MARKET, c.CurrentIntent));
         }
@@ -274,12 +267,7 @@ namespace Garderen.Tests
 
         private static int PresentRewards()
         {
-            return HostFind("UIDialogPresent/Reward/Rewards").transform.Cast<UnityEngine.Transform>().Count(t => t.gameObject.activeSelf);
-        }
-
-        private static UnityEngine.GameObject HostFind(string path)
-        {
-            return GameHost.Find(path);
+            return GameHost.Find("UIDialogPresent/Reward/Rewards").transform.Cast<UnityEngine.Transform>().Count(t => t.gameObject.activeSelf);
         }
     }
 }

@@ -8,16 +8,6 @@ namespace Garderen.Tests
     // Jobs 1–5: first and later start, saving, the home scene, resetting the game, the back key.
     public class StartTests : GameTest
     {
-        private static int Money
-        {
-            get { return CashManager.GetInstance().GetValue(Currency.MONEY); }
-        }
-
-        private static int Level
-        {
-            get { return GameManager.GetInstance().Market.Level; }
-        }
-
         // NOTE: Every element of the market: what it is, where, and its stock.
         private static string[] Elements()
         {
@@ -46,7 +36,7 @@ namespace Garderen.Tests
             Run("tap NextButton");
             Assert.Contains("WELCOME TO GARDEREN", Run("tap NextButton") + Run("wait 2"));
             Assert.Equal(Scene.MARKET, Scenes.Current);
-            Assert.Equal(1, Level);
+            Assert.Equal(1, Market.Level);
             Assert.Equal(GameManager.MARKET_SEED_MONEY, Money);
             Assert.Contains("UIDialogProfile", Run("tap ButtonOk"));
         }
@@ -61,11 +51,11 @@ namespace Garderen.Tests
             Setup(global::Cheat.UPGRADE, "market");
             int money = Money;
             var elements = Elements();
-            Assert.Equal(2, Level);
+            Assert.Equal(2, Market.Level);
 
             Assert.Contains("WELCOME BACK", Restart());
             Assert.Equal(money, Money);
-            Assert.Equal(2, Level);
+            Assert.Equal(2, Market.Level);
             Assert.Equal(elements, Elements());
         }
 
@@ -109,11 +99,11 @@ namespace Garderen.Tests
             Assert.Contains("Market3", Cheat("home"));
 
             Assert.Contains("WELCOME TO GARDEREN", Run("tap Market2") + Run("wait 2"));
-            Assert.Equal(1, Level);
+            Assert.Equal(1, Market.Level);
             Setup(global::Cheat.HOME);
             Run("tap Market1");
             Run("wait 2");
-            Assert.Equal(2, Level);
+            Assert.Equal(2, Market.Level);
             Assert.True(File.Exists(Path.Combine(DataPath, "saves", "market_1.json")));
         }
 

@@ -9,11 +9,6 @@ namespace Garderen.Tests
     // Jobs 32–34: the cheat console, the debug overlay, the push reminder.
     public class ToolsTests : GameTest
     {
-        private static int Money
-        {
-            get { return CashManager.GetInstance().GetValue(Currency.MONEY); }
-        }
-
         private string Keys(params string[] keys)
         {
             return string.Join("\n", keys.Select(k => Run("key " + k)));

@@ -5,11 +5,6 @@ namespace Garderen.Tests
 {
     public class TutorialTests : GameTest
     {
-        private static int Money
-        {
-            get { return CashManager.GetInstance().GetValue(Currency.MONEY); }
-        }
-
         [Fact]
         public void FirstStepLeadsWithArrowAndBubblesAndPaysItsRewardOnCollect()
         {
@@ -53,9 +48,7 @@ namespace Garderen.Tests
         [Fact]
         public void TheBarcodeStepOpensTheScannerWithItsSlideShow()
         {
-            StartMarket();
-            Run("wait 1");
-            Run("tap ButtonOk");
+            StartBareMarket();
             Cheat("tutorial 8");
             Run("wait 1");
             Run("tap ButtonOk");
