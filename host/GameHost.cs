@@ -108,8 +108,13 @@ namespace GarderenHost
                 case "type":
                     return Act(Headless.TypeText(argument), before);
                 case "scan":
-                    BarcodeCamera.Show(argument);
-                    return Act(true, before);
+                    {
+                        // NOTE: Once the scan has settled the player takes the product away from the camera.
+                        BarcodeCamera.Show(argument);
+                        string answer = Act(true, before);
+                        Headless.ShowToCamera(null, 0, 0);
+                        return answer;
+                    }
                 case "wait":
                     Headless.Run(Number(argument));
                     return Changes(before);
@@ -139,7 +144,19 @@ namespace GarderenHost
                 return "(nothing there reacts)";
             }
             Headless.Run(SETTLE_SECONDS);
+            // NOTE: A counter counts up to a new value for a second; the answer waits (as long again at most) until each shows it.
+            for (int i = 0; i < SETTLE_SECONDS / Time.fixedDeltaTime && UnityEngine.Object.FindObjectsOfType<UICounterBar>().Any(IsCounting); i++)
+            {
+                Headless.Step(1);
+            }
             return Changes(before);
+        }
+
+        // NOTE: A counter bar shows its digits ones first.
+        private static bool IsCounting(UICounterBar counter)
+        {
+            var digits = counter.transform.Find("Digits").GetComponentsInChildren<Text>().Select(t => t.text).Reverse();
+            return counter.isActiveAndEnabled && string.Concat(digits) != counter.Value.ToString(CultureInfo.InvariantCulture);
         }
 
         private string Changes(List<string> before)
@@ -237,7 +254,7 @@ namespace GarderenHost
         private static string Tree(Transform t, int depth, bool all)
         {
             var text = new StringBuilder();
-            text.Append(' ', depth * 2).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (inactive)").Append(State(t.gameObject)).Append('\n');
+            text.Append(' ', depth * 2).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (inactive)").Append(State(t.gameObject)).Append(all ? Position(t) : "").Append('\n');
             foreach (Transform child in t)
             {
                 if (all || child.gameObject.activeSelf)
@@ -246,6 +263,18 @@ namespace GarderenHost
                 }
             }
             return text.ToString();
+        }
+
+        // NOTE: Where a UI object lies on the screen, in pixels from the bottom left (a screen canvas' centre is the
+        // screen's centre, so its objects' positions are screen positions).
+        private static string Position(Transform t)
+        {
+            var canvas = t.GetComponentInParent<Canvas>();
+            if (!(t is RectTransform) || canvas == null || canvas.renderMode == RenderMode.WorldSpace)
+            {
+                return "";
+            }
+            return string.Format(CultureInfo.InvariantCulture, " @{0:0},{1:0}", t.position.x, t.position.y);
         }
 
         // NOTE: What a player reads off an object: its text, and the state of the control it is.

@@ -345,6 +345,9 @@ public class GameManager : Singleton<GameManager> {
     NotificationManager.RequestAuthorization();
 
     NotificationManager.ClearAll();
+    if (!Options.GetInstance().GetBool("4j06C448jI", true)) {
+      return;
+    }
 
     new Notification().SetId(1).SetTitle(Application.productName).SetMessage(LanguageManager.GetInstance().GetString("push_reminder_" + UnityEngine.Random.Range(0, 5))).SetDate(DateTime.Now.AddDays(2)).SetRepeat(false).Create();
   }

@@ -222,8 +222,7 @@ namespace Garderen.Tests
             int reward = (int)rubbish.Entity.Price;
             Assert.True(reward > 0);
 
-            Collect(Run("tap " + rubbish.name));
-            Run("wait 2");
+            Run("tap " + rubbish.name);
 
             Assert.Empty(ElementManager.GetInstance().GetElements<Rubbish>());
             Assert.Equal(200 + reward, Counter("Money"));

@@ -231,6 +231,9 @@ namespace Garderen.Tests
             Assert.Contains("Counter \"0/8\"", Run("tap Compactor_1/Canvas/Indicator"));
 
             UITetrisGame game = UI.GetInstance().Find<UITetrisGame>();
+            // NOTE: The grid, 400 × 600 px at the screen's centre (960, 540), in cells of 50 px from the bottom left.
+            string grid = Run("tree UITetrisGame/Grid");
+            Assert.All(game.CurrentCells, c => Assert.Contains(string.Format("Block(Clone) @{0},{1}", 785 + 50 * c.x, 265 + 50 * c.y), grid));
             for (int i = 0; i < 200 && game.IsStarted; i++)
             {
                 PlaceBlock(game);
@@ -306,6 +309,7 @@ namespace Garderen.Tests
             Assert.Contains("Scanned \"1/9\"", scanned);
             Assert.Contains("Products/Product [button, disabled]", scanned);
             Assert.True(Changed(Currency.COINS, 1));
+            Assert.DoesNotContain("This is not the product", Run("tap Products/Product_2") + Run("wait 1"));
         }
 
         [Fact]
@@ -316,10 +320,11 @@ namespace Garderen.Tests
             EANEntity wanted = Product(1);
             Run("tap Products/Product_2");
             Assert.Contains("This is not the product", Run("scan " + Product(0).Code));
-            Run("scan " + wanted.Code);
             Assert.DoesNotContain(m_Changes, change => change.Key == Currency.COINS);
+            Run("tap ButtonOk");
+            Assert.DoesNotContain("This is not the product", Run("wait 1") + Run("screen"));
 
-            Assert.Contains("Scanned \"1/9\"", Run("tap ButtonOk"));
+            Assert.Contains("Scanned \"1/9\"", Run("scan " + wanted.Code));
             Assert.True(Changed(Currency.COINS, 1));
         }
 

@@ -62,7 +62,9 @@ namespace Garderen.Tests
             Assert.Contains("SpecialEventBar/Timer/Text \"0:59\"", bar);
             Assert.Contains("SpecialEventBar/Progress/Text \"0/5\"", bar);
 
-            // NOTE: The cheat stops early when a random free cell is (0, 0), the map's "no cell"; top it up as needed.
+            // NOTE: The cheat stops early when a random free cell is (0, 0), the map's "no cell"; top it up as needed. Help
+            // off: the rubbish's bubble would hold the taps.
+            Cheat("help off");
             Cheat("rubbish 5");
             Assert.Contains("Progress/Text \"1/5\"", Run("tap Rubbish_1") + Run("tap ButtonCollect"));
             var answer = "";

@@ -65,6 +65,7 @@ namespace Garderen.Tests
             StartBareMarket(true);
             Assert.Contains("Hide Console", Run("tap FoldButton"));
             Assert.Contains("Canvas/Info/Text", Run("tap InfoToggle"));
+            Assert.Contains("UISpeed/Value \"x3.0\"", Cheat("speed 3"));
             Assert.Contains("\"x10.0\"", Run("tap FastButton"));
             Assert.Equal(10f, Time.timeScale);
             Assert.Contains("Resume", Run("tap PauseButton"));
@@ -74,7 +75,7 @@ namespace Garderen.Tests
         }
 
         [Fact]
-        public void TheMarketSchedulesOnePushReminder()
+        public void TheMarketSchedulesOnePushReminderUnlessPushIsSwitchedOff()
         {
             StartBareMarket();
             Restart();
@@ -82,6 +83,12 @@ namespace Garderen.Tests
             Assert.Equal(1, reminder.Id);
             Assert.Contains(reminder.Message, Enumerable.Range(0, 5).Select(i => LanguageManager.GetInstance().GetString("push_reminder_" + i)));
             Assert.InRange(reminder.Date, DateTime.Now.AddDays(2).AddMinutes(-5), DateTime.Now.AddDays(2));
+
+            Run("tap MainMenuButton");
+            Run("tap ToggleMore");
+            Run("tap Push/Switch");
+            Restart();
+            Assert.Empty(NotificationManager.Scheduled);
         }
     }
 }

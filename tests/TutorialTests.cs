@@ -30,6 +30,13 @@ namespace Garderen.Tests
         }
 
         [Fact]
+        public void NewRubbishShowsItsHelpBubble()
+        {
+            StartBareMarket();
+            Assert.Contains("Bubble/Body/Text \"Rubbish! Tap it to clean it up.", Cheat("rubbish 1"));
+        }
+
+        [Fact]
         public void TheFirstCoinTrophyWaitsForItsMoneyAndUnlocksADecoration()
         {
             StartMarket();
