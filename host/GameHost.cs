@@ -145,18 +145,22 @@ namespace GarderenHost
             }
             Headless.Run(SETTLE_SECONDS);
             // NOTE: A counter counts up to a new value for a second; the answer waits (as long again at most) until each shows it.
-            for (int i = 0; i < SETTLE_SECONDS / Time.fixedDeltaTime && UnityEngine.Object.FindObjectsOfType<UICounterBar>().Any(IsCounting); i++)
+            for (int i = 0; i < SETTLE_SECONDS / Headless.FRAME_TIME && UnityEngine.Object.FindObjectsOfType<UICounterBar>().Any(IsCounting); i++)
             {
                 Headless.Step(1);
             }
             return Changes(before);
         }
 
-        // NOTE: A counter bar shows its digits ones first.
         private static bool IsCounting(UICounterBar counter)
         {
-            var digits = counter.transform.Find("Digits").GetComponentsInChildren<Text>().Select(t => t.text).Reverse();
-            return counter.isActiveAndEnabled && string.Concat(digits) != counter.Value.ToString(CultureInfo.InvariantCulture);
+            return counter.isActiveAndEnabled && Shown(counter) != counter.Value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        // NOTE: The number a counter bar shows: its digits, ones first.
+        public static string Shown(UICounterBar counter)
+        {
+            return string.Concat(counter.transform.Find("Digits").GetComponentsInChildren<Text>().Select(t => t.text).Reverse());
         }
 
         private string Changes(List<string> before)

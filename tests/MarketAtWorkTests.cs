@@ -34,12 +34,7 @@ namespace Garderen.Tests
 
         private static int Counter(string name)
         {
-            string number = "";
-            foreach (Transform digit in GameHost.Find("UIMarketMain/" + name + "/Digits").transform)
-            {
-                number = digit.GetComponent<Text>().text + number;
-            }
-            return int.Parse(number);
+            return int.Parse(GameHost.Shown(GameHost.Find("UIMarketMain/" + name).GetComponent<UICounterBar>()));
         }
 
         private static T Element<T>(string name) where T : Element
