@@ -51,6 +51,7 @@ public class UITetrisGame : UIGame<int, int>
     private float m_FallTime;
     private Vector2 m_DragStart;
     private Vector2Int m_DragStartPivot;
+    private UITetrisBlockGroup m_DragBlock;
 
     public int RowCount
     {
@@ -349,12 +350,14 @@ public class UITetrisGame : UIGame<int, int>
     {
         m_DragStart = eventData.position;
         m_DragStartPivot = m_CurrentPivot;
+        m_DragBlock = m_CurrentBlock;
     }
 
-    // NOTE: The block follows the finger cell by cell, sideways and down (never up).
+    // NOTE: The block the drag began on follows the finger cell by cell, sideways and down (never up); once it has landed,
+    // the rest of the drag leaves the next block where it appeared.
     private void OnDrag(PointerEventData eventData)
     {
-        if (!IsRunning || m_CurrentBlock == null)
+        if (!IsRunning || m_CurrentBlock == null || m_CurrentBlock != m_DragBlock)
         {
             return;
         }

@@ -262,6 +262,13 @@ namespace Garderen.Tests
             int left = game.CurrentCells.Min(c => c.x);
             Run("drag DragArea -100 0");
             Assert.Equal(Math.Max(0, left - 2), game.CurrentCells.Min(c => c.x));
+            // NOTE: A drag longer than a fall step, begun on a block at the bottom: it lands during the drag, and the
+            // next block stays where it appeared.
+            while (game.Move(0, -1))
+            {
+            }
+            Headless.Drag(game.GetComponentInChildren<TetrisDragArea>().gameObject, new Vector2(200, -600), 60);
+            Assert.Equal(UITetrisGame.GRID_HEIGHT - 1, game.CurrentCells.Max(c => c.y));
             string result = "";
             for (int i = 0; i < 30 && !result.Contains("Out of space"); i++)
             {
