@@ -522,9 +522,10 @@ public class CheatManager : Singleton<CheatManager>
                 else if (args.Length > 0 && args[0].ToLower() == "timer")
                 {
                     float value = 510;
-                    if (args.Length > 1)
+                    float parsed;
+                    if (args.Length > 1 && float.TryParse(args[1], out parsed))
                     {
-                        float.TryParse(args[1], out value);
+                        value = parsed;
                     }
                     value = Mathf.Max(0, value);
                     Singleton<SpecialEventManager>.GetInstance().IntervalSeconds = value;

@@ -89,7 +89,14 @@ public class EanDownloader : Downloader<object>, ISaveable<EANEntityList> {
         if(code != ResponseCode.FAILED)
         {
             var ean = m_EanList.Items.FirstOrDefault(e => e.IconUrl == request.Uri.ToString());
-            if(ean != null) SaveIcon(response, ean);
+            try
+            {
+                if(ean != null) SaveIcon(response, ean);
+            }
+            catch (System.Exception e)
+            {
+                Logger.Log.General.PrintDebug("SaveIcon Failed in EanDownloader: " + e.StackTrace);
+            }
         }
 
         if(m_RequestCounter == Count)
@@ -145,6 +152,10 @@ public class EanDownloader : Downloader<object>, ISaveable<EANEntityList> {
             m_EanList.Items.ForEach(ean => Service.GetEanIcon(ean, OnEanIconResponse));
             m_EanList.Items.ForEach(ean => Debug.Log("Ean: " + ean));
             SaveUtils.Save(this, this, "eans");  
+            if (Count == 0)
+            {
+                OnSuccess();
+            }
         }
         catch
         {
@@ -157,6 +168,8 @@ public class EanDownloader : Downloader<object>, ISaveable<EANEntityList> {
         var t = response.DataAsTexture2D.Scale(EAN_TEXTURE_RESOLUTION, EAN_TEXTURE_RESOLUTION, FilterMode.Trilinear);
         t.name = ean.Name;
         File.WriteAllBytes(ean.IconPath, t.EncodeToPNG());
+        Destroy(response.DataAsTexture2D);
+        Destroy(t);
     }
 
 }

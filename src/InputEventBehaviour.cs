@@ -31,7 +31,7 @@ public class InputEventBehaviour : MonoBehaviour, IPointerEnterHandler, IPointer
             {
                 m_IsPendingClick = false;
             }
-            if (Time.fixedTime - m_ClickStartTime > LONG_PRESS_DURATION_THRESHOLD)
+            else if (Time.fixedTime - m_ClickStartTime > LONG_PRESS_DURATION_THRESHOLD)
             {
     			m_IsPendingClick = false;
                 OnPointerLongPress(m_LongPressEventData); 

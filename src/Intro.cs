@@ -45,6 +45,7 @@ public class Intro : MonoBehaviour
         else
         {
             Options.GetInstance().SetBool("XG87zHNLJa", false, Option.NONE);
+            NextButton.interactable = false;
             StartCoroutine(StartGameRoutine());
         }
     }

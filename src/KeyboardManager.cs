@@ -56,7 +56,7 @@ public class KeyboardManager : Singleton<KeyboardManager> {
   private KeyCode GetKeyCode(KeyEvent e) {
     int length = m_KeyCodes.Length;
     for (int i = 0; i < length; i++) {
-      if ((e == KeyEvent.DOWN) && Input.GetKey(m_KeyCodes[i])
+      if ((e == KeyEvent.DOWN) && Input.GetKey(m_KeyCodes[i]) && !m_PressedKeys.Contains(m_KeyCodes[i])
       || (e == KeyEvent.UP) && Input.GetKeyUp(m_KeyCodes[i])) {
         return m_KeyCodes[i];
       }

@@ -36,6 +36,7 @@ public class PlayerManager : Singleton<PlayerManager> {
     string name = Options.GetInstance().GetString(Option.PLAYER_NAME, null);
     if (string.IsNullOrEmpty(name)) {
       name = ResourceManager.GetInstance().GetNames(CustomerGroup.SMART, true).Random();
+      SetPlayerName(name);
     }
     return name;
   }

@@ -519,9 +519,9 @@ public class ResourceManager
             result = result.Replace("\\n", "\n");
             result = result.Replace("\\\"", "\"");
             // xml Replacements
-            result = result.Replace("&amp;", "&");
             result = result.Replace("&lt;", "<");
             result = result.Replace("&gt;", ">");
+            result = result.Replace("&amp;", "&");
             result = result.Replace("\\u0027", "'");
             result = result.Replace("\\u0025", "%");
         }

@@ -43,6 +43,11 @@ public class UIBarcode : UIComponent
         Entity = entity;
 
         m_TextName.text = entity.Name;
+        if (m_ImageIcon.sprite != null)
+        {
+            Destroy(m_ImageIcon.sprite.texture);
+            Destroy(m_ImageIcon.sprite);
+        }
         m_ImageIcon.sprite = LoadIcon(entity);
 
         ScannerIos.Start();

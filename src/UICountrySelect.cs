@@ -51,7 +51,7 @@ public class UICountrySelect : UIComponent {
 		LanguagePrefab.Button.onClick.AddListener(() => OnClick(COUNTRY_OFFSET));
 		m_CountryList.Add(LanguagePrefab);
 		supportedCountries.Remove(firstCountry);
-		m_ItemSize = 1f / (supportedCountries.Count - 1);
+		m_ItemSize = 1f / supportedCountries.Count;
 		foreach (CountryCode country in supportedCountries) {
 			LanguageItem item = Instantiate(LanguagePrefab);
 			item.transform.SetParent(LanguagePrefab.transform.parent);

@@ -77,7 +77,8 @@ public class UIScanController : MonoBehaviour
 		Singleton<AchievableManager>.GetInstance().OnQuestAchievedEvent -= OnQuestAchievedEvent;
 		Singleton<AchievableManager>.GetInstance().OnQuestAchievedEvent += OnQuestAchievedEvent;
 		
-		InitProductPager();
+		if (m_Infos != null)
+			InitProductPager();
 	}
 	
 	public void OnDestroy()
@@ -91,6 +92,7 @@ public class UIScanController : MonoBehaviour
 			Singleton<AchievableManager>.GetInstance().OnTrophyAchievedEvent -= this.OnTrophyAchievedEvent;
 			Singleton<AchievableManager>.GetInstance().OnQuestAchievedEvent -= OnQuestAchievedEvent;
 		}
+		OnDetroy();
 	}
 
 	private void UpdateEANList()
@@ -285,6 +287,7 @@ public class UIScanController : MonoBehaviour
 	private void ChangeCountry(CountryCode code)
 	{
 		Scenes.ShowLoader();
+		m_StartTimeDownload = DateTime.Now;
 		LanguageManager.GetInstance().SetCountryCode(code);
 		m_ProductPager.UpdateCountryButton(LanguageManager.GetInstance().CountryCode);
 		StartCoroutine(ClearAndReloadEans());

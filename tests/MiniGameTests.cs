@@ -335,6 +335,59 @@ namespace Garderen.Tests
             Assert.True(Changed(Currency.COINS, 1));
         }
 
+        // NOTE: The scanner scene starts behind the loader, which stays until the product list has come.
+        [Fact]
+        public void TheLoaderStaysUntilTheProductListHasCome()
+        {
+            OpenMarket();
+            Run("tap MarketMenuButton");
+            Run("tap ScanButton");
+            Headless.Tap(GarderenHost.GameHost.Find("UIDialogSlideShow/Window/ButtonOk"));
+            for (int i = 0; i < 100 && UnityEngine.Object.FindObjectOfType<UIScanController>() == null; i++)
+            {
+                Headless.Step();
+            }
+            Headless.Step();
+            Assert.True(SceneLoader.GetInstance().IsActive);
+            Assert.Contains("Scanned \"0/9\"", Run("wait 1"));
+            Assert.False(SceneLoader.GetInstance().IsActive);
+        }
+
+        // NOTE: A web service whose list for the country holds no product: the download ends all the same.
+        [Fact]
+        public void AnEmptyProductListEndsTheDownload()
+        {
+            OpenMarket();
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string address = BestHTTP.HTTPManager.ServerAddress;
+            using (var server = new System.Net.HttpListener())
+            {
+                server.Prefixes.Add(url + "/");
+                server.Start();
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    var context = server.GetContext();
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"eans\": []}");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                });
+                BestHTTP.HTTPManager.ServerAddress = url;
+                try
+                {
+                    OpenScanner();
+                    Assert.False(SceneLoader.GetInstance().IsActive);
+                    Assert.Null(Product(0));
+                }
+                finally
+                {
+                    BestHTTP.HTTPManager.ServerAddress = address;
+                }
+            }
+        }
+
         [Fact]
         public void ChangingTheCountryLoadsItsProductsAndBackLeadsToTheMarket()
         {

@@ -19,11 +19,14 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             var sprite = new Sprite();
+            sprite.texture = texture;
             sprite.m_Rect = rect;
             sprite.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             sprite.m_PixelsPerUnit = pixelsPerUnit;
             return sprite;
         }
+
+        public Texture2D texture { get; private set; }
 
         public Bounds bounds
         {
