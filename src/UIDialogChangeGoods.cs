@@ -90,6 +90,7 @@ public class UIDialogChangeGoods : UIDialog
 
         m_ButtonText.text = LanguageManager.GetInstance().GetString("ui_change_goods_button_active");
 
+        m_CoroutineRunning = false;
         m_Buttons[1].interactable = true;
 
         TrackingManager.GetInstance().LogScreen(ScreenName.CHANGEGOODS);
@@ -282,6 +283,12 @@ public class UIDialogChangeGoods : UIDialog
     {
         m_CoroutineRunning = true;
 
+        int indexLeft = m_SnappingScrollbar[0].TargetIndexY;
+        int indexRight = m_SnappingScrollbar[1].TargetIndexY;
+
+        Currency currencyLeft = GetCurrencyForIndex(indexLeft);
+        Currency currencyRight = GetCurrencyForIndex(indexRight);
+
         float timer = 0f;
         float duration = 1.0f;
 
@@ -329,12 +336,6 @@ public class UIDialogChangeGoods : UIDialog
         RewardItem.SetVisible(false);
         yield return new WaitForFixedUpdate();
 
-        int indexLeft = m_SnappingScrollbar[0].TargetIndexY;
-        int indexRight = m_SnappingScrollbar[1].TargetIndexY;
-
-        Currency currencyLeft = GetCurrencyForIndex(indexLeft);
-        Currency currencyRight = GetCurrencyForIndex(indexRight);
-
         cashManager.DoTransaction(currencyLeft, GOODSRATE, true);
         cashManager.DoTransaction(currencyRight, 1, false);
 
@@ -357,7 +358,6 @@ public class UIDialogChangeGoods : UIDialog
 
         m_CoroutineRunning = false;
 
-        m_Buttons[1].interactable = !m_CoroutineRunning;
-        m_Buttons[1].interactable = true;
+        m_Buttons[1].interactable = !m_CoroutineRunning && CheckGoods();
     }
 }

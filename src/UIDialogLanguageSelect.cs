@@ -63,5 +63,6 @@ public class UIDialogLanguageSelect : UIDialogLanguageSelectIcons
 	{
 		yield return new WaitForSeconds(0.5f);
 		m_ScrollRect.verticalNormalizedPosition = 1f;
+		CenterSelected();
 	}
 }

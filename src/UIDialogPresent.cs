@@ -100,7 +100,7 @@ public class UIDialogPresent : UIDialog
     {
         if (m_Effect.IsVisible())
         {
-            m_Effect.Rotate(Vector3.forward, Time.fixedDeltaTime * EFFECT_SPEED);
+            m_Effect.Rotate(Vector3.forward, Time.deltaTime * EFFECT_SPEED);
         }
     }
 
@@ -158,28 +158,29 @@ public class UIDialogPresent : UIDialog
         int count = (int)type;
         List<Quantity> result = new List<Quantity>();
         PresentEntity entity = PresentEntities[((int)type) - 1];
+        List<Currency> rewards = entity.Rewards;
         for (int i = 0; i < count; i++)
         {
-            entity.Rewards = entity.Rewards.Shuffle().ToList();
+            rewards = rewards.Shuffle().ToList();
             if (Singleton<GameManager>.GetInstance().Market != null)
             {
                 if (Singleton<GameManager>.GetInstance().Market.Level < 4)
                 {
-                    entity.Rewards.Remove(Currency.PACKAGES_BACKERY_1);
-                    entity.Rewards.Remove(Currency.PACKAGES_BACKERY_2);
-                    entity.Rewards.Remove(Currency.PACKAGES_BACKERY_3);
-                    entity.Rewards.Remove(Currency.PACKAGES_BACKERY_4);
+                    rewards.Remove(Currency.PACKAGES_BACKERY_1);
+                    rewards.Remove(Currency.PACKAGES_BACKERY_2);
+                    rewards.Remove(Currency.PACKAGES_BACKERY_3);
+                    rewards.Remove(Currency.PACKAGES_BACKERY_4);
                 }
                 if (Singleton<GameManager>.GetInstance().Market.Level < 2)
                 {
-                    entity.Rewards.Remove(Currency.HAPPINESS);
+                    rewards.Remove(Currency.HAPPINESS);
                 }
             }
-            Currency reward = entity.Rewards.First();
+            Currency reward = rewards.First();
             while (result.Count > 0 && result.Any(reward_ => reward_.Currency == reward))
             {
-                entity.Rewards = entity.Rewards.Shuffle().ToList();
-                reward = entity.Rewards.First();
+                rewards = rewards.Shuffle().ToList();
+                reward = rewards.First();
             }
             int amount;
             switch (reward)
@@ -226,7 +227,7 @@ public class UIDialogPresent : UIDialog
         float rate = 1f;
         while (i < 1f)
         {
-            i += Time.fixedDeltaTime * rate;
+            i += Time.deltaTime * rate;
             m_PresentCap.localPosition = Vector3.Lerp(m_StartPos, targetPos, PresentCapSpeed.Evaluate(i));
             if (i > 0.35 && i <= 0.45f)
             {

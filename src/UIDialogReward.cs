@@ -107,6 +107,10 @@ public class UIDialogReward : UIDialog
     {
         Init(listener, cancelable, false, false, true);
 
+        Type = TYPE_SPECIAL_EVENT;
+        m_Group[0].gameObject.SetActive(false);
+        m_Group[1].gameObject.SetActive(true);
+
         SetReward(rewards);
 
         Sprite spriteGift = Singleton<SpriteLoader>.GetInstance().TryGetSprite(string.Format("{0}{1}", "Textures/UI/ui_icon_present_", 1));
@@ -128,6 +132,10 @@ public class UIDialogReward : UIDialog
     {
         Init(listener, cancelable, false, false, true);
 
+        Type = TYPE_SPECIAL_EVENT;
+        m_Group[0].gameObject.SetActive(false);
+        m_Group[1].gameObject.SetActive(true);
+
         m_TextMessage[1].text = string.Format(LanguageManager.GetInstance().GetString("dialog_special_event_success_message"),specialEvent.GetTitle());
         SetReward(presentSize);
     }
@@ -138,7 +146,7 @@ public class UIDialogReward : UIDialog
         {
             if (m_Effect != null)
             {
-                m_Effect.transform.Rotate(Vector3.forward, Time.fixedDeltaTime * EFFECT_SPEED);
+                m_Effect.transform.Rotate(Vector3.forward, Time.deltaTime * EFFECT_SPEED);
             }
         }
     }

@@ -47,7 +47,7 @@ public class UIDialogSuccess : UIDialog
 	{
 		// rotation effect
 		if(IsActive && null != m_Effect)
-			m_Effect.transform.Rotate(Vector3.forward, Time.fixedDeltaTime * EFFECT_SPEED);
+			m_Effect.transform.Rotate(Vector3.forward, Time.deltaTime * EFFECT_SPEED);
 	}
 
 

@@ -362,5 +362,31 @@ namespace Garderen.Tests
             Assert.Equal(1, Value(Currency.GLAS));
             Assert.Empty(Headless.Errors);
         }
+
+        // NOTE: The exchange is animated for two seconds; it trades what was chosen when Change was tapped, and a dialog
+        // closed meanwhile trades again when opened again.
+        [Fact]
+        public void TheExchangeTradesWhatWasChosenAndWorksAfterTheDialogWasClosedDuringIt()
+        {
+            StartMarketLevel2();
+            Give(Currency.WOOD, 7);
+            Run("tap Supplier_1");
+            Run("tap ChangeGoodsButton");
+            Run("drag Get 0 -200");
+            Run("tap ButtonChange");
+            Run("drag Get 0 -600");
+            Run("wait 3");
+            Assert.Equal(4, Value(Currency.WOOD));
+            Assert.Equal(1, Value(Currency.GLAS));
+
+            Run("drag Get 0 200");
+            Run("tap ButtonChange");
+            Run("tap ButtonClose");
+            Run("tap ChangeGoodsButton");
+            Run("tap ButtonChange");
+            Run("wait 3");
+            Assert.Equal(1, Value(Currency.WOOD));
+            Assert.Equal(1, Value(Currency.ICE));
+        }
     }
 }

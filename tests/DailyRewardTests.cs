@@ -21,6 +21,15 @@ namespace Garderen.Tests
             return opened;
         }
 
+        // NOTE: Opens the present dialog shown and collects it, and a trophy's reward dialog that its goods brought.
+        private void OpenPresent()
+        {
+            Run("tap Present");
+            Run("wait 2");
+            Run("tap Present");
+            Run("tap ButtonCollect");
+        }
+
         [Fact]
         public void ClaimingTodayOpensThePresentAndCreditsItsGoods()
         {
@@ -39,6 +48,33 @@ namespace Garderen.Tests
 
             Assert.Contains("- CanvasScreen/UIDialogPresent/Present [button]", Run("tap Present"));
             Assert.DoesNotContain("DailyRewardButton", Run("screen"));
+        }
+
+        // NOTE: Presents hold no bakery packages below market level 4; one opened there leaves them in later presents.
+        [Fact]
+        public void APresentOpenedBelowLevelFourLeavesBakeryPackagesInLaterPresents()
+        {
+            StartBareMarket();
+            Cheat("help off");
+            Cheat("gift large");
+            OpenPresent();
+            for (int i = 0; i < 3; i++)
+            {
+                Cheat("upgrade market");
+                Run("wait 5");
+                Run("tap ButtonOk");
+                Run("tap ButtonOk");
+            }
+            Assert.Equal(4, Market.Level);
+
+            Currency[] bakery = { Currency.PACKAGES_BACKERY_1, Currency.PACKAGES_BACKERY_2, Currency.PACKAGES_BACKERY_3, Currency.PACKAGES_BACKERY_4 };
+            int packages = bakery.Sum(Value);
+            for (int i = 0; i < 5; i++)
+            {
+                Cheat("gift large");
+                OpenPresent();
+            }
+            Assert.True(bakery.Sum(Value) > packages);
         }
 
         [Fact]

@@ -106,6 +106,18 @@ namespace Garderen.Tests
             Assert.Equal(1, PresentRewards());
         }
 
+        // NOTE: An event's reward dialog of a present size, shown on the dialog a trophy used before.
+        [Fact]
+        public void APresentRewardAfterATrophyShowsTheEventsMessage()
+        {
+            OpenMarket();
+            Cheat("cash " + (1000 - Money));
+            Run("tap ButtonCollect");
+            StartEvent(CLEANING_DAY);
+            DialogManager.GetInstance().CreateRewardDialog(PresentTag.LARGE, Current);
+            Assert.Contains("Message \"You have mastered the event \"Cleaning day\"", Run("screen"));
+        }
+
         [Fact]
         public void TombolaPaysForTappedWinnersOnlyAndACoinForAll()
         {

@@ -52,6 +52,20 @@ namespace Garderen.Tests
             Assert.False(EntityLoader.GetInstance().TryGetDecor(AchievableTag.TROPHY_TOTAL_CREDIT_A).IsLocked());
         }
 
+        // NOTE: The reward dialog of plain quantities (as the code hunter's), shown on the dialog a trophy used before.
+        [Fact]
+        public void ARewardAfterATrophyShowsItsMessageAndPaysOnCollect()
+        {
+            StartBareMarket();
+            Cheat("cash " + (1000 - Money));
+            Run("tap ButtonCollect");
+            int points = Value(Currency.GARDEREN_POINTS);
+            DialogManager.GetInstance().CreateRewardDialog(new[] { new Quantity(Currency.GARDEREN_POINTS, 5) });
+            Assert.Contains("Message \"Well done! Here is your reward.\"", Run("screen"));
+            Run("tap ButtonCollect");
+            Assert.Equal(points + 5, Value(Currency.GARDEREN_POINTS));
+        }
+
         [Fact]
         public void TheBarcodeStepOpensTheScannerWithItsSlideShow()
         {
