@@ -15,7 +15,9 @@ public class Help
 
     private List<HelpEntity> m_Entities;
 
-    private readonly HashSet<HelpTag> m_Pending = new HashSet<HelpTag>();
+    // NOTE: The bubbles waiting for their delay, each with the time it ends (after it, a routine stopped with its caller
+    // holds the bubble back no longer).
+    private readonly Dictionary<HelpTag, float> m_Pending = new Dictionary<HelpTag, float>();
     private int m_Generation;
 
     public static Help GetInstance()
@@ -31,7 +33,7 @@ public class Help
     // NOTE: The bubble of that tag is still to be shown.
     public bool IsActive(HelpTag tag)
     {
-        return GetEntity(tag) != null && !m_Pending.Contains(tag) && !Options.GetInstance().GetBool(GetKey(tag));
+        return GetEntity(tag) != null && !(m_Pending.ContainsKey(tag) && Time.time < m_Pending[tag]) && !Options.GetInstance().GetBool(GetKey(tag));
     }
 
     // NOTE: Marks the bubble (and with followers, the bubbles that follow it) as to be shown or as shown.
@@ -60,7 +62,7 @@ public class Help
 
         if (delay > 0f && context != null && context.isActiveAndEnabled)
         {
-            m_Pending.Add(tag);
+            m_Pending[tag] = Time.time + delay;
             context.StartCoroutine(ShowDelayedRoutine(context, tag, listener, delay, m_Generation));
         }
         else

@@ -103,7 +103,7 @@ public class SnappingScrollRectHorizontal : MonoBehaviour, IBeginDragHandler, IE
 
         m_SnapPositions = new float[m_ElementCount];
 
-        var horizonzalDistance = 1f / (m_ElementCount - 1);
+        var horizonzalDistance = m_ElementCount > 1 ? 1f / (m_ElementCount - 1) : 0f;
         for (var i = 0; i < m_ElementCount; i++)
         {
             var distance = i * horizonzalDistance;

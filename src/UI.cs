@@ -203,7 +203,7 @@ public class UI : MonoBehaviour
         name = !name.NullOrEmpty() ? name : (typeof(T)).ToString();
         T comp = Find<T>(name);
 
-        if (!comp)
+        if (!comp || recreate)
         {
             if (recreate)
             {

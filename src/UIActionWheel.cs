@@ -208,7 +208,7 @@ public class UIActionWheel : UIComponent, IBeginDragHandler, IDragHandler, IEndD
 
     public void SetCurrentTag(int index)
     {
-        index = Mathf.Clamp(index, 0, Count);
+        index = Mathf.Clamp(index, 0, Count - 1);
         for (int i = 0; i < Count; ++i)
         {
             Items[i].HasTag = (i == index);

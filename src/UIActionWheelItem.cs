@@ -34,7 +34,9 @@ public class UIActionWheelItem : UIComponent
         Index = StartIndex = index;
         TagGroup = GetComponentsInChildren<CanvasGroup>(true)[1];
         m_Context = context;
+        m_Context.OnScrollEvent -= OnScrollEvent;
         m_Context.OnScrollEvent += OnScrollEvent;
+        m_Context.OnScrollEndEvent -= OnScrollEndEvent;
         m_Context.OnScrollEndEvent += OnScrollEndEvent;
         SetAngle(GetAngle(Index));
 

@@ -110,6 +110,9 @@ public class UIBakingGame : UIGame<int, int> {
 			m_CountdownText = m_CountdownPanel.GetComponentInChildren<Text>();
 		}
 
+		m_SnappingDistance = (OVEN_SNAP_DISTANCE_THRESHOLD / OVEN_SNAP_REFERENCE_RESOLUTION) * Screen.width;
+		m_SnappingOffset = (-(23f / OVEN_SNAP_REFERENCE_RESOLUTION) * Screen.width);
+
 		// No close button given, exit
 		if(!m_ButtonClose) {
 			return;
@@ -119,9 +122,6 @@ public class UIBakingGame : UIGame<int, int> {
 		m_ButtonClose.onClick.AddListener(() => OnClick(0));
 		m_ButtonTut.onClick.RemoveAllListeners();
 		m_ButtonTut.onClick.AddListener(() => OnClick(BUTTON_TUT_ID));
-
-		m_SnappingDistance = (OVEN_SNAP_DISTANCE_THRESHOLD / OVEN_SNAP_REFERENCE_RESOLUTION) * Screen.width;
-		m_SnappingOffset = (-(23f / OVEN_SNAP_REFERENCE_RESOLUTION) * Screen.width);
 	}
 
 	/// <summary>

@@ -23,7 +23,10 @@ public class UIDragItem : UIComponent
 	{
 		m_Image.sprite = sprite;
         m_Image.TryGetRectTransform().sizeDelta = new Vector2(size, size);
-        PlayEffect();
+        if (hasEffect)
+        {
+            PlayEffect();
+        }
 	}
 
     void PlayEffect()

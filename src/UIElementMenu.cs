@@ -232,7 +232,7 @@ public class UIElementMenu : UIComponent
             m_Actions = GetActions(m_Element);
 
             // invalidate action wheel
-            m_ActionWheel.Init((int)advertisement.ProductGroup - 1, m_Actions.Length, false, InitAction, OnActionClick, OnAdvertisementActionSelected);
+            m_ActionWheel.Init(System.Array.IndexOf(m_Actions, BUTTON_PRODUCT_GROUP + (int)advertisement.ProductGroup), m_Actions.Length, false, InitAction, OnActionClick, OnAdvertisementActionSelected);
 
             // select item
             OnAdvertisementProductSelected(advertisement.ProductIndex - 1);

@@ -52,7 +52,8 @@ public class UIFPS : UIComponent
 		float fps = m_Accum / m_Frames;
 		m_SFPS = fps.ToString("f" + Mathf.Clamp(m_NBDecimal, 0, 10));
 
-		m_Color = (fps >= 25) ? Color.green : ((fps > 10) ? Color.yellow : Color.red);
+		if(m_UpdateColor)
+			m_Color = (fps >= 25) ? Color.green : ((fps > 10) ? Color.yellow : Color.red);
 	
 		m_Accum = 0;
 		m_Frames = 0;

@@ -36,6 +36,8 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
 
         m_Header.OnRegionSwitchClick(UILeaderboardHeader.REGION_GLOBAL, true);
 
+        base.Init(canvas, active);
+
         m_IsInitialized = true;
     }
 

@@ -98,7 +98,7 @@ public class UIMainMenuTabMore : UIMainMenuTab
                 {
                     GameManager.GetInstance().SetupNotifications();
                 }
-                TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.PUSHOPTION, TrackingLabel.SWITCH, CustomDimension.PUSCHENABLED, (!m_Toggles[2].IsOn) ? "1" : "0");
+                TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.PUSHOPTION, TrackingLabel.SWITCH, CustomDimension.PUSCHENABLED, m_Toggles[2].IsOn ? "1" : "0");
                 break;
             case 3:
                 TrackingManager.GetInstance().CanSend = m_Toggles[3].IsOn;

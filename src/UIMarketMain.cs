@@ -224,7 +224,7 @@ public class UIMarketMain : UIComponent
 
     public float GetHappiness()
     {
-        return (int)(this.m_HappinessBar.GetValue() * 0.01f);
+        return this.m_HappinessBar.GetValue();
     }
 
     public void SetCredit(int value)

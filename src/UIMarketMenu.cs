@@ -190,8 +190,8 @@ public class UIMarketMenu : UIComponent
 
     public void SetCodeHunterButtonEnabled(bool enabled = true)
     {
-        m_Buttons[BUTTON_SLOT].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
-        ((Component)m_Images[ImageButtonSlotEnabled]).gameObject.SetVisible(enabled);
-        ((Component)m_Images[ImageButtonSlotDisabled]).gameObject.SetVisible(!enabled);
+        m_Buttons[BUTTON_CODE].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
+        ((Component)m_Images[ImageButtonCodeHunterEnabled]).gameObject.SetVisible(enabled);
+        ((Component)m_Images[ImageButtonCodeHuunterDisabled]).gameObject.SetVisible(!enabled);
     }
 }

@@ -108,7 +108,7 @@ public class UIScreenPollution : UIComponent, IBeginDragHandler, IDragHandler, I
         m_pollutionObjectsToDrag.Clear();
         foreach (var pollutionObject in PollutionObjList)
         {
-            if (m_pollutionObjectsToDrag.Count > MAX_OBJECTS_TO_DRAG)
+            if (m_pollutionObjectsToDrag.Count >= MAX_OBJECTS_TO_DRAG)
             {
                 return;
             }

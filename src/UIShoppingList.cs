@@ -25,6 +25,7 @@ public class UIShoppingList : UIComponent
 
     private Customer m_Customer;
     private float m_Scale = 1.0f;
+    private Coroutine m_CreateItemsRoutine;
 
     public override void Init(CanvasTag canvas, bool active = true)
     {
@@ -169,7 +170,11 @@ public class UIShoppingList : UIComponent
 
     public void CreateItems(ShoppingList shoppingList)
     {
-        StartCoroutine(CreateItemsRoutine(shoppingList));
+        if (m_CreateItemsRoutine != null)
+        {
+            StopCoroutine(m_CreateItemsRoutine);
+        }
+        m_CreateItemsRoutine = StartCoroutine(CreateItemsRoutine(shoppingList));
     }
 
     private IEnumerator CreateItemsRoutine(ShoppingList shoppingList)

@@ -23,6 +23,7 @@ public class UISlotView : UIComponent {
 	private float m_Height;
 
 	private int m_CurrentItemIndex;
+	private Coroutine m_SoundRoutine;
 
 	public override void Init(CanvasTag canvas, bool active = true) {
 		base.Init(canvas, active);
@@ -64,7 +65,8 @@ public class UISlotView : UIComponent {
 		m_Direction = 1;
 		m_Scrolling = true;
 
-		StartCoroutine(SlotSoundRoutine());
+		if(m_SoundRoutine != null) StopCoroutine(m_SoundRoutine);
+		m_SoundRoutine = StartCoroutine(SlotSoundRoutine());
 	}
 
 	public void StopScrolling() {

@@ -216,7 +216,7 @@ public class UIStatisticsHappiness : UIComponent
         int tmpDay = tmpCurrWeek + fillerDays - (period - 1);
 
         int tmpBeginning = tmpDay;
-        int tmpEnd = count * 3 + tmpDay;
+        int tmpEnd = tmpDay + period - 1;
 
         m_StatisticsGraphBG.Texts[0].text = "" + tmpBeginning;
 
@@ -243,7 +243,7 @@ public class UIStatisticsHappiness : UIComponent
         int tmpDay = tmpCurrWeek + fillerDays - (period - MONTH_DAYS);
 
         int tmpBeginning = tmpDay;
-        int tmpEnd = count * MONTH_DAYS;
+        int tmpEnd = tmpDay + (count - 1) * MONTH_DAYS;
 
         m_StatisticsGraphBG.Texts[0].text = "" + tmpBeginning;
 
@@ -253,7 +253,7 @@ public class UIStatisticsHappiness : UIComponent
         {
             if (i % MONTH_DAYS == 0)
             {
-                m_StatisticsGraphBG.Texts[tmpCounter].text = "" + i;
+                m_StatisticsGraphBG.Texts[tmpCounter].text = "" + (tmpDay - MONTH_DAYS + i);
                 tmpCounter++;
             }
         }

@@ -121,7 +121,10 @@ public class UIStickyShoppingList : MonoBehaviour
 		RectTransform rt = transform.TryGetRectTransform();
 		rt.sizeDelta = new Vector2(rt.sizeDelta.x, IsExtended ? SHOPPING_LIST_HEIGHT_EXTENDED : SHOPPING_LIST_HEIGHT_COLLAPSED);
 
-		OnMeasure(m_Customer.ShoppingList.Count);
+		if (m_Customer != null)
+		{
+			OnMeasure(m_Customer.ShoppingList.Count);
+		}
 	}
 
 	public void Show()

@@ -139,7 +139,7 @@ namespace Garderen.Tests
             Run("wait 1");
 
             Run("tap MainMenuButton");
-            Run("tap ToggleLeaderboard");
+            Assert.Contains("Bubble/Body/Text \"Compare your market with the other players.\"", Run("tap ToggleLeaderboard"));
             Assert.Contains("Order/Top \"Top players\"", Run("tap OrderButton"));
             string world = Run("screen");
             Assert.Contains("Name \"" + rival + "\"", world);
