@@ -195,7 +195,7 @@ public class Checkout : Element
     {
         if (IsCashUpPossible())
         {
-            int level = Mathf.Approximately(Saturation, 1f) ? 3 : Saturation >= CASH_UP_SATURATION_FULL ? 2 : 1;
+            int level = IsFull ? 3 : Saturation >= CASH_UP_SATURATION_FULL ? 2 : 1;
             SetIndicator(IndicatorTag.CASH_UP, level.ToString(), true);
         }
         else if(IsIndicatorActive)

@@ -73,7 +73,7 @@ public class Customer : Actor
         {
             float oldValue = m_Happiness;
             m_Happiness = Mathf.Clamp(value, 0f, 1f);
-            OnHappinessChanged(oldValue, value);
+            OnHappinessChanged(oldValue, m_Happiness);
         }
     }
 
@@ -250,6 +250,9 @@ public class Customer : Actor
         Happiness = Random.Range(HAPPINESS_MIN, HAPPINESS_MAX);
 
         m_ShoppingList = null;
+        m_CartGrabFailed = false;
+        m_RubbishCount = m_DecorCount = 0;
+        m_DecorAmountSuccess = m_Capacity = -1;
 
         IsRageQuitting = false;
         m_DurationMax = m_Duration = Singleton<GameManager>.GetInstance().Market.Level * CUSTOMER_BASE_DURATION / (((int)Preferences[1] + 1) * Navigator.Agent.speed);
@@ -954,7 +957,7 @@ public class Customer : Actor
                     if (availableStaffedCheckouts.Any())
                     {
                         CurrentInteractable.RemoveActor(this);
-                        CurrentInteractable = availableStaffedCheckouts.OrderByDescending(c => c.ActorCount).First();
+                        CurrentInteractable = availableStaffedCheckouts.OrderBy(c => c.ActorCount).First();
                         SetDestination(CurrentInteractable);
                     }
                 }
@@ -1002,7 +1005,7 @@ public class Customer : Actor
     float TryGrabProduct()
     {
         float duration;
-        int num = 0;
+        int num = Amount;
         RubbishCheck();
 
         var shelf = CurrentInteractable as Shelf;
@@ -1045,7 +1048,7 @@ public class Customer : Actor
 
         CurrentState = State.IDLE;
 
-        ChangeHappiness(CustomerPreferences.FRESHNESS, PreferenceWeight.SUCCESS, num);
+        ChangeHappiness(CustomerPreferences.FRESHNESS, PreferenceWeight.SUCCESS, Amount - num);
         return duration;
     }
 
@@ -1387,6 +1390,7 @@ public class Customer : Actor
         //Add product based on event
         if (bonusItem != null)
         {
+            pureShoppingList = pureShoppingList ?? new ShoppingList(new ShoppingList.Item[0]);
             ShoppingList.Item itemInList = pureShoppingList.Items.FirstOrDefault(x => x.Product.Equals(bonusItem));
             int bonusItemDemand = Singleton<GameManager>.GetInstance().Market.Level;
             if (itemInList != null)

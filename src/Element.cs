@@ -723,7 +723,12 @@ public class Element : Interactable, ISelectable, IMoveable, ISellable, IConstru
 
         string id = new IDFactory(ID).ReplaceAttribute("m", MarketLevel + 1).ReplaceAttribute("l", 1).Build();
 
-        return ReplaceEntity(id);
+        if (!ReplaceEntity(id))
+            return false;
+
+        Invalidate();
+
+        return true;
     }
 
     private bool ReplaceEntity(string newId)

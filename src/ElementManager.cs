@@ -503,8 +503,8 @@ public class ElementManager : Singleton<ElementManager> {
             return false;
         }
 
-        Vector2 totalPosition = GetNearestFreePosition(actor.Position);
-        if (totalPosition == Vector2.zero) {
+        Vector2 totalPosition;
+        if (!Map.GetNearestFreePosition(null, actor.Position, out totalPosition)) {
             return false;
         }
 
@@ -540,8 +540,8 @@ public class ElementManager : Singleton<ElementManager> {
         Array values = Enum.GetValues(typeof(RubbishTag));
 
         for (int i = 0; i < count; i++) {
-            Vector2 totalPosition = position == Vector2.zero ? GetRandomFreePosition() : GetNearestFreePosition(position);
-            if (totalPosition != Vector2.zero) {
+            Vector2 totalPosition;
+            if (position == Vector2.zero ? Map.GetRandomFreePosition(out totalPosition) : Map.GetNearestFreePosition(null, position, out totalPosition)) {
                 RubbishEntity entity = Singleton<EntityLoader>.GetInstance().TryGetRubbish(type == -1 ? ((RubbishTag[]) values).Random() : (RubbishTag) type);
                 if (entity == null) {
                     return false;

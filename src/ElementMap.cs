@@ -155,19 +155,19 @@ public class ElementMap
 	{
 		if(direction == Vector2.left)
 		{
-			return x - 1 > 0 ? this[x - 1, y] : null;
+			return x - 1 >= 0 ? this[x - 1, y] : null;
 		}
 		else if(direction == Vector2.up)
 		{
-			return y - 1 > 0 ? this[x, y - 1] : null;
+			return y - 1 >= 0 ? this[x, y - 1] : null;
 		}
 		else if(direction == Vector2.right)
 		{
-			return x + 1 < Size.x - 1 ? this[x + 1, y] : null;
+			return x + 1 < Size.x ? this[x + 1, y] : null;
 		}
 		else if(direction == Vector2.down)
 		{
-			return y + 1 < Size.y - 1 ? this[x, y + 1] : null;
+			return y + 1 < Size.y ? this[x, y + 1] : null;
 		}
 		return null;
 	}
@@ -306,10 +306,10 @@ public class ElementMap
 
 	public Vector2 GetNeighbourPosition(int x, int y)
 	{
-		if(this[x - 1, y] == null) return new Vector2(x - 1, y);
-		else if(this[x + 1, y] == null) return new Vector2(x + 1, y);
-		else if(this[x, y + 1] == null) return new Vector2(x, y + 1);
-		else if(this[x, y - 1] == null) return new Vector2(x, y - 1);
+		if(IsFree(x - 1, y)) return new Vector2(x - 1, y);
+		else if(IsFree(x + 1, y)) return new Vector2(x + 1, y);
+		else if(IsFree(x, y + 1)) return new Vector2(x, y + 1);
+		else if(IsFree(x, y - 1)) return new Vector2(x, y - 1);
 
 		return GetPositionWithinBounds(x, y);
 	}

@@ -106,7 +106,7 @@ public class ElementPart : MonoBehaviour
 		{
 			for(int i = 0; i < Count; i++)
 			{
-				this[i].flipX = flipped;
+				this[i].flipX = m_RenderMode == 1 || flipped;
 				this[i].transform.localPosition = GetSpritePosition(m_SpriteLayers, i, flipped);
 			}
 		}

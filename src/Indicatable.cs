@@ -99,12 +99,12 @@ public abstract class Indicatable : Effectable
 
     public void SetIndicator(IndicatorTag indicatorTag, string subTag = null, bool clickable = true, float duration = 0)
     {
-        IndicatorTag = indicatorTag;
-
         if(IsIndicatorActive && m_Indicator.Tag == IndicatorTag.NEW)
         {
             return;
         }
+
+        IndicatorTag = indicatorTag;
 
         SetIndicatorScale(indicatorTag.GetScale());
         if(IsIndicatorActive)
@@ -136,6 +136,7 @@ public abstract class Indicatable : Effectable
 
     public void HideIndicator()
     {
+        CancelInvoke("FadeOut");
         IsIndicatorActive = false;
         IndicatorTag = IndicatorTag.NONE;
     }

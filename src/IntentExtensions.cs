@@ -24,7 +24,7 @@ public static class IntentExtensions
             case Intent.ENTER_MARKET:
             case Intent.LEAVE_MARKET:
             case Intent.LEAVE_MAP:
-                return DURATION_SHORT;
+                return DURATION_LONG;
             default:
                 return 0;
         }

@@ -24,13 +24,13 @@ public static class IsoDirectionExtensions
 
     public static IsoDirection ToIso(this Vector2 direction)
     {
-        if (direction.x >= 0)
+        if (direction.x >= direction.y)
         {
-            return direction.y >= 0 ? IsoDirection.NORTH : IsoDirection.EAST;
+            return direction.x + direction.y >= 0 ? IsoDirection.NORTH : IsoDirection.EAST;
         }
         else
         {
-            return direction.y >= 0 ? IsoDirection.WEST : IsoDirection.SOUTH;
+            return direction.x + direction.y >= 0 ? IsoDirection.WEST : IsoDirection.SOUTH;
         }
     }
 }

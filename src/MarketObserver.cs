@@ -92,6 +92,7 @@ public class MarketObserver : MonoBehaviour
         {
             ElementManager.GetInstance().OnElementCreatedEvent -= OnElementCreated;
             ElementManager.GetInstance().Controller.OnObjectClickEvent -= OnObjectClickEvent;
+            ElementManager.GetInstance().OnAddToCartEvent -= OnStickyShoopingListPurchase;
         }
 
         if (GameManager.GetInstance() != null)

@@ -134,8 +134,11 @@ public class Staff : Actor
                 CurrentState = State.INTERACTING;
             }
         }
+        else
+        {
+            CurrentState = State.IDLE;
+        }
 
-        CurrentState = State.IDLE;
         return DEFAULT_UPDATE_INTERVAL;
     }
 

@@ -207,6 +207,26 @@ namespace Garderen.Tests
             Assert.Equal(200 - Mathf.CeilToInt(shelf.Capacity * shelf.Product.PurchasePrice), Money);
         }
 
+        // NOTE: The customer is kept fully happy until the first grab, so that only its spoiled products can move the value.
+        [Fact]
+        public void ACustomerTakingSpoiledProductsLosesHappiness()
+        {
+            OpenMarket();
+            Cheat("shelf health 0 10");
+            Cheat("customer spawn 1");
+            var customer = ActorManager.GetInstance().Customers.Single();
+            Assert.True(RunUntil(() => customer.ShoppingList != null, 5));
+
+            for (int i = 0; i < 3000 && customer.ShoppingList.Amount == 0; i++)
+            {
+                customer.AddHappiness(1f);
+                Headless.Run(Headless.FRAME_TIME);
+            }
+
+            Assert.True(customer.ShoppingList.Amount > 0);
+            Assert.True(customer.Happiness < 1f);
+        }
+
         // JOBS 9
         [Fact]
         public void TappedRubbishIsCleanedAndRewarded()
@@ -296,6 +316,29 @@ namespace Garderen.Tests
 
             Assert.True(RunUntil(() => shelves.All(s => s.IsFull), 60));
             Assert.Equal(200 - price, Money);
+        }
+
+        // NOTE: Half-full shelves to fill while customers shop at them: the staff member queues behind a customer.
+        [Fact]
+        public void StaffWaitingInAShelfQueueKeepWaitingUntilTheirTurn()
+        {
+            OpenMarket(2);
+            var staff = ActorManager.GetInstance().Staff.First();
+            PickJob(staff, 2);
+            Cheat("shelf fill 0 50");
+            Cheat("customer spawn 6");
+
+            int frames = 0;
+            for (; frames < 5000 && staff.CurrentState != State.WAITING; frames++)
+            {
+                Headless.Run(Headless.FRAME_TIME);
+            }
+            Assert.Equal(State.WAITING, staff.CurrentState);
+            for (; frames < 10000 && staff.CurrentState == State.WAITING; frames++)
+            {
+                Headless.Run(Headless.FRAME_TIME);
+            }
+            Assert.Equal(State.INTERACTING, staff.CurrentState);
         }
 
         [Fact]

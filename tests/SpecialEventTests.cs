@@ -220,6 +220,28 @@ namespace Garderen.Tests
             AssertPaid(answer, "Shopping spree", Currency.GARDEREN_POINTS, 10);
         }
 
+        // NOTE: A customer of group 3 wants no flowers, the market's only product: the spree's product is all the list has.
+        [Fact]
+        public void AShoppingSpreeCustomerWhoWantsNothingOnTheShelvesShopsTheSpreeProduct()
+        {
+            OpenMarket();
+            Cheat("help off");
+            Cheat("tutorial off");
+            Cheat("customer spawn false");
+            Run("tap InventoryButton");
+            Run("tap Items/Item(Clone)/Button");
+            Run("tap ApplyButton");
+            Run("tap ProductWheel/Product/Button");
+            Run("tap ButtonCollect");
+            StartEvent(SHOPPING_SPREE);
+            Cheat("customer spawn 1 3");
+            Run("wait 2");
+
+            var customer = ActorManager.GetInstance().Customers.Single();
+            Assert.Contains(customer.ShoppingList.Items, i => i.Product.Equals(SpecialEventManager.GetInstance().GetEventProduct().Product));
+            Assert.Empty(UnityEngine.Headless.Errors);
+        }
+
         [Fact]
         public void CarnivalTappingTheClownUntilItLeavesPays()
         {
