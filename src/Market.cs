@@ -322,6 +322,9 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 		if (Level == 1) {
 			AchievableManager.GetInstance().Increment(AchievableTag.TUTORIAL_QUEST_MARKET_UPGRADE, 1);
 		}
+		if (Level == 1) {
+			AchievableManager.GetInstance().Increment(AchievableTag.TUTORIAL_QUEST_MARKET_UPGRADE, 1);
+		}
 		
 		SpecialEventManager.GetInstance ().CancelEvent ();
 		SpecialEventManager.GetInstance ().LatestEventEndTime = Time.time;
