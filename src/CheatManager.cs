@@ -96,8 +96,8 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else
                 {
-                    int which = args.Length > 1 ? (args[0].ToLower() == "all" || args[0].ToLower() == "boni" || args[0].ToLower() == "booster" || args[0].ToLower() == "packages" ? -1 : (int)args[0].ToInt()) : 0;
-                    amount = args.Length > 1 ? (int)args[1].ToInt() : (args.Length > 0 ? (int)args[0].ToInt() : 100);
+                    int which = args.Length > 1 ? (args[0].ToLower() == "all" || args[0].ToLower() == "boni" || args[0].ToLower() == "booster" || args[0].ToLower() == "packages" ? -1 : args[0].ToInt()) : 0;
+                    amount = args.Length > 1 ? args[1].ToInt() : (args.Length > 0 ? args[0].ToInt() : 100);
                     if (which < 0)
                     {
                         Currency[] all = System.Enum.GetValues(typeof(Currency)) as Currency[];
@@ -154,7 +154,7 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else if (args[0].ToLower() == "day")
                 {
-                    day = Mathf.Max(args.Length > 1 ? (int)args[1].ToInt() : day, 1);
+                    day = Mathf.Max(args.Length > 1 ? args[1].ToInt() : day, 1);
                     claimed = false;
                 }
                 else if (args[0].ToLower() == "claimed")
@@ -290,8 +290,8 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else
                 {
-                    amount = args.Length > 0 ? (int)args[0].ToInt() : 3;
-                    int kind = args.Length > 1 ? (int)args[1].ToInt() : -1;
+                    amount = args.Length > 0 ? args[0].ToInt() : 3;
+                    int kind = args.Length > 1 ? args[1].ToInt() : -1;
                     Singleton<ElementManager>.GetInstance().CreateRubbish(amount, kind);
                 }
             break;
@@ -307,8 +307,8 @@ public class CheatManager : Singleton<CheatManager>
                         }
                         else
                         {
-                            amount = args.Length > 1 ? (int)args[1].ToInt() : -1;
-                            int group = args.Length > 2 ? (int)args[2].ToInt() : -1;
+                            amount = args.Length > 1 ? args[1].ToInt() : -1;
+                            int group = args.Length > 2 ? args[2].ToInt() : -1;
                             if (spawn)
                                 if (group > -1)
                                     Singleton<ActorManager>.GetInstance().Controller.SpawnCustomer((CustomerGroup)group, Mathf.Max(1, amount));
@@ -356,7 +356,7 @@ public class CheatManager : Singleton<CheatManager>
                     if (args[0].ToLower() == "spawn" || args[0].ToLower() == "remove")
                     {
                         bool spawn = args[0].ToLower() == "spawn";
-                        amount = args.Length > 1 ? (int)args[1].ToInt() : 0;
+                        amount = args.Length > 1 ? args[1].ToInt() : 0;
                         if (spawn)
                             Singleton<ActorManager>.GetInstance().Controller.SpawnStaff(Mathf.Max(1, amount));
                         else
@@ -440,7 +440,7 @@ public class CheatManager : Singleton<CheatManager>
             break;
             case Cheat.TUTORIAL:
                 bool enabled = !(args.Length > 0 && (args[0].ToLower() == "off" || args[0].ToLower() == "skip"));
-                int selected = enabled && args.Length > 0 ? Mathf.Max(0, (int)args[0].ToInt() - 1) : 0;
+                int selected = enabled && args.Length > 0 ? Mathf.Max(0, args[0].ToInt() - 1) : 0;
                 if (enabled)
                 {
                     int marketLevel = Singleton<GameManager>.GetInstance().Market.Level;
@@ -454,11 +454,11 @@ public class CheatManager : Singleton<CheatManager>
                 }
             break;
             case Cheat.SLIDESHOW:
-                selected = args.Length > 0 ? Mathf.Clamp((int)args[0].ToInt() - 1, 0, System.Enum.GetValues(typeof(SlideShowTag)).Length - 1) : 0;
+                selected = args.Length > 0 ? Mathf.Clamp(args[0].ToInt() - 1, 0, System.Enum.GetValues(typeof(SlideShowTag)).Length - 1) : 0;
                 Singleton<DialogManager>.GetInstance().CreateSlideShowDialog((SlideShowTag)selected);
             break;
             case Cheat.CAMPAIGN:
-                selected = args.Length > 0 ? Mathf.Clamp((int)args[0].ToInt(), 1, 4) : 1;
+                selected = args.Length > 0 ? Mathf.Clamp(args[0].ToInt(), 1, 4) : 1;
                 Singleton<GameManager>.GetInstance().CampaignIndex = selected;
             break;
             case Cheat.QUEST:
@@ -497,7 +497,7 @@ public class CheatManager : Singleton<CheatManager>
                     else
                     {
                         AchievableTag tag = all[0];
-                        selected = (int)args[0].ToInt();
+                        selected = args[0].ToInt();
                         if (selected > 0 && selected <= all.Length)
                         {
                             tag = all[selected - 1];
@@ -509,7 +509,7 @@ public class CheatManager : Singleton<CheatManager>
             case Cheat.EVENT:
                 if (args.Length > 0 && args[0].ToLower() == "start")
                 {
-                    int type = args.Length > 1 ? (int)args[1].ToInt() : 1;
+                    int type = args.Length > 1 ? args[1].ToInt() : 1;
                     Singleton<SpecialEventManager>.GetInstance().StartEvent((SpecialEventTag)type);
                 }
                 if (args.Length > 0 && args[0].ToLower() == "end")
@@ -580,7 +580,7 @@ public class CheatManager : Singleton<CheatManager>
                     Singleton<GameManager>.GetInstance().Save();
             break;
             case Cheat.LANGUAGE:
-                Language language = (Language)EnumExtensions.TryParse(Language.DE, args.Length > 0 ? args[0] : string.Empty, Language.DE);
+                Language language = EnumExtensions.TryParse(Language.DE, args.Length > 0 ? args[0] : string.Empty, Language.DE);
                 LanguageManager.GetInstance().SetLanguage(language);
             break;
             case Cheat.EASTEREGG:
