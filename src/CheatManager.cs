@@ -52,11 +52,11 @@ public class CheatManager : Singleton<CheatManager>
         {
             case Cheat.INFO:
                 bool on = !(args.Length > 0 && args[0].ToLower() == "off");
-                UIDebug visible = UI.GetInstance().Find<UIDebug>();
-                if (visible != null)
+                UIDebug uiDebug = UI.GetInstance().Find<UIDebug>();
+                if (uiDebug != null)
                 {
-                    on &= !visible.InfoEnabled;
-                    visible.OnInfoValueChanged(on);
+                    on &= !uiDebug.InfoEnabled;
+                    uiDebug.OnInfoValueChanged(on);
                 }
             break;
             case Cheat.DEMO:
@@ -82,8 +82,8 @@ public class CheatManager : Singleton<CheatManager>
             case Cheat.RELOAD:
                 if (args.Length > 0 && (args[0].ToLower() == "all" || args[0].ToLower() == "game"))
                 {
-                    bool over = args.Length > 1 && args[1].ToLower() == "true";
-                    Singleton<GameManager>.GetInstance().ResetGame(over);
+                    bool skipIntro = args.Length > 1 && args[1].ToLower() == "true";
+                    Singleton<GameManager>.GetInstance().ResetGame(skipIntro);
                 }
                 else
                     Scenes.Load(Scene.MARKET, true, false);
@@ -562,10 +562,10 @@ public class CheatManager : Singleton<CheatManager>
             break;
             case Cheat.SPEED:
                 int speed = args.Length > 0 ? args[0].ToInt() : 1;
-                UISpeed game = UI.GetInstance().Find<UISpeed>();
-                if (game)
+                UISpeed uiSpeed = UI.GetInstance().Find<UISpeed>();
+                if (uiSpeed)
                 {
-                    game.SetSpeed(speed, true);
+                    uiSpeed.SetSpeed(speed, true);
                 }
                 else
                 {
