@@ -1,7 +1,5 @@
-// NOTE: KeyDown is the name the console uses for DOWN.
 public enum KeyEvent
 {
     DOWN,
     UP,
-    KeyDown = DOWN
 }

@@ -94,7 +94,7 @@ public class UIConsole : UIComponent {
 	}
 
 	private void OnKeyEvent(KeyCode key, KeyEvent e) {
-		if (e != KeyEvent.KeyDown) {
+		if (e != KeyEvent.DOWN) {
 			return;
 		}
 		switch (key) {
