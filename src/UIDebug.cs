@@ -29,27 +29,27 @@ public class UIDebug : UIComponent
     base.Init(canvas, active);
     m_FoldOutButton = CanvasGroup.transform.GetChild(0).GetComponentInChildren<Button>();
     m_FoldOutButton.onClick.RemoveAllListeners();
-    m_FoldOutButton.onClick.AddListener(new UnityEngine.Events.UnityAction(OnVisibilityButtonClick));
+    m_FoldOutButton.onClick.AddListener(OnVisibilityButtonClick);
     m_GroupPanels = CanvasGroup.transform.GetChild(1);
     m_ToggleInfo = m_GroupPanels.GetChild(2).GetComponentInChildren<Toggle>();
     m_TextInfo = m_ToggleInfo.GetComponentInChildren<Text>();
     m_ToggleInfo.onValueChanged.RemoveAllListeners();
-    m_ToggleInfo.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(OnInfoValueChanged));
+    m_ToggleInfo.onValueChanged.AddListener(OnInfoValueChanged);
     m_ButtonConsole = m_GroupPanels.GetChild(3).GetComponent<Button>();
     m_ButtonConsole.onClick.RemoveAllListeners();
-    m_ButtonConsole.onClick.AddListener(new UnityEngine.Events.UnityAction(OnConsoleClick));
+    m_ButtonConsole.onClick.AddListener(OnConsoleClick);
     m_ButtonEvent = m_GroupPanels.GetChild(4).GetComponent<Button>();
     m_ButtonEvent.onClick.RemoveAllListeners();
-    m_ButtonEvent.onClick.AddListener(new UnityEngine.Events.UnityAction(OnEventClicked));
+    m_ButtonEvent.onClick.AddListener(OnEventClicked);
     m_ButtonUpgrade = m_GroupPanels.GetChild(5).GetComponent<Button>();
     m_ButtonUpgrade.onClick.RemoveAllListeners();
-    m_ButtonUpgrade.onClick.AddListener(new UnityEngine.Events.UnityAction(OnUpgradeClicked));
+    m_ButtonUpgrade.onClick.AddListener(OnUpgradeClicked);
     m_ButtonDemoMarket = m_GroupPanels.GetChild(6).GetComponent<Button>();
     m_ButtonDemoMarket.onClick.RemoveAllListeners();
-    m_ButtonDemoMarket.onClick.AddListener(new UnityEngine.Events.UnityAction(OnDemoMarketClicked));
+    m_ButtonDemoMarket.onClick.AddListener(OnDemoMarketClicked);
     m_ButtonResetGame = m_GroupPanels.GetChild(7).GetComponent<Button>();
     m_ButtonResetGame.onClick.RemoveAllListeners();
-    m_ButtonResetGame.onClick.AddListener(new UnityEngine.Events.UnityAction(OnResetButtonClicked));
+    m_ButtonResetGame.onClick.AddListener(OnResetButtonClicked);
     Collapsed = false;
     InfoEnabled = false;
     OnVisibilityButtonClick();
@@ -74,32 +74,32 @@ public class UIDebug : UIComponent
       e.InfoPointersEnabled = enable;
     });
     CartStation cartStation = Singleton<ElementManager>.GetInstance().CartStation;
-    if ((UnityEngine.Object) cartStation != (UnityEngine.Object) null)
+    if (cartStation != null)
     {
       cartStation.IsInfoActive = enable;
       cartStation.InfoPointersEnabled = enable;
     }
     Supplier supplier = Singleton<ElementManager>.GetInstance().Supplier;
-    if ((UnityEngine.Object) supplier != (UnityEngine.Object) null)
+    if (supplier != null)
       supplier.IsInfoActive = enable;
     if (GameManager.GetInstance().Market.Level >= 3)
     {
       Compactor compactor = Singleton<ElementManager>.GetInstance().Compactor;
-      if ((UnityEngine.Object) compactor != (UnityEngine.Object) null)
+      if (compactor != null)
       {
         compactor.IsInfoActive = enable;
         compactor.InfoPointersEnabled = enable;
       }
     }
     Advertisement advertisement = Singleton<ElementManager>.GetInstance().Advertisement;
-    if (!((UnityEngine.Object) advertisement != (UnityEngine.Object) null))
+    if (advertisement == null)
       return;
     advertisement.IsInfoActive = enable;
   }
 
   private void OnConsoleClick()
   {
-    if ((UnityEngine.Object) m_Console == (UnityEngine.Object) null)
+    if (m_Console == null)
       m_Console = UI.GetInstance().Show<UIConsole>(CanvasTag.SCREEN, false);
     else
       m_Console.IsActive = true;
