@@ -58,8 +58,8 @@ public class UIDebug : UIComponent
   public void OnVisibilityButtonClick()
   {
     Collapsed = !Collapsed;
-    RectTransform transform = base.transform as RectTransform;
-    transform.sizeDelta = new Vector2(transform.sizeDelta.x, Collapsed ? 30f : 100f);
+    RectTransform rectTransform = transform as RectTransform;
+    rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, Collapsed ? 30f : 100f);
     m_FoldOutButton.GetComponentInChildren<Text>().text = Collapsed ? "Show Console" : "Hide Console";
     m_GroupPanels.gameObject.SetActive(!Collapsed);
   }
@@ -116,9 +116,9 @@ public class UIDebug : UIComponent
   {
     if (GameManager.GetInstance().Market.Level <= 1)
       return;
-    SpecialEventManager instance = Singleton<SpecialEventManager>.GetInstance();
+    SpecialEventManager manager = Singleton<SpecialEventManager>.GetInstance();
     SpecialEventTag specialEvent = (Enum.GetValues(typeof (SpecialEventTag)) as SpecialEventTag[]).Random();
-    instance.StartEvent(specialEvent);
+    manager.StartEvent(specialEvent);
   }
 
   private void OnDemoMarketClicked()
