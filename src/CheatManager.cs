@@ -66,7 +66,7 @@ public class CheatManager : Singleton<CheatManager>
                         CreateDemoMarkt();
                     else
                     {
-                        int level = Mathf.Min(args.Length > 1 && args[1].ToInt() > 0 ? args[1].ToInt() : 1, 5);
+                        int level = Mathf.Min(args.Length > 1 && args[1].ToInt() > 0 ? args[1].ToInt() : GameManager.MARKET_LEVEL_DEFAULT, GameManager.MARKET_LEVEL_MAXIMUM);
 						bool enableEvents = (args.Length > 1 && args[1].ToLower() == "true") || (args.Length > 2 && args[2].ToLower() == "true");
                         Singleton<GameManager>.GetInstance().SetDemoMarket(level, enableEvents);
                         OnCheat(Cheat.RELOAD, new string[] { "all", "true" });

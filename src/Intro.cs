@@ -92,6 +92,6 @@ public class Intro : MonoBehaviour
     {
         Singleton<SoundManager>.GetInstance().Play(SoundTag.FX_UI_COLLECT);
         yield return new WaitForSeconds(0.33f);
-        Singleton<GameManager>.GetInstance().LoadMarket(0);
+        Singleton<GameManager>.GetInstance().LoadMarket(GameManager.MARKET_INDEX_DEFAULT);
     }
 }

@@ -82,7 +82,7 @@ public class UIDebug : UIComponent
     Supplier supplier = Singleton<ElementManager>.GetInstance().Supplier;
     if (supplier != null)
       supplier.IsInfoActive = enable;
-    if (GameManager.GetInstance().Market.Level >= 3)
+    if (GameManager.GetInstance().Market.Level >= GameManager.MARKET_LEVEL_COMPACTOR)
     {
       Compactor compactor = Singleton<ElementManager>.GetInstance().Compactor;
       if (compactor != null)
@@ -107,7 +107,7 @@ public class UIDebug : UIComponent
 
   private void OnUpgradeClicked()
   {
-    if (GameManager.GetInstance().Market.Level >= 5)
+    if (GameManager.GetInstance().Market.Level >= CURRENT_MAX_LEVEL)
       return;
     GameManager.GetInstance().Market.DoUpgrade();
   }
