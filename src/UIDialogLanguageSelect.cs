@@ -34,14 +34,13 @@ public class UIDialogLanguageSelect : UIDialogLanguageSelectIcons
 
 	protected override void CreateLanguageButton(LanguageItem prefab, int languageIndex, bool showText = false)
 	{
-		int key = languageIndex;
 		LanguageItem languageItem = Instantiate(m_FirstItem);
 		languageItem.transform.SetParent(m_FirstItem.transform.parent);
 		languageItem.transform.localScale = Vector3.one;
-		languageItem.Init(LanguageManager.GetInstance().GetCountryCode(m_SupportedLanguages[key]), false, showText);
+		languageItem.Init(LanguageManager.GetInstance().GetCountryCode(m_SupportedLanguages[languageIndex]), false, showText);
 		m_LanguageItemList.Add(languageItem);
 		languageItem.Button.onClick.RemoveAllListeners();
-		AddEventListener(languageItem.Button, key);
+		AddEventListener(languageItem.Button, languageIndex);
 	}
 
 	protected override void AddEventListener(Button button, int languageIndex)
