@@ -30,8 +30,8 @@ public class UIDialogLanguageSelectIcons : UIDialog
 		{
 			m_FirstItem = GetComponentInChildren<LanguageItem>();
 		}
-		LanguageManager instance = LanguageManager.GetInstance();
-		m_SupportedLanguages = languages ?? instance.SupportedLanguages;
+		LanguageManager languageManager = LanguageManager.GetInstance();
+		m_SupportedLanguages = languages ?? languageManager.SupportedLanguages;
 		int count = m_SupportedLanguages.Count;
 		Clear();
 		m_LanguageItemList = new List<LanguageItem>
@@ -60,7 +60,7 @@ public class UIDialogLanguageSelectIcons : UIDialog
 		{
 			CreateLanguageButton(m_FirstItem, i, showText);
 		}
-		m_SelectedItem = m_SupportedLanguages.IndexOf(instance.Language);
+		m_SelectedItem = m_SupportedLanguages.IndexOf(languageManager.Language);
 		if (m_SelectedItem == -1)
 		{
 			return;
