@@ -69,7 +69,7 @@ public class SoundManager : Singleton<SoundManager>
         {
             return;
         }
-        SoundGroup group = sound.GetSoundType();
+        SoundGroup group = sound.GetSoundGroup();
         Channel channel;
         if (m_Channels.TryGetValue(group, out channel))
         {
@@ -200,7 +200,7 @@ public class SoundManager : Singleton<SoundManager>
 
     private void Fade(SoundTag sound, bool loop, bool sequential)
     {
-        SoundGroup group = sound.GetSoundType();
+        SoundGroup group = sound.GetSoundGroup();
         Channel channel;
         if (!m_Channels.TryGetValue(group, out channel))
         {

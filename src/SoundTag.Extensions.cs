@@ -1,6 +1,6 @@
 public static class SoundExtensions
 {
-    public static SoundGroup GetSoundType(this SoundTag sound)
+    public static SoundGroup GetSoundGroup(this SoundTag sound)
     {
         var str  = sound.ToString().ToUpper();
         var all = (SoundGroup[])System.Enum.GetValues(typeof(SoundGroup));
