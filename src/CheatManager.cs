@@ -52,11 +52,11 @@ public class CheatManager : Singleton<CheatManager>
         {
             case Cheat.INFO:
                 bool on = !(args.Length > 0 && args[0].ToLower() == "off");
-                UIDebug visible = UI.GetInstance().Find<UIDebug>();
-                if (visible != null)
+                UIDebug uiDebug = UI.GetInstance().Find<UIDebug>();
+                if (uiDebug != null)
                 {
-                    on &= !visible.InfoEnabled;
-                    visible.OnInfoValueChanged(on);
+                    on &= !uiDebug.InfoEnabled;
+                    uiDebug.OnInfoValueChanged(on);
                 }
             break;
             case Cheat.DEMO:
@@ -66,7 +66,7 @@ public class CheatManager : Singleton<CheatManager>
                         CreateDemoMarkt();
                     else
                     {
-                        int level = Mathf.Min(args.Length > 1 && args[1].ToInt() > 0 ? args[1].ToInt() : 1, 5);
+                        int level = Mathf.Min(args.Length > 1 && args[1].ToInt() > 0 ? args[1].ToInt() : GameManager.MARKET_LEVEL_DEFAULT, GameManager.MARKET_LEVEL_MAXIMUM);
 						bool enableEvents = (args.Length > 1 && args[1].ToLower() == "true") || (args.Length > 2 && args[2].ToLower() == "true");
                         Singleton<GameManager>.GetInstance().SetDemoMarket(level, enableEvents);
                         OnCheat(Cheat.RELOAD, new string[] { "all", "true" });
@@ -82,8 +82,8 @@ public class CheatManager : Singleton<CheatManager>
             case Cheat.RELOAD:
                 if (args.Length > 0 && (args[0].ToLower() == "all" || args[0].ToLower() == "game"))
                 {
-                    bool over = args.Length > 1 && args[1].ToLower() == "true";
-                    Singleton<GameManager>.GetInstance().ResetGame(over);
+                    bool skipIntro = args.Length > 1 && args[1].ToLower() == "true";
+                    Singleton<GameManager>.GetInstance().ResetGame(skipIntro);
                 }
                 else
                     Scenes.Load(Scene.MARKET, true, false);
@@ -96,8 +96,8 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else
                 {
-                    int which = args.Length > 1 ? (args[0].ToLower() == "all" || args[0].ToLower() == "boni" || args[0].ToLower() == "booster" || args[0].ToLower() == "packages" ? -1 : (int)args[0].ToInt()) : 0;
-                    amount = args.Length > 1 ? (int)args[1].ToInt() : (args.Length > 0 ? (int)args[0].ToInt() : 100);
+                    int which = args.Length > 1 ? (args[0].ToLower() == "all" || args[0].ToLower() == "boni" || args[0].ToLower() == "booster" || args[0].ToLower() == "packages" ? -1 : args[0].ToInt()) : 0;
+                    amount = args.Length > 1 ? args[1].ToInt() : (args.Length > 0 ? args[0].ToInt() : 100);
                     if (which < 0)
                     {
                         Currency[] all = System.Enum.GetValues(typeof(Currency)) as Currency[];
@@ -154,7 +154,7 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else if (args[0].ToLower() == "day")
                 {
-                    day = Mathf.Max(args.Length > 1 ? (int)args[1].ToInt() : day, 1);
+                    day = Mathf.Max(args.Length > 1 ? args[1].ToInt() : day, 1);
                     claimed = false;
                 }
                 else if (args[0].ToLower() == "claimed")
@@ -290,8 +290,8 @@ public class CheatManager : Singleton<CheatManager>
                 }
                 else
                 {
-                    amount = args.Length > 0 ? (int)args[0].ToInt() : 3;
-                    int kind = args.Length > 1 ? (int)args[1].ToInt() : -1;
+                    amount = args.Length > 0 ? args[0].ToInt() : 3;
+                    int kind = args.Length > 1 ? args[1].ToInt() : -1;
                     Singleton<ElementManager>.GetInstance().CreateRubbish(amount, kind);
                 }
             break;
@@ -307,8 +307,8 @@ public class CheatManager : Singleton<CheatManager>
                         }
                         else
                         {
-                            amount = args.Length > 1 ? (int)args[1].ToInt() : -1;
-                            int group = args.Length > 2 ? (int)args[2].ToInt() : -1;
+                            amount = args.Length > 1 ? args[1].ToInt() : -1;
+                            int group = args.Length > 2 ? args[2].ToInt() : -1;
                             if (spawn)
                                 if (group > -1)
                                     Singleton<ActorManager>.GetInstance().Controller.SpawnCustomer((CustomerGroup)group, Mathf.Max(1, amount));
@@ -356,7 +356,7 @@ public class CheatManager : Singleton<CheatManager>
                     if (args[0].ToLower() == "spawn" || args[0].ToLower() == "remove")
                     {
                         bool spawn = args[0].ToLower() == "spawn";
-                        amount = args.Length > 1 ? (int)args[1].ToInt() : 0;
+                        amount = args.Length > 1 ? args[1].ToInt() : 0;
                         if (spawn)
                             Singleton<ActorManager>.GetInstance().Controller.SpawnStaff(Mathf.Max(1, amount));
                         else
@@ -440,7 +440,7 @@ public class CheatManager : Singleton<CheatManager>
             break;
             case Cheat.TUTORIAL:
                 bool enabled = !(args.Length > 0 && (args[0].ToLower() == "off" || args[0].ToLower() == "skip"));
-                int selected = enabled && args.Length > 0 ? Mathf.Max(0, (int)args[0].ToInt() - 1) : 0;
+                int selected = enabled && args.Length > 0 ? Mathf.Max(0, args[0].ToInt() - 1) : 0;
                 if (enabled)
                 {
                     int marketLevel = Singleton<GameManager>.GetInstance().Market.Level;
@@ -454,11 +454,11 @@ public class CheatManager : Singleton<CheatManager>
                 }
             break;
             case Cheat.SLIDESHOW:
-                selected = args.Length > 0 ? Mathf.Clamp((int)args[0].ToInt() - 1, 0, System.Enum.GetValues(typeof(SlideShowTag)).Length - 1) : 0;
+                selected = args.Length > 0 ? Mathf.Clamp(args[0].ToInt() - 1, 0, System.Enum.GetValues(typeof(SlideShowTag)).Length - 1) : 0;
                 Singleton<DialogManager>.GetInstance().CreateSlideShowDialog((SlideShowTag)selected);
             break;
             case Cheat.CAMPAIGN:
-                selected = args.Length > 0 ? Mathf.Clamp((int)args[0].ToInt(), 1, 4) : 1;
+                selected = args.Length > 0 ? Mathf.Clamp(args[0].ToInt(), 1, 4) : 1;
                 Singleton<GameManager>.GetInstance().CampaignIndex = selected;
             break;
             case Cheat.QUEST:
@@ -497,7 +497,7 @@ public class CheatManager : Singleton<CheatManager>
                     else
                     {
                         AchievableTag tag = all[0];
-                        selected = (int)args[0].ToInt();
+                        selected = args[0].ToInt();
                         if (selected > 0 && selected <= all.Length)
                         {
                             tag = all[selected - 1];
@@ -509,7 +509,7 @@ public class CheatManager : Singleton<CheatManager>
             case Cheat.EVENT:
                 if (args.Length > 0 && args[0].ToLower() == "start")
                 {
-                    int type = args.Length > 1 ? (int)args[1].ToInt() : 1;
+                    int type = args.Length > 1 ? args[1].ToInt() : 1;
                     Singleton<SpecialEventManager>.GetInstance().StartEvent((SpecialEventTag)type);
                 }
                 if (args.Length > 0 && args[0].ToLower() == "end")
@@ -562,10 +562,10 @@ public class CheatManager : Singleton<CheatManager>
             break;
             case Cheat.SPEED:
                 int speed = args.Length > 0 ? args[0].ToInt() : 1;
-                UISpeed game = UI.GetInstance().Find<UISpeed>();
-                if (game)
+                UISpeed uiSpeed = UI.GetInstance().Find<UISpeed>();
+                if (uiSpeed)
                 {
-                    game.SetSpeed(speed, true);
+                    uiSpeed.SetSpeed(speed, true);
                 }
                 else
                 {
@@ -580,7 +580,7 @@ public class CheatManager : Singleton<CheatManager>
                     Singleton<GameManager>.GetInstance().Save();
             break;
             case Cheat.LANGUAGE:
-                Language language = (Language)EnumExtensions.TryParse(Language.DE, args.Length > 0 ? args[0] : string.Empty, Language.DE);
+                Language language = EnumExtensions.TryParse(Language.DE, args.Length > 0 ? args[0] : string.Empty, Language.DE);
                 LanguageManager.GetInstance().SetLanguage(language);
             break;
             case Cheat.EASTEREGG:

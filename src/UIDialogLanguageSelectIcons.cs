@@ -30,8 +30,8 @@ public class UIDialogLanguageSelectIcons : UIDialog
 		{
 			m_FirstItem = GetComponentInChildren<LanguageItem>();
 		}
-		LanguageManager instance = LanguageManager.GetInstance();
-		m_SupportedLanguages = languages ?? instance.SupportedLanguages;
+		LanguageManager languageManager = LanguageManager.GetInstance();
+		m_SupportedLanguages = languages ?? languageManager.SupportedLanguages;
 		int count = m_SupportedLanguages.Count;
 		Clear();
 		m_LanguageItemList = new List<LanguageItem>
@@ -60,7 +60,7 @@ public class UIDialogLanguageSelectIcons : UIDialog
 		{
 			CreateLanguageButton(m_FirstItem, i, showText);
 		}
-		m_SelectedItem = m_SupportedLanguages.IndexOf(instance.Language);
+		m_SelectedItem = m_SupportedLanguages.IndexOf(languageManager.Language);
 		if (m_SelectedItem == -1)
 		{
 			return;
@@ -70,14 +70,13 @@ public class UIDialogLanguageSelectIcons : UIDialog
 
 	protected virtual void CreateLanguageButton(LanguageItem prefab, int languageIndex, bool showText = false)
 	{
-		int key = languageIndex;
 		LanguageItem languageItem = Instantiate(m_FirstItem);
 		languageItem.transform.SetParent(m_FirstItem.transform.parent);
 		languageItem.transform.localScale = Vector3.one;
-		languageItem.Init(m_SupportedLanguages[key], false, showText);
+		languageItem.Init(m_SupportedLanguages[languageIndex], false, showText);
 		m_LanguageItemList.Add(languageItem);
 		languageItem.Button.onClick.RemoveAllListeners();
-		AddEventListener(languageItem.Button, key);
+		AddEventListener(languageItem.Button, languageIndex);
 	}
 
 	protected virtual void AddEventListener(Button button, int languageIndex)
