@@ -88,9 +88,9 @@ public static class ProductGroupExtensions
         {
             if (Product.GetType(p) == type)
             {
-                if (marketLevel == -1 || ProductMap[p][0] <= marketLevel)
+                if (marketLevel == -1 || ProductMap[p][INDEX_MARKET_LEVEL] <= marketLevel)
                 {
-                    return supplierLevel == -1 || ProductMap[p][0] < marketLevel || ProductMap[p][1] <= supplierLevel;
+                    return supplierLevel == -1 || ProductMap[p][INDEX_MARKET_LEVEL] < marketLevel || ProductMap[p][INDEX_SUPPLIER_LEVEL] <= supplierLevel;
                 }
             }
 
