@@ -39,7 +39,7 @@ public class CustomerEntity : ActorEntity
     {
         if (Colors.Count > COLOR_SLOT_HAIR && Colors[COLOR_SLOT_HAIR].Values != null && Colors[COLOR_SLOT_HAIR].Values.Length > 0)
         {
-            return (Color)Colors[COLOR_SLOT_HAIR].Values[0];
+            return Colors[COLOR_SLOT_HAIR].Values[0];
         }
         return Color.white;
     }

@@ -30,7 +30,7 @@ public class MarketEntity : Entity
     private bool m_IsPendingUpgrade;
 
     [SerializeField]
-    private SVector2 m_Size = (SVector2)Vector2.one;
+    private SVector2 m_Size = Vector2.one;
 
     [SerializeField]
     private Color m_GridColor = Color.white;
