@@ -445,9 +445,9 @@ public class EntityLoader : Singleton<EntityLoader>
         return Entity.Clone<CustomerEntity>(Customers.FirstOrDefault(c => c.Type == type && c.IsMale == isMale));
     }
 
-    public StaffEntity TryGetStaff(int MarketLevel, bool gender)
+    public StaffEntity TryGetStaff(int marketLevel, bool isMale)
     {
-        return Entity.Clone<StaffEntity>(Staff.FirstOrDefault(s => s.MarketLevel == MarketLevel && s.IsMale == gender));
+        return Entity.Clone<StaffEntity>(Staff.FirstOrDefault(s => s.MarketLevel == marketLevel && s.IsMale == isMale));
     }
 
     public PugEntity TryGetPug(string id)

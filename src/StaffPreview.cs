@@ -104,8 +104,8 @@ public class StaffPreview : MonoBehaviour
 
         m_Entities = new ActorEntity[2]
         {
-            Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, gender : true),
-            Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, gender : false)
+            Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, isMale : true),
+            Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, isMale : false)
         };
 
         Shuffle();
