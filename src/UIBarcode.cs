@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // NOTE: The scanner view of the barcode game: the camera picture, the product to find (name and icon) and a close
-// button. Its scanner (ScannerIos) reports the barcode read.
+// button. Its Scanner reports the barcode read.
 public class UIBarcode : UIComponent
 {
     public const int BUTTON_CLOSE = 0;
@@ -23,7 +23,7 @@ public class UIBarcode : UIComponent
 
     private BarcodeScanner m_Scanner;
 
-    public BarcodeScanner ScannerIos
+    public BarcodeScanner Scanner
     {
         get { return m_Scanner ?? (m_Scanner = new BarcodeScanner()); }
     }
@@ -50,18 +50,18 @@ public class UIBarcode : UIComponent
         }
         m_ImageIcon.sprite = LoadIcon(entity);
 
-        ScannerIos.Start();
-        m_CameraImage.texture = ScannerIos.WebCam;
+        Scanner.Start();
+        m_CameraImage.texture = Scanner.WebCam;
     }
 
     public void DeactivateScanner()
     {
-        ScannerIos.Stop();
+        Scanner.Stop();
     }
 
     public void Update()
     {
-        ScannerIos.Update();
+        Scanner.Update();
     }
 
     public override void OnClick(int id)

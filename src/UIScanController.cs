@@ -47,7 +47,7 @@ public class UIScanController : MonoBehaviour
 
 	private void Start()
 	{
-		BarcodeUi.ScannerIos.OnBarcodeRecognized -= OnBarcodeRecognized;
+		BarcodeUi.Scanner.OnBarcodeRecognized -= OnBarcodeRecognized;
 
 		m_StartTimeDownload = DateTime.Now;
 		
@@ -163,8 +163,8 @@ public class UIScanController : MonoBehaviour
 		m_ProductPager.UpdateAmountScanned(0);
 
 		ActivateProductSelect();
-		BarcodeUi.ScannerIos.OnBarcodeRecognized -= this.OnBarcodeRecognized;
-		BarcodeUi.ScannerIos.OnBarcodeRecognized += this.OnBarcodeRecognized;
+		BarcodeUi.Scanner.OnBarcodeRecognized -= this.OnBarcodeRecognized;
+		BarcodeUi.Scanner.OnBarcodeRecognized += this.OnBarcodeRecognized;
 		BarcodeUi.OnBarcodeScannerClosed -= OnBarcodeScannerClosed;
 		BarcodeUi.OnBarcodeScannerClosed += OnBarcodeScannerClosed;
 
@@ -598,7 +598,7 @@ public class UIScanController : MonoBehaviour
 
 	public void OnDetroy()
 	{
-		BarcodeUi.ScannerIos.OnBarcodeRecognized -= OnBarcodeRecognized;
+		BarcodeUi.Scanner.OnBarcodeRecognized -= OnBarcodeRecognized;
 	}
 
 	private void ShowEANErrorDialog()
