@@ -11,7 +11,7 @@ public class PlayerManager : Singleton<PlayerManager> {
   public override void OnCreate() {
     base.OnCreate();
 
-    m_Service = new GarderenService(GameManager.DEBUG_BUILD ? "GARDEREN_DEV" : "GARDEREN_INT");
+    m_Service = new GarderenService(GameManager.DEBUG_BUILD ? GarderenService.ENDPOINT_DEV : GarderenService.ENDPOINT_INT);
   }
 
   public PlayerEntity GetPlayer() {

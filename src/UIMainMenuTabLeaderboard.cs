@@ -22,7 +22,7 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
     public override void Init(CanvasTag canvas, bool active = true)
     {
         m_ScrollRect = GetComponentInChildren<ScrollRect>(true);
-        m_Service = new GarderenService(GameManager.DEBUG_BUILD ? "GARDEREN_DEV" : "GARDEREN_INT");
+        m_Service = new GarderenService(GameManager.DEBUG_BUILD ? GarderenService.ENDPOINT_DEV : GarderenService.ENDPOINT_INT);
         m_PlayerId = Singleton<PlayerManager>.GetInstance().GetPlayerId();
 
         CountryCode[] values = System.Enum.GetValues(typeof(CountryCode)) as CountryCode[];
