@@ -134,7 +134,7 @@ public class UICodeHunterPanel : UIComponent, ISaveable<EANEntityList>
         Singleton<DialogManager>.GetInstance().CreateDualDialog(
             LanguageManager.GetInstance().GetString("dialog_error_title"),
             LanguageManager.GetInstance().GetString(messageKey),
-            0,
+            UIDialogDual.MODE_POSTIVE,
             SoundTag.FX_UI_NOTIFICATION_ERROR,
             "Textures/UI/ui_icon_dialog_lukas_sad",
             null,

@@ -273,7 +273,7 @@ public class UIScanController : MonoBehaviour
 			if (m_NumberOfScannedItems > 0)
 			{
 				Singleton<DialogManager>.GetInstance().CreateDualDialog(LanguageManager.GetInstance().GetString("dialog_barcodegame_title"), LanguageManager.GetInstance().GetString("ui_country_dialog"),
-					2, SoundTag.FX_UI_NOTIFICATION_ERROR, "Textures/UI/ui_icon_dialog_question", CountryChangeDialogClicked, true, true);
+					UIDialogDual.MODE_DUAL, SoundTag.FX_UI_NOTIFICATION_ERROR, "Textures/UI/ui_icon_dialog_question", CountryChangeDialogClicked, true, true);
 			}
 			else
 			{
@@ -504,7 +504,7 @@ public class UIScanController : MonoBehaviour
 			Singleton<TrackingManager>.GetInstance().LogEvent(TrackingCategory.SCANNER, TrackingAction.SCANFAIL);
 			BarcodeUi.DeactivateScanner();
 			Singleton<DialogManager>.GetInstance().CreateDualDialog(LanguageManager.GetInstance().GetString("dialog_error_title"),
-				LanguageManager.GetInstance().GetString("dialog_barcodegame_wrong_product_message"), 0,
+				LanguageManager.GetInstance().GetString("dialog_barcodegame_wrong_product_message"), UIDialogDual.MODE_POSTIVE,
 				SoundTag.FX_UI_NOTIFICATION_ERROR, "Textures/UI/ui_icon_dialog_exclamation", OnDialogClick, true, true);
 		}
 		
@@ -565,7 +565,7 @@ public class UIScanController : MonoBehaviour
 			{
 				Debug.Log("TODO: Show Error Dialog");
 				Singleton<DialogManager>.GetInstance().CreateDualDialog(LanguageManager.GetInstance().GetString("dialog_error_title"), 
-					LanguageManager.GetInstance().GetString("ui_code_hunter_already_used"), 0,
+					LanguageManager.GetInstance().GetString("ui_code_hunter_already_used"), UIDialogDual.MODE_POSTIVE,
 					SoundTag.FX_UI_NOTIFICATION_ERROR, "Textures/UI/ui_icon_dialog_lukas_sad", 
 					OnCodeHunterErrorDialogClicked, true, true);
 				return;
@@ -581,11 +581,11 @@ public class UIScanController : MonoBehaviour
 	{
 		switch (id)
 		{
-			case 1:
+			case (int) ButtonClickStyle.POSITIVE_BUTTON:
 				Singleton<TrackingManager>.GetInstance().LogEvent(TrackingCategory.SCANNER, TrackingAction.PLAYED, TrackingLabel.COINS, m_NumberOfScannedItems);
 				Singleton<GameManager>.GetInstance().LoadMarket();
 				break;
-			case 2:
+			case (int) ButtonClickStyle.NEGATIVE_BUTTON:
 				ClearSelection();
 				break;
 		}
@@ -604,7 +604,7 @@ public class UIScanController : MonoBehaviour
 	private void ShowEANErrorDialog()
 	{
 		Singleton<DialogManager>.GetInstance().CreateDualDialog(LanguageManager.GetInstance().GetString("dialog_ean_error_title"),
-			LanguageManager.GetInstance().GetString("dialog_ean_error_message"), 0,
+			LanguageManager.GetInstance().GetString("dialog_ean_error_message"), UIDialogDual.MODE_POSTIVE,
 			SoundTag.FX_UI_OPEN, "Textures/UI/ui_icon_dialog_exclamation", (d, id) =>
 			{
 				Singleton<GameManager>.GetInstance().LoadMarket();
