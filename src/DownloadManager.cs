@@ -18,7 +18,7 @@ public class DownloadManager : Singleton< DownloadManager >
 			var gameObject = new GameObject( typeName );
 			gameObject.transform.SetParent( this.transform );
 
-			downloader = ( Downloader< object > )gameObject.AddComponent< T >();
+			downloader = gameObject.AddComponent< T >();
 
 			m_Downloader[ typeName ] = downloader;
 		}

@@ -137,7 +137,7 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
             }
         }
         if (index >= 3)
-            m_PendingScrollPosition = 1f - (float)(index + 1) / (float)playerCount;
+            m_PendingScrollPosition = 1f - (float)(index + 1) / playerCount;
 
         Invoke("ResetScroll", 0.1f);
     }

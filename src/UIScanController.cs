@@ -58,7 +58,7 @@ public class UIScanController : MonoBehaviour
 		m_NumberOfScannedItems = 0;
 
 		m_BG = GetComponentsInChildren<Image>()[0];
-		Texture2D texture = (Texture2D) Singleton<SceneLoader>.GetInstance().MarktScreenShot;
+		Texture2D texture = Singleton<SceneLoader>.GetInstance().MarktScreenShot;
 		var newSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 		m_BG.sprite = newSprite;
 
