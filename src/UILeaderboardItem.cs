@@ -20,7 +20,7 @@ public class UILeaderboardItem
         set;
     }
 
-    private static Color[] m_ColorsMedal = new Color[]
+    private static Color[] s_ColorsMedal = new Color[]
     {
         ColorExtensions.ToColor("#FFE760FF"),
         ColorExtensions.ToColor("#F0F0F0FF"),
@@ -68,7 +68,7 @@ public class UILeaderboardItem
         m_ImageAvatar.sprite = avatarSprites[player.AvatarId];
 
         if (player.Position <= 3)
-            m_ImageMedal.color = m_ColorsMedal[player.Position - 1];
+            m_ImageMedal.color = s_ColorsMedal[player.Position - 1];
 
         m_ImageMedal.gameObject.SetActive(player.Position <= 3);
         m_ImageEdge.gameObject.SetActive(player.Id.Equals(playerId));
