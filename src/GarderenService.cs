@@ -148,8 +148,8 @@ public class GarderenService : WebService
     public void GetTranslationFile(Language language, Action<string> callback = null)
     {
         var xmlPath = Application.persistentDataPath + "/translations/";
-        var country = LanguageExtensions.GetResourceCode(language);
-        var fileName = country + ".xml";
+        var resourceCode = LanguageExtensions.GetResourceCode(language);
+        var fileName = resourceCode + ".xml";
         Uri endpoint = new Uri("https://storage.example/translations-intg/" + fileName);
 
         Debug.Log("https://storage.example/translations-intg/" + fileName);
