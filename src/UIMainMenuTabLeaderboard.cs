@@ -27,7 +27,7 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
 
         CountryCode[] values = System.Enum.GetValues(typeof(CountryCode)) as CountryCode[];
         m_FlagSprites = values.Select(c => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/Flags/ui_flag_" + c.ToString().ToLower())).ToArray();
-        m_AvatarSprites = System.Linq.Enumerable.Range(0, 15).Select(i => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_avatar_" + (i + 1))).ToArray();
+        m_AvatarSprites = System.Linq.Enumerable.Range(0, UIDialogProfile.AVATAR_COUNT).Select(i => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_avatar_" + (i + 1))).ToArray();
         m_TextMessage = GetComponentsInChildren<LocalizedText>(true).First(t => t.transform.parent.name.Equals("Message"));
         m_TextMessage.gameObject.SetActive(false);
 
