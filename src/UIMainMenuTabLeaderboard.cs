@@ -22,12 +22,12 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
     public override void Init(CanvasTag canvas, bool active = true)
     {
         m_ScrollRect = GetComponentInChildren<ScrollRect>(true);
-        m_Service = new GarderenService(GameManager.DEBUG_BUILD ? "GARDEREN_DEV" : "GARDEREN_INT");
+        m_Service = new GarderenService(GameManager.DEBUG_BUILD ? GarderenService.ENDPOINT_DEV : GarderenService.ENDPOINT_INT);
         m_PlayerId = Singleton<PlayerManager>.GetInstance().GetPlayerId();
 
         CountryCode[] values = System.Enum.GetValues(typeof(CountryCode)) as CountryCode[];
         m_FlagSprites = values.Select(c => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/Flags/ui_flag_" + c.ToString().ToLower())).ToArray();
-        m_AvatarSprites = System.Linq.Enumerable.Range(0, 15).Select(i => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_avatar_" + (i + 1))).ToArray();
+        m_AvatarSprites = System.Linq.Enumerable.Range(0, UIDialogProfile.AVATAR_COUNT).Select(i => Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_avatar_" + (i + 1))).ToArray();
         m_TextMessage = GetComponentsInChildren<LocalizedText>(true).First(t => t.transform.parent.name.Equals("Message"));
         m_TextMessage.gameObject.SetActive(false);
 
@@ -137,7 +137,7 @@ public class UIMainMenuTabLeaderboard : UIMainMenuTab
             }
         }
         if (index >= 3)
-            m_PendingScrollPosition = 1f - (float)(index + 1) / (float)playerCount;
+            m_PendingScrollPosition = 1f - (float)(index + 1) / playerCount;
 
         Invoke("ResetScroll", 0.1f);
     }
