@@ -24,16 +24,16 @@ public class CashManager {
   }
 
   public static float GetExchangeRate (Currency from, Currency to) {
-    float num = 1f;
+    float rate = 1f;
     switch (from) {
       case Currency.MONEY:
-        num = to == Currency.GARDEREN_POINTS ? 0.25f : num;
+        rate = to == Currency.GARDEREN_POINTS ? 0.25f : rate;
         break;
       case Currency.GARDEREN_POINTS:
-        num = to == Currency.MONEY ? 4f : num;
+        rate = to == Currency.MONEY ? 4f : rate;
         break;
     }
-    return num;
+    return rate;
   }
 
   public static int GetExchangeValue (Currency from, Currency to, int value) {
