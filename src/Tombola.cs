@@ -135,7 +135,7 @@ public class Tombola : SpecialEvent
 
 		if (!isWinner) return;
 
-		Singleton<DialogManager>.GetInstance().CreateSuccessDialog("Textures/UI/ui_icon_tobola_tickets", null, false, 2f);
+		Singleton<DialogManager>.GetInstance().CreateSuccessDialog("Textures/UI/ui_icon_tobola_tickets", null, false, DialogManager.DEFAULT_SUCCESS_DIALOG_DURATION);
 
 		m_UITombola.HideTicket();
 
