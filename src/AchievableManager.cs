@@ -242,12 +242,12 @@ public class AchievableManager : Singleton<AchievableManager>, ISaveable<Achieva
 
     public void ResetAchievables(AchievableTag[] tags)
     {
-        m_Trophies.Cast<AchievableEntity>().Concat(m_Tutorials).Concat(new[] { m_CurrentQuest, m_DailyQuest }).Where(a => a != null && tags.Contains(a.Tag)).Distinct().ToList().ForEach(a => a.Reset());
+        m_Trophies.Concat(m_Tutorials).Concat(new[] { m_CurrentQuest, m_DailyQuest }).Where(a => a != null && tags.Contains(a.Tag)).Distinct().ToList().ForEach(a => a.Reset());
     }
 
     private IEnumerable<AchievableEntity> GetActiveAchievables()
     {
-        return m_Trophies.Cast<AchievableEntity>().Concat(new[] { m_CurrentQuest, m_DailyQuest }.Where(q => q != null)).Distinct();
+        return m_Trophies.Concat(new[] { m_CurrentQuest, m_DailyQuest }.Where(q => q != null)).Distinct();
     }
 
     private QuestEntity FindPendingTutorial()
