@@ -105,8 +105,8 @@ public class CashManager {
     return Validate (quantity.Currency, quantity.Amount, subtract);
   }
 
-  public bool Validate (IEnumerable<Quantity> quantity, bool subtract = false) {
-    return quantity.All (q => Validate (q, subtract));
+  public bool Validate (IEnumerable<Quantity> quantities, bool subtract = false) {
+    return quantities.All (q => Validate (q, subtract));
   }
 
   public bool DoTransaction (Currency currency, int amount, bool subtract = false) {
@@ -126,8 +126,8 @@ public class CashManager {
     return DoTransaction (currency, (int) amount, subtract);
   }
 
-  public void DoTransaction (IEnumerable<Quantity> quantity, bool subtract = false) {
-    quantity.ToList ().ForEach (q => DoTransaction (q, subtract));
+  public void DoTransaction (IEnumerable<Quantity> quantities, bool subtract = false) {
+    quantities.ToList ().ForEach (q => DoTransaction (q, subtract));
   }
 
   public void DoTransaction (Quantity quantity, bool subtract = false) {
