@@ -24,16 +24,16 @@ public class CashManager {
   }
 
   public static float GetExchangeRate (Currency from, Currency to) {
-    float num = 1f;
+    float rate = 1f;
     switch (from) {
       case Currency.MONEY:
-        num = to == Currency.GARDEREN_POINTS ? 0.25f : num;
+        rate = to == Currency.GARDEREN_POINTS ? 0.25f : rate;
         break;
       case Currency.GARDEREN_POINTS:
-        num = to == Currency.MONEY ? 4f : num;
+        rate = to == Currency.MONEY ? 4f : rate;
         break;
     }
-    return num;
+    return rate;
   }
 
   public static int GetExchangeValue (Currency from, Currency to, int value) {
@@ -105,8 +105,8 @@ public class CashManager {
     return Validate (quantity.Currency, quantity.Amount, subtract);
   }
 
-  public bool Validate (IEnumerable<Quantity> quantity, bool subtract = false) {
-    return quantity.All (q => Validate (q, subtract));
+  public bool Validate (IEnumerable<Quantity> quantities, bool subtract = false) {
+    return quantities.All (q => Validate (q, subtract));
   }
 
   public bool DoTransaction (Currency currency, int amount, bool subtract = false) {
@@ -126,8 +126,8 @@ public class CashManager {
     return DoTransaction (currency, (int) amount, subtract);
   }
 
-  public void DoTransaction (IEnumerable<Quantity> quantity, bool subtract = false) {
-    quantity.ToList ().ForEach (q => DoTransaction (q, subtract));
+  public void DoTransaction (IEnumerable<Quantity> quantities, bool subtract = false) {
+    quantities.ToList ().ForEach (q => DoTransaction (q, subtract));
   }
 
   public void DoTransaction (Quantity quantity, bool subtract = false) {
