@@ -7,7 +7,7 @@ public class UIConstructionMenu : UIComponent {
 	public const int BUTTON_ROTATE = 0;
 	public const int BUTTON_SELL = 1;
 	public const int BUTTON_APPLY = 2;
-	public enum ButtonId { ROTATE = BUTTON_ROTATE, SELL = BUTTON_SELL, ZOOMIN = BUTTON_APPLY }
+	public enum ButtonId { ROTATE = BUTTON_ROTATE, SELL = BUTTON_SELL, APPLY = BUTTON_APPLY }
 
 	private List<Button> m_Buttons;
 

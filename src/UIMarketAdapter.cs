@@ -316,7 +316,7 @@ public class UIMarketAdapter : UIAdapter
 
 		if (m_SelectedElement && m_SelectedElement == element && m_SelectedElement.IsInConstructionMode())
 		{
-			OnConstructionMenuClick((int)UIConstructionMenu.ButtonId.ZOOMIN);
+			OnConstructionMenuClick((int)UIConstructionMenu.ButtonId.APPLY);
 
 			return;
 		}
@@ -594,7 +594,7 @@ public class UIMarketAdapter : UIAdapter
 				break;
 			}
 
-			case (int)UIMarketMain.ButtonId.BAKING:
+			case (int)UIMarketMain.ButtonId.HAPPINESS_BAR:
 			{
 				OnMarketMainClick((int)UIMarketMain.ButtonId.MAIN, 4, 1);
 				break;
@@ -651,7 +651,7 @@ public class UIMarketAdapter : UIAdapter
 					break;
 				}
 
-			case (int)UIMarketMenu.ButtonId.RATING:
+			case (int)UIMarketMenu.ButtonId.CODE_HUNTER:
 				{
 					if (GameManager.GetInstance().UseCodeHunterMarket)
 					{
@@ -848,7 +848,7 @@ public class UIMarketAdapter : UIAdapter
 				break;
 			}
 
-			case (int)UIConstructionMenu.ButtonId.ZOOMIN:
+			case (int)UIConstructionMenu.ButtonId.APPLY:
 			{
 				ElementManager.GetInstance().SetConstructionMode(m_SelectedElement, false, false);
 

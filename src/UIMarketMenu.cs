@@ -6,7 +6,7 @@ public class UIMarketMenu : UIComponent
     public const int BUTTON_SCAN = 1;
     public const int BUTTON_SLOT = 2;
     public const int BUTTON_CODE = 3;
-    public enum ButtonId { CLOSE = 0, SCANTOOL = BUTTON_SCAN, SLOTMACHINE = BUTTON_SLOT, RATING = BUTTON_CODE }
+    public enum ButtonId { CLOSE = 0, SCANTOOL = BUTTON_SCAN, SLOTMACHINE = BUTTON_SLOT, CODE_HUNTER = BUTTON_CODE }
 
     private const int TEXT_HEADER = 0;
     private const int TEXT_SCAN = 1;
