@@ -119,12 +119,12 @@ public class UIShoppingList : UIComponent
         {
             return;
         }
-        item.SetIcon(Singleton<SpriteLoader>.GetInstance().TryGetProductUISprite(shoppingItem.Product.Type, shoppingItem.Product.Index), ICON_ONHOLD, Color.white);
+        item.SetIcon(Singleton<SpriteLoader>.GetInstance().TryGetProductUISprite(shoppingItem.Product.Type, shoppingItem.Product.Index), UIShoppingListItem.IMAGE_PRODUCT, Color.white);
         item.SetAmount(shoppingItem.Amount, shoppingItem.Demand);
         item.ImpulsiveBuy = shoppingItem.IsImpulsBuyingItem;
         if (shoppingItem.IsComplete())
         {
-            item.SetColor(m_Colors[ICON_SUCCESS], ICON_FAIL);
+            item.SetColor(m_Colors[ICON_SUCCESS], UIShoppingListItem.IMAGE_TEXT_BG);
             item.SetIcon(m_Icons[ICON_SUCCESS], UIShoppingListItem.IMAGE_STATUS_ICON, Color.white);
             return;
         }
@@ -137,12 +137,12 @@ public class UIShoppingList : UIComponent
         }
         if (shoppingItem.Failed || shoppingItem.TimesChecked > 0)
         {
-            item.SetColor(m_Colors[ICON_FAIL], ICON_FAIL);
+            item.SetColor(m_Colors[ICON_FAIL], UIShoppingListItem.IMAGE_TEXT_BG);
             item.SetIcon(m_Icons[ICON_FAIL], UIShoppingListItem.IMAGE_STATUS_ICON, Color.white);
             return;
         }
         item.SetIcon(m_Icons[ICON_NEUTRAL], UIShoppingListItem.IMAGE_STATUS_ICON, Color.clear);
-        item.SetColor(m_Colors[ICON_NEUTRAL], ICON_FAIL);
+        item.SetColor(m_Colors[ICON_NEUTRAL], UIShoppingListItem.IMAGE_TEXT_BG);
     }
 
     private void SetCurrentItem(UIShoppingListItem item, bool complete = false)
@@ -153,7 +153,7 @@ public class UIShoppingList : UIComponent
         }
         m_CurrentItem = item;
         m_CurrentItem.SetIcon(m_Icons[ICON_ONHOLD], UIShoppingListItem.IMAGE_STATUS_ICON, Color.white);
-        m_CurrentItem.SetColor(m_Colors[ICON_ONHOLD], ICON_FAIL);
+        m_CurrentItem.SetColor(m_Colors[ICON_ONHOLD], UIShoppingListItem.IMAGE_TEXT_BG);
     }
 
     private UIShoppingListItem CreateItem(ShoppingList.Item shoppingItem, int position, bool impulsiceBuy = false)
