@@ -48,16 +48,16 @@ public class UICustomerMenu : UIComponent
   public override void Init(CanvasTag canvas, bool active = true)
   {
     base.Init(canvas, active);
-    Button componentInChildren1 = GetComponentInChildren<Button>(true);
-    componentInChildren1.onClick.RemoveAllListeners();
-    componentInChildren1.onClick.AddListener((() => OnClick(0)));
+    Button buttonOverlay = GetComponentInChildren<Button>(true);
+    buttonOverlay.onClick.RemoveAllListeners();
+    buttonOverlay.onClick.AddListener((() => OnClick(0)));
     Transform child = transform.GetChild(1).GetChild(0).GetChild(1);
     child.GetComponentInChildren<LocalizedText>().Key = "ui_customer_menu";
-    Button componentInChildren2 = child.GetComponentInChildren<Button>();
-    componentInChildren2.onClick.RemoveAllListeners();
-    componentInChildren2.onClick.AddListener((() => OnClick(0)));
-    List<Image> list = GetComponentsInChildren<Image>().ToList();
-    m_ImageCustomerAgeGroup = list[3];
+    Button buttonClose = child.GetComponentInChildren<Button>();
+    buttonClose.onClick.RemoveAllListeners();
+    buttonClose.onClick.AddListener((() => OnClick(0)));
+    List<Image> images = GetComponentsInChildren<Image>().ToList();
+    m_ImageCustomerAgeGroup = images[3];
     m_Texts = GetComponentsInChildren<LocalizedText>();
     m_Name = GetComponentInChildren<Text>();
     InitTexts();

@@ -14,8 +14,8 @@ public class UIMainMenuTabHelp : UIMainMenuTab
         m_SnappingScrollbar.OnPositionChanged -= OnScrollPositionChanged;
         m_SnappingScrollbar.OnPositionChanged += OnScrollPositionChanged;
 
-        System.Collections.Generic.List<SnappingScrollbarConflict> list = GetComponentsInChildren<SnappingScrollbarConflict>().ToList();
-        list.ForEach((SnappingScrollbarConflict s) => s.Init());
+        System.Collections.Generic.List<SnappingScrollbarConflict> conflicts = GetComponentsInChildren<SnappingScrollbarConflict>().ToList();
+        conflicts.ForEach((SnappingScrollbarConflict s) => s.Init());
 
         base.Init(canvas, active);
     }

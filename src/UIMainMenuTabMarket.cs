@@ -50,10 +50,10 @@ public class UIMainMenuTabMarket : UIMainMenuTab
         m_MarketUpgradeButton.Invalidate();
         m_MarketStructurePanel.Invaliddate();
         m_MarketProductGroupPanel.SetItemsStatus();
-        Image[] componentsInChildren = GetComponentsInChildren<Image>(true);
-        m_ImageAvatar = Enumerable.First(componentsInChildren, (Image i) => i.name.Equals("Avatar"));
-        Text[] componentsInChildren2 = GetComponentsInChildren<Text>(true);
-        m_TextPlayerName = Enumerable.First(componentsInChildren2, (Text t) => t.transform.parent.name == "PlayerName");
+        Image[] images = GetComponentsInChildren<Image>(true);
+        m_ImageAvatar = Enumerable.First(images, (Image i) => i.name.Equals("Avatar"));
+        Text[] texts = GetComponentsInChildren<Text>(true);
+        m_TextPlayerName = Enumerable.First(texts, (Text t) => t.transform.parent.name == "PlayerName");
         UpdateAvatar();
         m_Initialized = true;
         Invoke("ResetScroll", 0.5f);

@@ -18,10 +18,10 @@ public class UIMainMenuTabQuests : UIMainMenuTab
     {
         m_Quests = GetComponentsInChildren<UIQuestPanel>(true);
         m_Lukas = GetComponentInChildren<Lukas>(true);
-        Button[] componentsInChildren = GetComponentsInChildren<Button>(true);
-        if (componentsInChildren.Length > 1)
+        Button[] buttons = GetComponentsInChildren<Button>(true);
+        if (buttons.Length > 1)
         {
-            m_DissmissQuestButton = componentsInChildren[2];
+            m_DissmissQuestButton = buttons[2];
             m_DissmissQuestButton.onClick.RemoveAllListeners();
             m_DissmissQuestButton.onClick.AddListener(DismissQuest);
             UpdateDismissButton();
@@ -58,15 +58,15 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     public void SetQuests()
     {
-        bool flag = AchievableManager.GetInstance().DailyQuest != null && !AchievableManager.GetInstance().IsPendingTutorial;
-        m_Quests[0].gameObject.SetActive(flag);
-        if (flag)
+        bool hasDailyQuest = AchievableManager.GetInstance().DailyQuest != null && !AchievableManager.GetInstance().IsPendingTutorial;
+        m_Quests[0].gameObject.SetActive(hasDailyQuest);
+        if (hasDailyQuest)
         {
             m_Quests[0].SetQuest(AchievableManager.GetInstance().DailyQuest, true);
             Invoke(AchievableManager.GetInstance().DailyQuest.IsPending ? "SetLukasHelp" : "SetLukasCheer", 0.1f);
         }
-        bool flag2 = AchievableManager.GetInstance().CurrentQuest != null;
-        if (flag2)
+        bool hasCurrentQuest = AchievableManager.GetInstance().CurrentQuest != null;
+        if (hasCurrentQuest)
         {
             m_Quests[1].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
             m_Quests[1].Statusbar.Button.onClick.RemoveAllListeners();
@@ -109,8 +109,8 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     private void UpdateDismissButton()
     {
-        string @string = PlayerPrefs.GetString("aHQzBkQB", "0");
-        DateTime dateTime = new DateTime(long.Parse(@string));
+        string ticks = PlayerPrefs.GetString("aHQzBkQB", "0");
+        DateTime dateTime = new DateTime(long.Parse(ticks));
         m_DissmissQuestButton.gameObject.SetActive(dateTime.Date != DateTime.Now.Date && !Tutorial.GetInstance().IsActive);
     }
 }

@@ -148,11 +148,11 @@ public class UIMainMenuTabStatistics : UIMainMenuTab
 
     private T CreatePage<T>() where T : UIComponent
     {
-        GameObject obj = Object.Instantiate(ResourceManager.GetInstance().GetPrefab(string.Format("Prefabs/UI/{0}", typeof(T))));
-        obj.transform.SetParent(m_PagesRootTransform);
-        obj.transform.name = string.Empty + typeof(T);
-        obj.transform.localScale = Vector3.one;
-        return obj.GetComponent<T>();
+        GameObject page = Object.Instantiate(ResourceManager.GetInstance().GetPrefab(string.Format("Prefabs/UI/{0}", typeof(T))));
+        page.transform.SetParent(m_PagesRootTransform);
+        page.transform.name = string.Empty + typeof(T);
+        page.transform.localScale = Vector3.one;
+        return page.GetComponent<T>();
     }
 
     private IEnumerator CreatePagesRoutine()

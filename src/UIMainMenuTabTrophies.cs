@@ -57,12 +57,12 @@ public class UIMainMenuTabTrophies : UIMainMenuTab
         m_Items.Add(m_FirstItem);
         for (int i = 1; i < m_Trophies.Count; i++)
         {
-            GameObject obj = Object.Instantiate(m_FirstItem.gameObject);
-            obj.transform.SetParent(m_FirstItem.transform.parent);
-            obj.transform.localScale = Vector3.one;
-            UITrophyItem component = obj.GetComponent<UITrophyItem>();
-            component.Init(CanvasTag.SCREEN);
-            m_Items.Add(component);
+            GameObject clone = Object.Instantiate(m_FirstItem.gameObject);
+            clone.transform.SetParent(m_FirstItem.transform.parent);
+            clone.transform.localScale = Vector3.one;
+            UITrophyItem item = clone.GetComponent<UITrophyItem>();
+            item.Init(CanvasTag.SCREEN);
+            m_Items.Add(item);
         }
     }
 
@@ -115,19 +115,19 @@ public class UIMainMenuTabTrophies : UIMainMenuTab
 
     private void ValidateNewTrophyScroll()
     {
-        int num = -1;
+        int newIndex = -1;
         int count = m_Items.Count;
         for (int i = 0; i < count; i++)
         {
             if (m_Items[i].IsNew)
             {
-                num = i;
+                newIndex = i;
                 break;
             }
         }
-        if (num > -1)
+        if (newIndex > -1)
         {
-            m_Scrollbar.SetTargetIndex(num);
+            m_Scrollbar.SetTargetIndex(newIndex);
         }
     }
 

@@ -183,7 +183,7 @@ public class UIStatisticsHappiness : UIComponent
         StartCoroutine(DrawGraphs(pointsToDraw));
     }
 
-    private System.Collections.IEnumerator DrawGraphs(Vector2[][] tmpRandomArray)
+    private System.Collections.IEnumerator DrawGraphs(Vector2[][] pointsToDraw)
     {
         yield return new WaitForFixedUpdate();
 
@@ -193,7 +193,7 @@ public class UIStatisticsHappiness : UIComponent
         {
             m_StatisticsPointDraw[i].LineRenderer.Margin = new Vector2(tmpWidth, 0);
 
-            m_StatisticsPointDraw[i].SetPoints(tmpRandomArray[i]);
+            m_StatisticsPointDraw[i].SetPoints(pointsToDraw[i]);
             m_StatisticsPointDraw[i].SetMarkers();
         }
     }
