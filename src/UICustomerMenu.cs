@@ -68,7 +68,7 @@ public class UICustomerMenu : UIComponent
     m_BarTemplate = GetComponentsInChildren<UIProgressBar>()[1];
     m_UIShoppingList = GetComponentInChildren<UIShoppingList>();
     m_ScrollOrigin = GetComponentInChildren<ScrollRect>().content.anchoredPosition;
-    if ((Object) TextDebugDuration != (Object) null && (Object) TextDebugDurationMax != (Object) null && (Object) TextDebugDurationHalf != (Object) null)
+    if (TextDebugDuration != null && TextDebugDurationMax != null && TextDebugDurationHalf != null)
     {
       TextDebugDuration.SetVisible(false);
       TextDebugDurationHalf.SetVisible(false);
@@ -107,11 +107,11 @@ public class UICustomerMenu : UIComponent
   {
     m_Customer = actor as Customer;
     m_Staff = actor as Staff;
-    if ((Object) m_Staff != (Object) null)
+    if (m_Staff != null)
       return;
-    if ((bool) actor)
+    if (actor)
       m_Name.text = actor.Name;
-    if (!((Object) m_Customer != (Object) null))
+    if (m_Customer == null)
       return;
     GetComponentInChildren<ScrollRect>().content.anchoredPosition = m_ScrollOrigin;
     m_HappinessBar.SetValue(m_Customer.Happiness);
@@ -128,12 +128,12 @@ public class UICustomerMenu : UIComponent
 
   private void Invalidate()
   {
-    if (!IsActive || !(bool) m_Customer)
+    if (!IsActive || !m_Customer)
       return;
     m_ButtonPin.gameObject.SetActive(GameManager.GetInstance().Market.Level >= 3 && m_Customer.IsWorkingOnShoppingList);
     m_HappinessBar.SetValue(m_Customer.Happiness);
     m_UIShoppingList.Invalidate();
-    if (!GameManager.DEBUG_BUILD || !((Object) TextDebugDuration != (Object) null) || !((Object) TextDebugDurationMax != (Object) null) || !((Object) TextDebugDurationHalf != (Object) null))
+    if (!GameManager.DEBUG_BUILD || TextDebugDuration == null || TextDebugDurationMax == null || TextDebugDurationHalf == null)
       return;
     TextDebugDuration.text = "Left: " + m_Customer.Duration;
     TextDebugDurationHalf.text = "Half: " + m_Customer.DurationMax / 2;

@@ -66,7 +66,7 @@ public class UIMainMenuTabMarket : UIMainMenuTab
         {
             m_MarketUpgradeButton.gameObject.SetActive(false);
         }
-        if ((bool)HintArrow && HintArrow.IsActive && HintArrow.LatestTag == HintTag.SUPPLIER_MENU)
+        if (HintArrow && HintArrow.IsActive && HintArrow.LatestTag == HintTag.SUPPLIER_MENU)
         {
             HintArrow.IsActive = false;
         }

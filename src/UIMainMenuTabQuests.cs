@@ -89,7 +89,7 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     private void GetNewQuest()
     {
-        if ((bool)LinkedToogle)
+        if (LinkedToogle)
         {
             LinkedToogle.IsNew = false;
         }

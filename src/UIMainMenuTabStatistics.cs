@@ -157,7 +157,7 @@ public class UIMainMenuTabStatistics : UIMainMenuTab
 
     private IEnumerator CreatePagesRoutine()
     {
-        if ((bool)m_PagesRootTransform)
+        if (m_PagesRootTransform)
         {
             yield break;
         }

@@ -688,7 +688,7 @@ public class UIMarketAdapter : UIAdapter
 
 			case (int)UISupplierMenu.ButtonId.UPGRADE:
 			{
-				Context.Upgrade((ElementEntity)Context.Environment.Supplier.Entity);
+				Context.Upgrade(Context.Environment.Supplier.Entity);
 
 				SupplierMenu.NotifyDataSetChanged();
 
@@ -1900,7 +1900,7 @@ public class UIMarketAdapter : UIAdapter
 
 			SetElementMenuVisibility(false);
 
-			selectedShelfProduct.ChangeProduct((int)m_UIElementMenu.GetProductIndex(), true, true);
+			selectedShelfProduct.ChangeProduct(m_UIElementMenu.GetProductIndex(), true, true);
 			m_LatestFillUpProduct = selectedShelfProduct.Product;
 			Invoke("OnShelfFillUpDelayed", ELEMENT_ACTION_DELAY);
 			Invoke("ClearSelection", ELEMENT_ACTION_DELAY);

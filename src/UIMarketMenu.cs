@@ -174,8 +174,8 @@ public class UIMarketMenu : UIComponent
     {
         this.ScanButtonEnabled = active;
         m_Buttons[BUTTON_SCAN].SetStateColors(active ? m_ActiveColor : m_InactiveColor, active ? m_ActiveColor : m_InactiveColor, active ? m_ActiveColor : m_InactiveColor);
-        ((Component)m_Images[ImageButtonScanEnabled]).gameObject.SetVisible(active);
-        ((Component)m_Images[ImageButtonScanDisabled]).gameObject.SetVisible(!active);
+        m_Images[ImageButtonScanEnabled].gameObject.SetVisible(active);
+        m_Images[ImageButtonScanDisabled].gameObject.SetVisible(!active);
         string textValue = LanguageManager.GetInstance().GetString("ui_market_menu_btn_scan");
         m_Texts[TEXT_SCAN].text = textValue;
     }
@@ -184,14 +184,14 @@ public class UIMarketMenu : UIComponent
     {
         m_Buttons[BUTTON_SLOT].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
         m_Texts[TEXT_SLOT].Key = enabled ? "ui_market_menu_btn_game" : "ui_market_menu_btn_game_disabled";
-        ((Component)m_Images[ImageButtonSlotEnabled]).gameObject.SetVisible(enabled);
-        ((Component)m_Images[ImageButtonSlotDisabled]).gameObject.SetVisible(!enabled);
+        m_Images[ImageButtonSlotEnabled].gameObject.SetVisible(enabled);
+        m_Images[ImageButtonSlotDisabled].gameObject.SetVisible(!enabled);
     }
 
     public void SetCodeHunterButtonEnabled(bool enabled = true)
     {
         m_Buttons[BUTTON_CODE].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
-        ((Component)m_Images[ImageButtonCodeHunterEnabled]).gameObject.SetVisible(enabled);
-        ((Component)m_Images[ImageButtonCodeHuunterDisabled]).gameObject.SetVisible(!enabled);
+        m_Images[ImageButtonCodeHunterEnabled].gameObject.SetVisible(enabled);
+        m_Images[ImageButtonCodeHuunterDisabled].gameObject.SetVisible(!enabled);
     }
 }

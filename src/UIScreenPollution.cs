@@ -92,7 +92,7 @@ public class UIScreenPollution : UIComponent, IBeginDragHandler, IDragHandler, I
                 break;
         }
         m_Background.sprite = Resources.Load<Sprite>(bgSprite);
-        m_CurrentPollutionHolder.transform.SetParent((Transform)Content);
+        m_CurrentPollutionHolder.transform.SetParent(Content);
         m_CurrentPollutionHolder.transform.localScale = Vector3.one;
         m_CurrentPollutionHolder.transform.localPosition = Vector3.zero;
     }

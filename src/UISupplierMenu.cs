@@ -194,7 +194,7 @@ public class UISupplierMenu : UIComponent
 		}
 
 		//Update Color Bar (fillAmount)
-		m_ImageLevelColor.fillAmount = (float)level / (float)maxLevel;
+		m_ImageLevelColor.fillAmount = (float)level / maxLevel;
 
 		//Update Check mark
 		m_ImageLevelCheck.gameObject.SetActive(level == maxLevel);
@@ -244,7 +244,7 @@ public class UISupplierMenu : UIComponent
 		if (index < maxLevel - 1)
 		{
 			//Calculate Anchor
-			float anchor = (float)(index + 1) / (float)maxLevel;
+			float anchor = (float)(index + 1) / maxLevel;
 
 			//Set Anchor and Position
 			divider.anchorMin = new Vector2(anchor, divider.anchorMin.y);
