@@ -17,13 +17,13 @@ public class UIConditionLabel : UIComponent {
 	public void SetCondition(AchievableTag tag) {
 		AchievableEntity trophy = Singleton<AchievableManager>.GetInstance().GetTrophy(tag);
 		if (trophy != null) {
-			m_Texts[1].text = trophy.GetTitle();
+			m_Texts[TEXT_NAME].text = trophy.GetTitle();
 		}
 		m_ImageIcon.sprite = Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_icon_trophy");
 	}
 
 	public void SetCondition(ElementEntity entity) {
-		m_Texts[1].text = LanguageManager.GetInstance().GetString("ui_inventory_upgrade_requirement") + " " + entity.MarketLevel;
+		m_Texts[TEXT_NAME].text = LanguageManager.GetInstance().GetString("ui_inventory_upgrade_requirement") + " " + entity.MarketLevel;
 		m_ImageIcon.sprite = Singleton<SpriteLoader>.GetInstance().TryGetSprite("Textures/UI/ui_icon_keys");
 	}
 }

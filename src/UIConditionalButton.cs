@@ -10,13 +10,13 @@ public class UIConditionalButton : UIComponent {
 
 	private Image ImageBackground {
 		get {
-			return Images[0];
+			return Images[IMAGE_BG];
 		}
 	}
 
 	private Image ImageColor {
 		get {
-			return Images[1];
+			return Images[IMAGE_COLOR];
 		}
 	}
 

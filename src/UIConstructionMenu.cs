@@ -20,9 +20,9 @@ public class UIConstructionMenu : UIComponent {
 		m_Buttons = GetComponentsInChildren<Button>().ToList();
 		m_Buttons.ForEach(b => b.SetStateColors(ColorSetSecondary));
 		m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
-		this[0].onClick.AddListener(() => OnClick(0));
-		this[1].onClick.AddListener(() => OnClick(1));
-		this[2].onClick.AddListener(() => OnClick(2));
+		this[BUTTON_ROTATE].onClick.AddListener(() => OnClick(BUTTON_ROTATE));
+		this[BUTTON_SELL].onClick.AddListener(() => OnClick(BUTTON_SELL));
+		this[BUTTON_APPLY].onClick.AddListener(() => OnClick(BUTTON_APPLY));
 	}
 
 	public void UpdatePosition(Element element) {
@@ -30,14 +30,14 @@ public class UIConstructionMenu : UIComponent {
 	}
 
 	public void SetSellButtonEnabled(bool enable, Element element) {
-		this[1].transform.parent.gameObject.SetActive(enable);
+		this[BUTTON_SELL].transform.parent.gameObject.SetActive(enable);
 		if (enable) {
-			this[0].transform.parent.localPosition = new Vector3(-1.1f, 0f, 0f);
-			this[1].transform.parent.localPosition = new Vector3(0f, 0.75f, 0f);
-			this[2].transform.parent.localPosition = new Vector3(1.1f, 0f, 0f);
+			this[BUTTON_ROTATE].transform.parent.localPosition = new Vector3(-1.1f, 0f, 0f);
+			this[BUTTON_SELL].transform.parent.localPosition = new Vector3(0f, 0.75f, 0f);
+			this[BUTTON_APPLY].transform.parent.localPosition = new Vector3(1.1f, 0f, 0f);
 		} else {
-			this[0].transform.parent.localPosition = new Vector3(-0.75f, 0.5f, 0f);
-			this[2].transform.parent.localPosition = new Vector3(0.75f, 0.5f, 0f);
+			this[BUTTON_ROTATE].transform.parent.localPosition = new Vector3(-0.75f, 0.5f, 0f);
+			this[BUTTON_APPLY].transform.parent.localPosition = new Vector3(0.75f, 0.5f, 0f);
 		}
 		if (Help.GetInstance().IsActive(HelpTag.ELEMENTS_1)) {
 			Help.GetInstance().Validate(this, HelpTag.ELEMENTS_1, null, 0.5f);

@@ -61,11 +61,11 @@ public class UICustomerMenu : UIComponent
     m_Texts = GetComponentsInChildren<LocalizedText>();
     m_Name = GetComponentInChildren<Text>();
     InitTexts();
-    m_HappinessBar = GetComponentsInChildren<UIProgressBar>()[0];
+    m_HappinessBar = GetComponentsInChildren<UIProgressBar>()[PROGRESSBAR_HAPPINESS];
     m_HappinessBar.UseGradiant = true;
     m_HappinessBar.OnClickEvent -= new UIComponent.OnClickListener(OnHappinessBarClickEvent);
     m_HappinessBar.OnClickEvent += new UIComponent.OnClickListener(OnHappinessBarClickEvent);
-    m_BarTemplate = GetComponentsInChildren<UIProgressBar>()[1];
+    m_BarTemplate = GetComponentsInChildren<UIProgressBar>()[PROGRESSBAR_PREFERENCE];
     m_UIShoppingList = GetComponentInChildren<UIShoppingList>();
     m_ScrollOrigin = GetComponentInChildren<ScrollRect>().content.anchoredPosition;
     if (TextDebugDuration != null && TextDebugDurationMax != null && TextDebugDurationHalf != null)
@@ -77,7 +77,7 @@ public class UICustomerMenu : UIComponent
     m_ButtonPin.onClick.RemoveAllListeners();
     m_ButtonPin.onClick.AddListener(new UnityAction(OnPinClicked));
     CancelInvoke("Invalidate");
-    InvokeRepeating("Invalidate", 1f, 1f);
+    InvokeRepeating("Invalidate", UPDATE_INTERVALL_SECONDS, UPDATE_INTERVALL_SECONDS);
   }
 
   public override void OnActiveStateChanged(bool active)
@@ -154,15 +154,15 @@ public class UICustomerMenu : UIComponent
 
   private void InitTexts()
   {
-    m_Texts[0].Key = "ui_customer_menu_happiness";
-    m_Texts[0].fontSize = 25;
-    m_Texts[0].UseUpper = true;
-    m_Texts[1].Key = "ui_customer_menu_preferences";
-    m_Texts[1].fontSize = 25;
-    m_Texts[1].UseUpper = true;
-    m_Texts[2].Key = "ui_customer_menu_shopping_list";
-    m_Texts[2].fontSize = 25;
-    m_Texts[2].UseUpper = true;
+    m_Texts[TEXT_HAPPINES].Key = "ui_customer_menu_happiness";
+    m_Texts[TEXT_HAPPINES].fontSize = FONT_SIZE;
+    m_Texts[TEXT_HAPPINES].UseUpper = true;
+    m_Texts[TEXT_PREFERENCES].Key = "ui_customer_menu_preferences";
+    m_Texts[TEXT_PREFERENCES].fontSize = FONT_SIZE;
+    m_Texts[TEXT_PREFERENCES].UseUpper = true;
+    m_Texts[TEXT_SHOPPINGLIST].Key = "ui_customer_menu_shopping_list";
+    m_Texts[TEXT_SHOPPINGLIST].fontSize = FONT_SIZE;
+    m_Texts[TEXT_SHOPPINGLIST].UseUpper = true;
   }
 
   private UIProgressBar CreateBar(int position, CustomerPreferences preference)

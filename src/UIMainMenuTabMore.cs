@@ -50,31 +50,31 @@ public class UIMainMenuTabMore : UIMainMenuTab
         {
             t.OnToggleChanged.RemoveAllListeners();
         });
-        m_Toggles[0].IsOn = SoundManager.GetInstance().MusicEnabled;
-        m_Toggles[1].IsOn = SoundManager.GetInstance().SoundEnabled;
-        m_Toggles[3].IsOn = TrackingManager.GetInstance().CanSend;
-        m_Toggles[4].IsOn = AdJustManager.GetInstance().Enabled;
-        m_Toggles[4].transform.parent.SetVisible(false);
-        m_Toggles[2].IsOn = Options.GetInstance().GetBool("4j06C448jI", true);
-        m_Toggles[0].OnToggleChanged.AddListener(delegate
+        m_Toggles[TOGGLE_MUSIC].IsOn = SoundManager.GetInstance().MusicEnabled;
+        m_Toggles[TOGGLE_SOUND].IsOn = SoundManager.GetInstance().SoundEnabled;
+        m_Toggles[TOGGLE_TRACKING].IsOn = TrackingManager.GetInstance().CanSend;
+        m_Toggles[TOGGLE_ADJUST].IsOn = AdJustManager.GetInstance().Enabled;
+        m_Toggles[TOGGLE_ADJUST].transform.parent.SetVisible(false);
+        m_Toggles[TOGGLE_PUSH].IsOn = Options.GetInstance().GetBool("4j06C448jI", true);
+        m_Toggles[TOGGLE_MUSIC].OnToggleChanged.AddListener(delegate
         {
-            OnToggleChanged(0);
+            OnToggleChanged(TOGGLE_MUSIC);
         });
-        m_Toggles[1].OnToggleChanged.AddListener(delegate
+        m_Toggles[TOGGLE_SOUND].OnToggleChanged.AddListener(delegate
         {
-            OnToggleChanged(1);
+            OnToggleChanged(TOGGLE_SOUND);
         });
-        m_Toggles[2].OnToggleChanged.AddListener(delegate
+        m_Toggles[TOGGLE_PUSH].OnToggleChanged.AddListener(delegate
         {
-            OnToggleChanged(2);
+            OnToggleChanged(TOGGLE_PUSH);
         });
-        m_Toggles[3].OnToggleChanged.AddListener(delegate
+        m_Toggles[TOGGLE_TRACKING].OnToggleChanged.AddListener(delegate
         {
-            OnToggleChanged(3);
+            OnToggleChanged(TOGGLE_TRACKING);
         });
-        m_Toggles[4].OnToggleChanged.AddListener(delegate
+        m_Toggles[TOGGLE_ADJUST].OnToggleChanged.AddListener(delegate
         {
-            OnToggleChanged(4);
+            OnToggleChanged(TOGGLE_ADJUST);
         });
     }
 
@@ -82,15 +82,15 @@ public class UIMainMenuTabMore : UIMainMenuTab
     {
         switch (id)
         {
-            case 1:
-                SoundManager.GetInstance().SoundEnabled = m_Toggles[1].IsOn;
+            case TOGGLE_SOUND:
+                SoundManager.GetInstance().SoundEnabled = m_Toggles[TOGGLE_SOUND].IsOn;
                 break;
-            case 0:
-                SoundManager.GetInstance().MusicEnabled = m_Toggles[0].IsOn;
+            case TOGGLE_MUSIC:
+                SoundManager.GetInstance().MusicEnabled = m_Toggles[TOGGLE_MUSIC].IsOn;
                 break;
-            case 2:
-                Options.GetInstance().SetBool("4j06C448jI", m_Toggles[2].IsOn);
-                if (!m_Toggles[2].IsOn)
+            case TOGGLE_PUSH:
+                Options.GetInstance().SetBool("4j06C448jI", m_Toggles[TOGGLE_PUSH].IsOn);
+                if (!m_Toggles[TOGGLE_PUSH].IsOn)
                 {
                     NotificationManager.ClearAll();
                 }
@@ -98,13 +98,13 @@ public class UIMainMenuTabMore : UIMainMenuTab
                 {
                     GameManager.GetInstance().SetupNotifications();
                 }
-                TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.PUSHOPTION, TrackingLabel.SWITCH, CustomDimension.PUSCHENABLED, m_Toggles[2].IsOn ? "1" : "0");
+                TrackingManager.GetInstance().LogEvent(TrackingCategory.MAINMENUE, TrackingAction.PUSHOPTION, TrackingLabel.SWITCH, CustomDimension.PUSCHENABLED, m_Toggles[TOGGLE_PUSH].IsOn ? "1" : "0");
                 break;
-            case 3:
-                TrackingManager.GetInstance().CanSend = m_Toggles[3].IsOn;
+            case TOGGLE_TRACKING:
+                TrackingManager.GetInstance().CanSend = m_Toggles[TOGGLE_TRACKING].IsOn;
                 break;
-            case 4:
-                AdJustManager.GetInstance().EnableAdjust(m_Toggles[4].IsOn);
+            case TOGGLE_ADJUST:
+                AdJustManager.GetInstance().EnableAdjust(m_Toggles[TOGGLE_ADJUST].IsOn);
                 break;
         }
     }

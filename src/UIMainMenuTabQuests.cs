@@ -34,8 +34,8 @@ public class UIMainMenuTabQuests : UIMainMenuTab
         base.OnResume();
         SetQuests();
         UpdateDismissButton();
-        AchievableManager.GetInstance().ValidateAchievable(m_Quests[1].GetQuest());
-        AchievableManager.GetInstance().ValidateAchievable(m_Quests[0].GetQuest());
+        AchievableManager.GetInstance().ValidateAchievable(m_Quests[QUESTPANEL].GetQuest());
+        AchievableManager.GetInstance().ValidateAchievable(m_Quests[DAILYQUESTPANEL].GetQuest());
         TrackingManager.GetInstance().LogScreen(ScreenName.QUESTTAB);
     }
 
@@ -43,7 +43,7 @@ public class UIMainMenuTabQuests : UIMainMenuTab
     {
         if (!AchievableManager.GetInstance().CurrentQuest.IsPending)
         {
-            QuestEntity entity = Entity.Clone(m_Quests[1].GetQuest());
+            QuestEntity entity = Entity.Clone(m_Quests[QUESTPANEL].GetQuest());
             if (entity.PresentSize == QuestEntity.QUEST_PRESENT_TYPE.NONE)
             {
                 GameManager.GetInstance().Market.Observer.ShowQuestRewardDialogDelayed(entity);
@@ -59,18 +59,18 @@ public class UIMainMenuTabQuests : UIMainMenuTab
     public void SetQuests()
     {
         bool hasDailyQuest = AchievableManager.GetInstance().DailyQuest != null && !AchievableManager.GetInstance().IsPendingTutorial;
-        m_Quests[0].gameObject.SetActive(hasDailyQuest);
+        m_Quests[DAILYQUESTPANEL].gameObject.SetActive(hasDailyQuest);
         if (hasDailyQuest)
         {
-            m_Quests[0].SetQuest(AchievableManager.GetInstance().DailyQuest, true);
+            m_Quests[DAILYQUESTPANEL].SetQuest(AchievableManager.GetInstance().DailyQuest, true);
             Invoke(AchievableManager.GetInstance().DailyQuest.IsPending ? "SetLukasHelp" : "SetLukasCheer", 0.1f);
         }
         bool hasCurrentQuest = AchievableManager.GetInstance().CurrentQuest != null;
         if (hasCurrentQuest)
         {
-            m_Quests[1].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
-            m_Quests[1].Statusbar.Button.onClick.RemoveAllListeners();
-            m_Quests[1].Statusbar.Button.onClick.AddListener(OnQuestRewardButtonClick);
+            m_Quests[QUESTPANEL].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
+            m_Quests[QUESTPANEL].Statusbar.Button.onClick.RemoveAllListeners();
+            m_Quests[QUESTPANEL].Statusbar.Button.onClick.AddListener(OnQuestRewardButtonClick);
         }
     }
 
@@ -94,7 +94,7 @@ public class UIMainMenuTabQuests : UIMainMenuTab
             LinkedToogle.IsNew = false;
         }
         AchievableManager.GetInstance().NextQuest();
-        m_Quests[1].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
+        m_Quests[QUESTPANEL].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
     }
 
     private void SetLukasHelp()

@@ -556,7 +556,7 @@ public class UIMarketAdapter : UIAdapter
 			{
 				SoundManager.GetInstance().Play(SoundTag.FX_UI_OPEN);
 
-				SetMainMenuVisibility(!m_UIMainMenu.IsActive, MarketMain.WasHintDriven ? 1 : index, sub);
+				SetMainMenuVisibility(!m_UIMainMenu.IsActive, MarketMain.WasHintDriven ? UIMainMenu.TAB_MARKET : index, sub);
 
 				if(m_UIMainMenu.IsActive)
 				{
@@ -596,7 +596,7 @@ public class UIMarketAdapter : UIAdapter
 
 			case (int)UIMarketMain.ButtonId.HAPPINESS_BAR:
 			{
-				OnMarketMainClick((int)UIMarketMain.ButtonId.MAIN, 4, 1);
+				OnMarketMainClick((int)UIMarketMain.ButtonId.MAIN, UIMainMenu.TAB_STATISTICS, 1);
 				break;
 			}
 		}

@@ -100,12 +100,12 @@ public class UIMarketMain : UIComponent
         m_GarderenPointsBar = counterBars[1];
         m_GarderenPointsBar.Value = CashManager.GetInstance().GetValue(Currency.GARDEREN_POINTS);
 
-        this[0].onClick.AddListener(() => OnClick(BUTTON_MAIN_MENU));
-        this[1].onClick.AddListener(() => OnClick(BUTTON_DAILY_REWARD));
-        this[2].onClick.AddListener(() => OnClick(BUTTON_INVENTORY_MENU));
-        this[3].onClick.AddListener(() => OnClick(BUTTON_MARKET_MENU));
+        this[BUTTON_MAIN_MENU].onClick.AddListener(() => OnClick(BUTTON_MAIN_MENU));
+        this[BUTTON_DAILY_REWARD].onClick.AddListener(() => OnClick(BUTTON_DAILY_REWARD));
+        this[BUTTON_INVENTORY_MENU].onClick.AddListener(() => OnClick(BUTTON_INVENTORY_MENU));
+        this[BUTTON_MARKET_MENU].onClick.AddListener(() => OnClick(BUTTON_MARKET_MENU));
 
-        this[1].GetComponentInChildren<Effect>().PlayOnAwake = true;
+        this[BUTTON_DAILY_REWARD].GetComponentInChildren<Effect>().PlayOnAwake = true;
 
         ValidateDailyRewardButtonVisibility();
 

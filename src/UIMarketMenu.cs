@@ -108,16 +108,16 @@ public class UIMarketMenu : UIComponent
         m_Buttons[0].onClick.RemoveAllListeners();
         m_Buttons[0].onClick.AddListener(() => OnClick(0));
 
-        m_Buttons[1].onClick.RemoveAllListeners();
-        m_Buttons[1].onClick.AddListener(() => OnClick(BUTTON_SCAN));
+        m_Buttons[BUTTON_SCAN].onClick.RemoveAllListeners();
+        m_Buttons[BUTTON_SCAN].onClick.AddListener(() => OnClick(BUTTON_SCAN));
 
-        m_Buttons[2].onClick.RemoveAllListeners();
-        m_Buttons[2].onClick.AddListener(() => OnClick(BUTTON_SLOT));
+        m_Buttons[BUTTON_SLOT].onClick.RemoveAllListeners();
+        m_Buttons[BUTTON_SLOT].onClick.AddListener(() => OnClick(BUTTON_SLOT));
 
         if (GameManager.GetInstance().UseCodeHunterMarket)
         {
-            m_Buttons[3].onClick.RemoveAllListeners();
-            m_Buttons[3].onClick.AddListener(() => OnClick(BUTTON_CODE));
+            m_Buttons[BUTTON_CODE].onClick.RemoveAllListeners();
+            m_Buttons[BUTTON_CODE].onClick.AddListener(() => OnClick(BUTTON_CODE));
         }
 
         m_Texts[TEXT_HEADER].Key = "ui_market_menu_header";

@@ -54,13 +54,13 @@ public class UIMarketUpgradeButton : UIComponent
 
     public void Invalidate()
     {
-        LatestState = Market.Level == 5 ? STATE_MARKET_LEVEL_MAXIMUM : (IsUpgradeReady() ? STATE_UPGRADE_READY : STATE_UPGRADE_NOT_READY);
+        LatestState = Market.Level == GameManager.MARKET_LEVEL_MAXIMUM ? STATE_MARKET_LEVEL_MAXIMUM : (IsUpgradeReady() ? STATE_UPGRADE_READY : STATE_UPGRADE_NOT_READY);
         UpdateButton(LatestState);
     }
 
     public bool IsUpgradeReady ()
     {
-		return ValidatePremiumGoods() && ValidateStructureUpgrades() && ValidateShelfUpgrades() && CashManager.GetInstance().Validate(Market.UpgradePrice, true) && Market.Level != 5;
+		return ValidatePremiumGoods() && ValidateStructureUpgrades() && ValidateShelfUpgrades() && CashManager.GetInstance().Validate(Market.UpgradePrice, true) && Market.Level != GameManager.MARKET_LEVEL_MAXIMUM;
     }
    
     private void UpdateButton(int state)

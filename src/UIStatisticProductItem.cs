@@ -60,9 +60,9 @@ public class UIStatisticProductItem : UIComponent
             percentageElder = 0;
         }
 
-        m_Scrollbars[0].size = Mathf.Clamp(percentageYoung, 0, 1);
-        m_Scrollbars[1].size = Mathf.Clamp(percentageAdult, 0, 1);
-        m_Scrollbars[2].size = Mathf.Clamp(percentageElder, 0, 1);
+        m_Scrollbars[SCROLLBAR_YOUNG].size = Mathf.Clamp(percentageYoung, 0, 1);
+        m_Scrollbars[SCROLLBAR_ADULT].size = Mathf.Clamp(percentageAdult, 0, 1);
+        m_Scrollbars[SCROLLBAR_ELDER].size = Mathf.Clamp(percentageElder, 0, 1);
     }
 
     void SetSoldText(string text)

@@ -41,9 +41,9 @@ public class UIStatisticsHappiness : UIComponent
 
         base.Init(canvas, active);
 
-        m_Images[0] = m_Buttons[BUTTON_WEEK].GetComponent<Image>();
-        m_Images[1] = m_Buttons[BUTTON_MONTH].GetComponent<Image>();
-        m_Images[2] = m_Buttons[BUTTON_YEAR].GetComponent<Image>();
+        m_Images[IMAGE_COVER_WEEK] = m_Buttons[BUTTON_WEEK].GetComponent<Image>();
+        m_Images[IMAGE_COVER_MONTH] = m_Buttons[BUTTON_MONTH].GetComponent<Image>();
+        m_Images[IMAGE_COVER_YEAR] = m_Buttons[BUTTON_YEAR].GetComponent<Image>();
 
         m_Buttons[BUTTON_WEEK].onClick.RemoveAllListeners();
         m_Buttons[BUTTON_WEEK].onClick.AddListener(() => { OnSwitchClicked(BUTTON_WEEK); });

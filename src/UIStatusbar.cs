@@ -52,12 +52,12 @@ public class UIStatusbar : UIComponent
 	{
 		if (string.IsNullOrEmpty(subtext))
 		{
-			m_Texts[1].gameObject.SetActive(false);
+			m_Texts[TEXT_BUTTON_SUBTEXT].gameObject.SetActive(false);
 		}
 		else
 		{
-			m_Texts[1].gameObject.SetActive(true);
-			m_Texts[1].text = subtext;
+			m_Texts[TEXT_BUTTON_SUBTEXT].gameObject.SetActive(true);
+			m_Texts[TEXT_BUTTON_SUBTEXT].text = subtext;
 		}
 	}
 

@@ -62,12 +62,12 @@ public class UIStickyShoppingList : MonoBehaviour
 		m_TextName = GetComponentInChildren<Text>(true);
 
 		m_Buttons = GetComponentsInChildren<Button>(true);
-		m_Buttons[0].onClick.RemoveAllListeners();
-		m_Buttons[0].onClick.AddListener(() => OnClick(0));
-		m_Buttons[1].onClick.RemoveAllListeners();
-		m_Buttons[1].onClick.AddListener(() => OnClick(1));
-		m_Buttons[2].onClick.RemoveAllListeners();
-		m_Buttons[2].onClick.AddListener(() => OnClick(2));
+		m_Buttons[BUTTON_BACKGROUND].onClick.RemoveAllListeners();
+		m_Buttons[BUTTON_BACKGROUND].onClick.AddListener(() => OnClick(BUTTON_BACKGROUND));
+		m_Buttons[BUTTON_CANCEL].onClick.RemoveAllListeners();
+		m_Buttons[BUTTON_CANCEL].onClick.AddListener(() => OnClick(BUTTON_CANCEL));
+		m_Buttons[BUTTON_MORE].onClick.RemoveAllListeners();
+		m_Buttons[BUTTON_MORE].onClick.AddListener(() => OnClick(BUTTON_MORE));
 	}
 
 	public void OnClick(int id)
