@@ -154,14 +154,12 @@ public class UIScreenPollution : UIComponent, IBeginDragHandler, IDragHandler, I
 
     private Vector2 GetPosition(PointerEventData eventData)
     {
-        Vector2 relativePosition;
         Vector2 currentHoverPosition = eventData.pointerCurrentRaycast.screenPosition;
         Vector2 originalPosition = new Vector2((Screen.width / 2f), (Screen.height / 2f));
         Vector2 hoverDiffToOrigin = currentHoverPosition - originalPosition;
         float procentual_of_width = hoverDiffToOrigin.x / Screen.width;
         float procentual_of_height = hoverDiffToOrigin.y / Screen.height;
-        relativePosition = new Vector2(procentual_of_width * m_Rect.width,
+        return new Vector2(procentual_of_width * m_Rect.width,
                                          procentual_of_height * m_Rect.height);
-        return relativePosition;
     }
 }
