@@ -14,7 +14,7 @@ public class UIStaffMenu : UIComponent
 
     public const int ACTION_JOB = 0;
     public const int ACTION_MAIN = 1;
-    public enum ButtonId { CLOSE = ACTION_JOB, OK = ACTION_MAIN }
+    public enum ButtonId { CLOSE = 0, OK = 1 }
 
     Button m_ButtonCancel;
 
@@ -45,10 +45,10 @@ public class UIStaffMenu : UIComponent
         m_ButtonCancel.SetStateColors(ColorSetPrimary);
 
         button.onClick.RemoveAllListeners();
-        button.onClick.AddListener(() => { OnClick(ACTION_JOB); });
+        button.onClick.AddListener(() => { OnClick((int)ButtonId.CLOSE); });
 
         m_ButtonCancel.onClick.RemoveAllListeners();
-        m_ButtonCancel.onClick.AddListener(() => { OnClick(ACTION_JOB); });
+        m_ButtonCancel.onClick.AddListener(() => { OnClick((int)ButtonId.CLOSE); });
 
         m_ActionWheel = GetComponentsInChildren<UIActionWheel>();
       
@@ -79,13 +79,13 @@ public class UIStaffMenu : UIComponent
             m_Actions = GetActions(StaffEntity);
 
             var index = GetIndexByJobConstraint(StaffEntity);
-            this[0].Init(index, m_Actions.Length, false, InitStaffAction, OnStaffActionClick, OnStaffActionSelected);
-            this[0].SetCurrentTag(index);
+            this[ACTION_JOB].Init(index, m_Actions.Length, false, InitStaffAction, OnStaffActionClick, OnStaffActionSelected);
+            this[ACTION_JOB].SetCurrentTag(index);
         }
 
-        this[1].gameObject.SetActive(false);
+        this[ACTION_MAIN].gameObject.SetActive(false);
 
-        if (m_HintArrow.ValidateActive(HintTag.STAFF_JOB, Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_STAFF_JOB), this[0].Items[0].TryGetRectTransform(), new Vector2(0, 20f), 45f))
+        if (m_HintArrow.ValidateActive(HintTag.STAFF_JOB, Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_STAFF_JOB), this[ACTION_JOB].Items[0].TryGetRectTransform(), new Vector2(0, 20f), 45f))
         {
             m_HintArrow.IsActive = false;
             m_HintArrow.transform.SetAsLastSibling();
@@ -95,7 +95,7 @@ public class UIStaffMenu : UIComponent
 
     public Intent GetCurrentJobConstraint()
     {
-        switch (m_Actions[this[0].GetCurrentItem()])
+        switch (m_Actions[this[ACTION_JOB].GetCurrentItem()])
         {
             case BUTTON_CASH_UP:
                 return Intent.CASH_UP;
@@ -177,7 +177,7 @@ public class UIStaffMenu : UIComponent
     {
         if ((index + 1) == BUTTON_APPLY)
         {
-            OnClick(ACTION_MAIN);
+            OnClick((int)ButtonId.OK);
 
             if (m_Actions[index] == BUTTON_CASH_UP)
             {
@@ -190,7 +190,7 @@ public class UIStaffMenu : UIComponent
     {
         if (isCurrentItem)
         {
-            OnClick(ACTION_MAIN);
+            OnClick((int)ButtonId.OK);
         }
     }
 
@@ -223,6 +223,6 @@ public class UIStaffMenu : UIComponent
 
     private void UpdateHintArrow()
     {
-        m_HintArrow.SetAnchor(this[0].Items[0].TryGetRectTransform(), new Vector2(0, 20f), 45);
+        m_HintArrow.SetAnchor(this[ACTION_JOB].Items[0].TryGetRectTransform(), new Vector2(0, 20f), 45);
     }
 }
