@@ -48,27 +48,27 @@ public class UICustomerMenu : UIComponent
   public override void Init(CanvasTag canvas, bool active = true)
   {
     base.Init(canvas, active);
-    Button componentInChildren1 = GetComponentInChildren<Button>(true);
-    componentInChildren1.onClick.RemoveAllListeners();
-    componentInChildren1.onClick.AddListener((() => OnClick(0)));
+    Button buttonOverlay = GetComponentInChildren<Button>(true);
+    buttonOverlay.onClick.RemoveAllListeners();
+    buttonOverlay.onClick.AddListener((() => OnClick(0)));
     Transform child = transform.GetChild(1).GetChild(0).GetChild(1);
     child.GetComponentInChildren<LocalizedText>().Key = "ui_customer_menu";
-    Button componentInChildren2 = child.GetComponentInChildren<Button>();
-    componentInChildren2.onClick.RemoveAllListeners();
-    componentInChildren2.onClick.AddListener((() => OnClick(0)));
-    List<Image> list = GetComponentsInChildren<Image>().ToList();
-    m_ImageCustomerAgeGroup = list[3];
+    Button buttonClose = child.GetComponentInChildren<Button>();
+    buttonClose.onClick.RemoveAllListeners();
+    buttonClose.onClick.AddListener((() => OnClick(0)));
+    List<Image> images = GetComponentsInChildren<Image>().ToList();
+    m_ImageCustomerAgeGroup = images[3];
     m_Texts = GetComponentsInChildren<LocalizedText>();
     m_Name = GetComponentInChildren<Text>();
     InitTexts();
-    m_HappinessBar = GetComponentsInChildren<UIProgressBar>()[0];
+    m_HappinessBar = GetComponentsInChildren<UIProgressBar>()[PROGRESSBAR_HAPPINESS];
     m_HappinessBar.UseGradiant = true;
     m_HappinessBar.OnClickEvent -= new UIComponent.OnClickListener(OnHappinessBarClickEvent);
     m_HappinessBar.OnClickEvent += new UIComponent.OnClickListener(OnHappinessBarClickEvent);
-    m_BarTemplate = GetComponentsInChildren<UIProgressBar>()[1];
+    m_BarTemplate = GetComponentsInChildren<UIProgressBar>()[PROGRESSBAR_PREFERENCE];
     m_UIShoppingList = GetComponentInChildren<UIShoppingList>();
     m_ScrollOrigin = GetComponentInChildren<ScrollRect>().content.anchoredPosition;
-    if ((Object) TextDebugDuration != (Object) null && (Object) TextDebugDurationMax != (Object) null && (Object) TextDebugDurationHalf != (Object) null)
+    if (TextDebugDuration != null && TextDebugDurationMax != null && TextDebugDurationHalf != null)
     {
       TextDebugDuration.SetVisible(false);
       TextDebugDurationHalf.SetVisible(false);
@@ -77,7 +77,7 @@ public class UICustomerMenu : UIComponent
     m_ButtonPin.onClick.RemoveAllListeners();
     m_ButtonPin.onClick.AddListener(new UnityAction(OnPinClicked));
     CancelInvoke("Invalidate");
-    InvokeRepeating("Invalidate", 1f, 1f);
+    InvokeRepeating("Invalidate", UPDATE_INTERVALL_SECONDS, UPDATE_INTERVALL_SECONDS);
   }
 
   public override void OnActiveStateChanged(bool active)
@@ -107,11 +107,11 @@ public class UICustomerMenu : UIComponent
   {
     m_Customer = actor as Customer;
     m_Staff = actor as Staff;
-    if ((Object) m_Staff != (Object) null)
+    if (m_Staff != null)
       return;
-    if ((bool) actor)
+    if (actor)
       m_Name.text = actor.Name;
-    if (!((Object) m_Customer != (Object) null))
+    if (m_Customer == null)
       return;
     GetComponentInChildren<ScrollRect>().content.anchoredPosition = m_ScrollOrigin;
     m_HappinessBar.SetValue(m_Customer.Happiness);
@@ -128,12 +128,12 @@ public class UICustomerMenu : UIComponent
 
   private void Invalidate()
   {
-    if (!IsActive || !(bool) m_Customer)
+    if (!IsActive || !m_Customer)
       return;
     m_ButtonPin.gameObject.SetActive(GameManager.GetInstance().Market.Level >= 3 && m_Customer.IsWorkingOnShoppingList);
     m_HappinessBar.SetValue(m_Customer.Happiness);
     m_UIShoppingList.Invalidate();
-    if (!GameManager.DEBUG_BUILD || !((Object) TextDebugDuration != (Object) null) || !((Object) TextDebugDurationMax != (Object) null) || !((Object) TextDebugDurationHalf != (Object) null))
+    if (!GameManager.DEBUG_BUILD || TextDebugDuration == null || TextDebugDurationMax == null || TextDebugDurationHalf == null)
       return;
     TextDebugDuration.text = "Left: " + m_Customer.Duration;
     TextDebugDurationHalf.text = "Half: " + m_Customer.DurationMax / 2;
@@ -154,15 +154,15 @@ public class UICustomerMenu : UIComponent
 
   private void InitTexts()
   {
-    m_Texts[0].Key = "ui_customer_menu_happiness";
-    m_Texts[0].fontSize = 25;
-    m_Texts[0].UseUpper = true;
-    m_Texts[1].Key = "ui_customer_menu_preferences";
-    m_Texts[1].fontSize = 25;
-    m_Texts[1].UseUpper = true;
-    m_Texts[2].Key = "ui_customer_menu_shopping_list";
-    m_Texts[2].fontSize = 25;
-    m_Texts[2].UseUpper = true;
+    m_Texts[TEXT_HAPPINES].Key = "ui_customer_menu_happiness";
+    m_Texts[TEXT_HAPPINES].fontSize = FONT_SIZE;
+    m_Texts[TEXT_HAPPINES].UseUpper = true;
+    m_Texts[TEXT_PREFERENCES].Key = "ui_customer_menu_preferences";
+    m_Texts[TEXT_PREFERENCES].fontSize = FONT_SIZE;
+    m_Texts[TEXT_PREFERENCES].UseUpper = true;
+    m_Texts[TEXT_SHOPPINGLIST].Key = "ui_customer_menu_shopping_list";
+    m_Texts[TEXT_SHOPPINGLIST].fontSize = FONT_SIZE;
+    m_Texts[TEXT_SHOPPINGLIST].UseUpper = true;
   }
 
   private UIProgressBar CreateBar(int position, CustomerPreferences preference)

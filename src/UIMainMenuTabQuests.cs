@@ -18,10 +18,10 @@ public class UIMainMenuTabQuests : UIMainMenuTab
     {
         m_Quests = GetComponentsInChildren<UIQuestPanel>(true);
         m_Lukas = GetComponentInChildren<Lukas>(true);
-        Button[] componentsInChildren = GetComponentsInChildren<Button>(true);
-        if (componentsInChildren.Length > 1)
+        Button[] buttons = GetComponentsInChildren<Button>(true);
+        if (buttons.Length > 1)
         {
-            m_DissmissQuestButton = componentsInChildren[2];
+            m_DissmissQuestButton = buttons[2];
             m_DissmissQuestButton.onClick.RemoveAllListeners();
             m_DissmissQuestButton.onClick.AddListener(DismissQuest);
             UpdateDismissButton();
@@ -34,8 +34,8 @@ public class UIMainMenuTabQuests : UIMainMenuTab
         base.OnResume();
         SetQuests();
         UpdateDismissButton();
-        AchievableManager.GetInstance().ValidateAchievable(m_Quests[1].GetQuest());
-        AchievableManager.GetInstance().ValidateAchievable(m_Quests[0].GetQuest());
+        AchievableManager.GetInstance().ValidateAchievable(m_Quests[QUESTPANEL].GetQuest());
+        AchievableManager.GetInstance().ValidateAchievable(m_Quests[DAILYQUESTPANEL].GetQuest());
         TrackingManager.GetInstance().LogScreen(ScreenName.QUESTTAB);
     }
 
@@ -43,7 +43,7 @@ public class UIMainMenuTabQuests : UIMainMenuTab
     {
         if (!AchievableManager.GetInstance().CurrentQuest.IsPending)
         {
-            QuestEntity entity = Entity.Clone(m_Quests[1].GetQuest());
+            QuestEntity entity = Entity.Clone(m_Quests[QUESTPANEL].GetQuest());
             if (entity.PresentSize == QuestEntity.QUEST_PRESENT_TYPE.NONE)
             {
                 GameManager.GetInstance().Market.Observer.ShowQuestRewardDialogDelayed(entity);
@@ -58,19 +58,19 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     public void SetQuests()
     {
-        bool flag = AchievableManager.GetInstance().DailyQuest != null && !AchievableManager.GetInstance().IsPendingTutorial;
-        m_Quests[0].gameObject.SetActive(flag);
-        if (flag)
+        bool hasDailyQuest = AchievableManager.GetInstance().DailyQuest != null && !AchievableManager.GetInstance().IsPendingTutorial;
+        m_Quests[DAILYQUESTPANEL].gameObject.SetActive(hasDailyQuest);
+        if (hasDailyQuest)
         {
-            m_Quests[0].SetQuest(AchievableManager.GetInstance().DailyQuest, true);
+            m_Quests[DAILYQUESTPANEL].SetQuest(AchievableManager.GetInstance().DailyQuest, true);
             Invoke(AchievableManager.GetInstance().DailyQuest.IsPending ? "SetLukasHelp" : "SetLukasCheer", 0.1f);
         }
-        bool flag2 = AchievableManager.GetInstance().CurrentQuest != null;
-        if (flag2)
+        bool hasCurrentQuest = AchievableManager.GetInstance().CurrentQuest != null;
+        if (hasCurrentQuest)
         {
-            m_Quests[1].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
-            m_Quests[1].Statusbar.Button.onClick.RemoveAllListeners();
-            m_Quests[1].Statusbar.Button.onClick.AddListener(OnQuestRewardButtonClick);
+            m_Quests[QUESTPANEL].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
+            m_Quests[QUESTPANEL].Statusbar.Button.onClick.RemoveAllListeners();
+            m_Quests[QUESTPANEL].Statusbar.Button.onClick.AddListener(OnQuestRewardButtonClick);
         }
     }
 
@@ -89,12 +89,12 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     private void GetNewQuest()
     {
-        if ((bool)LinkedToogle)
+        if (LinkedToogle)
         {
             LinkedToogle.IsNew = false;
         }
         AchievableManager.GetInstance().NextQuest();
-        m_Quests[1].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
+        m_Quests[QUESTPANEL].SetQuest(AchievableManager.GetInstance().CurrentQuest, false);
     }
 
     private void SetLukasHelp()
@@ -109,8 +109,8 @@ public class UIMainMenuTabQuests : UIMainMenuTab
 
     private void UpdateDismissButton()
     {
-        string @string = PlayerPrefs.GetString("aHQzBkQB", "0");
-        DateTime dateTime = new DateTime(long.Parse(@string));
+        string ticks = PlayerPrefs.GetString("aHQzBkQB", "0");
+        DateTime dateTime = new DateTime(long.Parse(ticks));
         m_DissmissQuestButton.gameObject.SetActive(dateTime.Date != DateTime.Now.Date && !Tutorial.GetInstance().IsActive);
     }
 }

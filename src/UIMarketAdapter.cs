@@ -316,7 +316,7 @@ public class UIMarketAdapter : UIAdapter
 
 		if (m_SelectedElement && m_SelectedElement == element && m_SelectedElement.IsInConstructionMode())
 		{
-			OnConstructionMenuClick((int)UIConstructionMenu.ButtonId.ZOOMIN);
+			OnConstructionMenuClick((int)UIConstructionMenu.ButtonId.APPLY);
 
 			return;
 		}
@@ -556,7 +556,7 @@ public class UIMarketAdapter : UIAdapter
 			{
 				SoundManager.GetInstance().Play(SoundTag.FX_UI_OPEN);
 
-				SetMainMenuVisibility(!m_UIMainMenu.IsActive, MarketMain.WasHintDriven ? 1 : index, sub);
+				SetMainMenuVisibility(!m_UIMainMenu.IsActive, MarketMain.WasHintDriven ? UIMainMenu.TAB_MARKET : index, sub);
 
 				if(m_UIMainMenu.IsActive)
 				{
@@ -594,9 +594,9 @@ public class UIMarketAdapter : UIAdapter
 				break;
 			}
 
-			case (int)UIMarketMain.ButtonId.BAKING:
+			case (int)UIMarketMain.ButtonId.HAPPINESS_BAR:
 			{
-				OnMarketMainClick((int)UIMarketMain.ButtonId.MAIN, 4, 1);
+				OnMarketMainClick((int)UIMarketMain.ButtonId.MAIN, UIMainMenu.TAB_STATISTICS, 1);
 				break;
 			}
 		}
@@ -651,7 +651,7 @@ public class UIMarketAdapter : UIAdapter
 					break;
 				}
 
-			case (int)UIMarketMenu.ButtonId.RATING:
+			case (int)UIMarketMenu.ButtonId.CODE_HUNTER:
 				{
 					if (GameManager.GetInstance().UseCodeHunterMarket)
 					{
@@ -688,7 +688,7 @@ public class UIMarketAdapter : UIAdapter
 
 			case (int)UISupplierMenu.ButtonId.UPGRADE:
 			{
-				Context.Upgrade((ElementEntity)Context.Environment.Supplier.Entity);
+				Context.Upgrade(Context.Environment.Supplier.Entity);
 
 				SupplierMenu.NotifyDataSetChanged();
 
@@ -848,7 +848,7 @@ public class UIMarketAdapter : UIAdapter
 				break;
 			}
 
-			case (int)UIConstructionMenu.ButtonId.ZOOMIN:
+			case (int)UIConstructionMenu.ButtonId.APPLY:
 			{
 				ElementManager.GetInstance().SetConstructionMode(m_SelectedElement, false, false);
 
@@ -1900,7 +1900,7 @@ public class UIMarketAdapter : UIAdapter
 
 			SetElementMenuVisibility(false);
 
-			selectedShelfProduct.ChangeProduct((int)m_UIElementMenu.GetProductIndex(), true, true);
+			selectedShelfProduct.ChangeProduct(m_UIElementMenu.GetProductIndex(), true, true);
 			m_LatestFillUpProduct = selectedShelfProduct.Product;
 			Invoke("OnShelfFillUpDelayed", ELEMENT_ACTION_DELAY);
 			Invoke("ClearSelection", ELEMENT_ACTION_DELAY);

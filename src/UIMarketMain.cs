@@ -10,7 +10,7 @@ public class UIMarketMain : UIComponent
     public const int BUTTON_INVENTORY_MENU = 2;
     public const int BUTTON_MARKET_MENU = 3;
     public const int BUTTON_HAPPINESS_BAR = 4;
-    public enum ButtonId { MAIN = BUTTON_MAIN_MENU, INVENTORY = BUTTON_INVENTORY_MENU, MARKET_MENU = BUTTON_MARKET_MENU, BAKING = BUTTON_HAPPINESS_BAR }
+    public enum ButtonId { MAIN = BUTTON_MAIN_MENU, INVENTORY = BUTTON_INVENTORY_MENU, MARKET_MENU = BUTTON_MARKET_MENU, HAPPINESS_BAR = BUTTON_HAPPINESS_BAR }
 
     private const int HAPPINESS_ICON_INDEX_POSITIVE = 0;
     private const int HAPPINESS_ICON_INDEX_NEGATIVE = 1;
@@ -100,12 +100,12 @@ public class UIMarketMain : UIComponent
         m_GarderenPointsBar = counterBars[1];
         m_GarderenPointsBar.Value = CashManager.GetInstance().GetValue(Currency.GARDEREN_POINTS);
 
-        this[0].onClick.AddListener(() => OnClick(BUTTON_MAIN_MENU));
-        this[1].onClick.AddListener(() => OnClick(BUTTON_DAILY_REWARD));
-        this[2].onClick.AddListener(() => OnClick(BUTTON_INVENTORY_MENU));
-        this[3].onClick.AddListener(() => OnClick(BUTTON_MARKET_MENU));
+        this[BUTTON_MAIN_MENU].onClick.AddListener(() => OnClick(BUTTON_MAIN_MENU));
+        this[BUTTON_DAILY_REWARD].onClick.AddListener(() => OnClick(BUTTON_DAILY_REWARD));
+        this[BUTTON_INVENTORY_MENU].onClick.AddListener(() => OnClick(BUTTON_INVENTORY_MENU));
+        this[BUTTON_MARKET_MENU].onClick.AddListener(() => OnClick(BUTTON_MARKET_MENU));
 
-        this[1].GetComponentInChildren<Effect>().PlayOnAwake = true;
+        this[BUTTON_DAILY_REWARD].GetComponentInChildren<Effect>().PlayOnAwake = true;
 
         ValidateDailyRewardButtonVisibility();
 

@@ -6,7 +6,7 @@ public class UIMarketMenu : UIComponent
     public const int BUTTON_SCAN = 1;
     public const int BUTTON_SLOT = 2;
     public const int BUTTON_CODE = 3;
-    public enum ButtonId { CLOSE = 0, SCANTOOL = BUTTON_SCAN, SLOTMACHINE = BUTTON_SLOT, RATING = BUTTON_CODE }
+    public enum ButtonId { CLOSE = 0, SCANTOOL = BUTTON_SCAN, SLOTMACHINE = BUTTON_SLOT, CODE_HUNTER = BUTTON_CODE }
 
     private const int TEXT_HEADER = 0;
     private const int TEXT_SCAN = 1;
@@ -108,16 +108,16 @@ public class UIMarketMenu : UIComponent
         m_Buttons[0].onClick.RemoveAllListeners();
         m_Buttons[0].onClick.AddListener(() => OnClick(0));
 
-        m_Buttons[1].onClick.RemoveAllListeners();
-        m_Buttons[1].onClick.AddListener(() => OnClick(BUTTON_SCAN));
+        m_Buttons[BUTTON_SCAN].onClick.RemoveAllListeners();
+        m_Buttons[BUTTON_SCAN].onClick.AddListener(() => OnClick(BUTTON_SCAN));
 
-        m_Buttons[2].onClick.RemoveAllListeners();
-        m_Buttons[2].onClick.AddListener(() => OnClick(BUTTON_SLOT));
+        m_Buttons[BUTTON_SLOT].onClick.RemoveAllListeners();
+        m_Buttons[BUTTON_SLOT].onClick.AddListener(() => OnClick(BUTTON_SLOT));
 
         if (GameManager.GetInstance().UseCodeHunterMarket)
         {
-            m_Buttons[3].onClick.RemoveAllListeners();
-            m_Buttons[3].onClick.AddListener(() => OnClick(BUTTON_CODE));
+            m_Buttons[BUTTON_CODE].onClick.RemoveAllListeners();
+            m_Buttons[BUTTON_CODE].onClick.AddListener(() => OnClick(BUTTON_CODE));
         }
 
         m_Texts[TEXT_HEADER].Key = "ui_market_menu_header";
@@ -174,8 +174,8 @@ public class UIMarketMenu : UIComponent
     {
         this.ScanButtonEnabled = active;
         m_Buttons[BUTTON_SCAN].SetStateColors(active ? m_ActiveColor : m_InactiveColor, active ? m_ActiveColor : m_InactiveColor, active ? m_ActiveColor : m_InactiveColor);
-        ((Component)m_Images[ImageButtonScanEnabled]).gameObject.SetVisible(active);
-        ((Component)m_Images[ImageButtonScanDisabled]).gameObject.SetVisible(!active);
+        m_Images[ImageButtonScanEnabled].gameObject.SetVisible(active);
+        m_Images[ImageButtonScanDisabled].gameObject.SetVisible(!active);
         string textValue = LanguageManager.GetInstance().GetString("ui_market_menu_btn_scan");
         m_Texts[TEXT_SCAN].text = textValue;
     }
@@ -184,14 +184,14 @@ public class UIMarketMenu : UIComponent
     {
         m_Buttons[BUTTON_SLOT].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
         m_Texts[TEXT_SLOT].Key = enabled ? "ui_market_menu_btn_game" : "ui_market_menu_btn_game_disabled";
-        ((Component)m_Images[ImageButtonSlotEnabled]).gameObject.SetVisible(enabled);
-        ((Component)m_Images[ImageButtonSlotDisabled]).gameObject.SetVisible(!enabled);
+        m_Images[ImageButtonSlotEnabled].gameObject.SetVisible(enabled);
+        m_Images[ImageButtonSlotDisabled].gameObject.SetVisible(!enabled);
     }
 
     public void SetCodeHunterButtonEnabled(bool enabled = true)
     {
         m_Buttons[BUTTON_CODE].SetStateColors(enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor, enabled ? m_ActiveColor : m_InactiveColor);
-        ((Component)m_Images[ImageButtonCodeHunterEnabled]).gameObject.SetVisible(enabled);
-        ((Component)m_Images[ImageButtonCodeHuunterDisabled]).gameObject.SetVisible(!enabled);
+        m_Images[ImageButtonCodeHunterEnabled].gameObject.SetVisible(enabled);
+        m_Images[ImageButtonCodeHuunterDisabled].gameObject.SetVisible(!enabled);
     }
 }
