@@ -56,7 +56,7 @@ public abstract class UIDialog : UIComponent
     if (!m_IsPendingHintArrow)
       return;
     m_IsPendingHintArrow = false;
-    if (!(bool) HintArrow || !HintArrow.IsActive)
+    if (!HintArrow || !HintArrow.IsActive)
       return;
     HintArrow.IsActive = false;
   }
@@ -65,7 +65,7 @@ public abstract class UIDialog : UIComponent
   {
     if (!visible)
       return;
-    if ((Object) m_BaseAnimator != (Object) null)
+    if (m_BaseAnimator != null)
     {
       SoundManager.GetInstance().Play(SoundTag.FX_UI_OPEN);
       m_BaseAnimator.SetTrigger("PopUp");

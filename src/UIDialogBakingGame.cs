@@ -32,8 +32,8 @@ public class UIDialogBakingGame : UIDialogMiniGame
     if (Type == 1)
     {
       Sprite productUiSprite = SpriteLoader.GetInstance().TryGetProductUISprite(ProductGroup.BACKERY, ProductIndex);
-      Debug.Log((object) ("ProductIndex: " + ProductIndex));
-      Debug.Log((object) ("sprite: " + productUiSprite));
+      Debug.Log("ProductIndex: " + ProductIndex);
+      Debug.Log("sprite: " + productUiSprite);
       m_ImagePreviewIcon.sprite = productUiSprite;
     }
     m_Reward.gameObject.SetActive(Type == 2);

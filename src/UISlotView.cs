@@ -117,7 +117,7 @@ public class UISlotView : UIComponent {
 	}
 
 	private void RotateSlots(UISlotMachineItem item) {
-		Transform slotTransform = (Transform)item.transform;
+		Transform slotTransform = item.transform;
 
 		if(slotTransform.localPosition.y < -((RectTransform)slotTransform.parent).rect.height * 0.5f) {
 			m_CurrentItemIndex--;
