@@ -103,7 +103,7 @@ public class UIBakingGame : UIGame<int, int> {
 		m_CoinPanel = GetComponentInChildren<UICurrencyPanel>(true);
 
 		m_HeaderText = GetComponentInChildren<LocalizedText>(true);
-		m_HeaderText.text = LanguageManager.GetInstance().GetString(string.Format("dialog_baking_game_{0}_title", 1));
+		m_HeaderText.text = LanguageManager.GetInstance().GetString(string.Format("dialog_baking_game_{0}_title", UIDialogMiniGame.TYPE_START));
 
 		if(m_CountdownPanel != null) {
 			m_CountdownPanel.SetVisible(true);
@@ -225,7 +225,7 @@ public class UIBakingGame : UIGame<int, int> {
 		Singleton<TrackingManager>.GetInstance().LogEvent(TrackingCategory.BAKINGGAME, TrackingAction.PLAYED, TrackingLabel.PACKAGES, Counter);
 
 		// Show the summary
-		Singleton<DialogManager>.GetInstance().CreateBakingGameDialog((m_Counter > 0 ? 2 : 3), ProductIndex, m_Counter, OnBakingCompleteDialogClick, false, 0);
+		Singleton<DialogManager>.GetInstance().CreateBakingGameDialog((m_Counter > 0 ? UIDialogMiniGame.TYPE_REWARD : UIDialogMiniGame.TYPE_FAILED), ProductIndex, m_Counter, OnBakingCompleteDialogClick, false, 0);
 	}
 
 	/// <summary>
@@ -499,7 +499,7 @@ public class UIBakingGame : UIGame<int, int> {
 			Singleton<DialogManager>.GetInstance().CreateDualDialog(
 				LanguageManager.GetInstance().GetString("dialog_barcodegame_title"),
 				LanguageManager.GetInstance().GetString("dialog_baking_game_cancel_message"),
-				2,
+				UIDialogDual.MODE_DUAL,
 				SoundTag.FX_UI_NOTIFICATION_ERROR,
 				"Textures/UI/ui_icon_dialog_question",
 				OnCloseDialogClicked,
@@ -517,20 +517,20 @@ public class UIBakingGame : UIGame<int, int> {
 		switch(id) {
 			// If a yes button is clicked, we end the game
 			// here
-			case 1: {
+			case UIDialogDual.BUTTON_POSITIVE: {
 					// End game!
 					Timer.Stop();
 					OnEnd(false);
 					// Reset passive mode
 					Singleton<GameManager>.GetInstance().PassiveMode = false;
 					// Destroy/reset ui components
-					Singleton<GameManager>.GetInstance().Market.UI_ADAPTER.SetBakingGameVisibility(false, 1, 6);
+					Singleton<GameManager>.GetInstance().Market.UI_ADAPTER.SetBakingGameVisibility(false, 1, MAX_OVEN_COUNT);
 
 					// Pay the coins earned force ending game
 					if(m_Counter > 0) {
 						Currency currencyType = ProductGroupExtensions.GetPackageCurrency(ProductGroup.BACKERY, ProductIndex);
 						CashManager.GetInstance().DoTransaction(currencyType, m_Counter, false);
-						Singleton<DialogManager>.GetInstance().CreateBakingGameDialog((m_Counter > 0 ? 2 : 3), ProductIndex, m_Counter, OnBakingCompleteDialogClick, false, 0);
+						Singleton<DialogManager>.GetInstance().CreateBakingGameDialog((m_Counter > 0 ? UIDialogMiniGame.TYPE_REWARD : UIDialogMiniGame.TYPE_FAILED), ProductIndex, m_Counter, OnBakingCompleteDialogClick, false, 0);
 					} else {
 						// Redirect to kitchen
 						Singleton<Selector>.GetInstance().ChangeSelection(Singleton<ElementManager>.GetInstance().BakingStation);
@@ -538,9 +538,9 @@ public class UIBakingGame : UIGame<int, int> {
 
 				}
 			break;
-			case -1:
+			case UIDialog.BUTTON_BACKGROUND:
 			case 0:
-			case 2:
+			case UIDialogDual.BUTTON_NEGATIVE:
 				// Exit
 				Singleton<Selector>.GetInstance().Clear();
 				ResumeGame();

@@ -16,7 +16,7 @@ public class UIDialogBakingGame : UIDialogMiniGame
   {
     ProductIndex = productIndex;
     base.Init(type, reward, listener, cancelable, duration);
-    if (Type != 1 || !Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_BAKING_STATION))
+    if (Type != TYPE_START || !Tutorial.GetInstance().IsCurrent(AchievableTag.TUTORIAL_QUEST_BAKING_STATION))
       return;
     SetHintArrow(HintTag.BAKING_STATION_MENU, m_Buttons[1].TryGetRectTransform(), new Vector2(0.0f, -250f));
   }
@@ -26,22 +26,22 @@ public class UIDialogBakingGame : UIDialogMiniGame
     base.Invalidate();
     m_TextHeader.text = LanguageManager.GetInstance().GetString(string.Format("dialog_baking_game_{0}_title", (Type)));
     m_TextMessage.text = LanguageManager.GetInstance().GetString(string.Format("dialog_baking_game_{0}_message", (Type)));
-    m_ImageHeaderIcon.sprite = Type == 1 ? SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_dialog_baking") : (Type == 2 ? SpriteLoader.GetInstance().TryGetProductUISprite(ProductGroup.BACKERY, ProductIndex) : SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_dialog_lukas_sad"));
-    m_CountdownBar.gameObject.SetActive(Type == 1);
-    m_ImagePreviewIcon.gameObject.SetActive(Type == 1);
-    if (Type == 1)
+    m_ImageHeaderIcon.sprite = Type == TYPE_START ? SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_dialog_baking") : (Type == TYPE_REWARD ? SpriteLoader.GetInstance().TryGetProductUISprite(ProductGroup.BACKERY, ProductIndex) : SpriteLoader.GetInstance().TryGetSprite("Textures/UI/ui_icon_dialog_lukas_sad"));
+    m_CountdownBar.gameObject.SetActive(Type == TYPE_START);
+    m_ImagePreviewIcon.gameObject.SetActive(Type == TYPE_START);
+    if (Type == TYPE_START)
     {
       Sprite productUiSprite = SpriteLoader.GetInstance().TryGetProductUISprite(ProductGroup.BACKERY, ProductIndex);
       Debug.Log("ProductIndex: " + ProductIndex);
       Debug.Log("sprite: " + productUiSprite);
       m_ImagePreviewIcon.sprite = productUiSprite;
     }
-    m_Reward.gameObject.SetActive(Type == 2);
-    m_Reward.transform.parent.parent.gameObject.SetActive(Type != 3);
+    m_Reward.gameObject.SetActive(Type == TYPE_REWARD);
+    m_Reward.transform.parent.parent.gameObject.SetActive(Type != TYPE_FAILED);
     VerticalLayoutGroup component = Content.GetChild(1).GetChild(2).GetComponent<VerticalLayoutGroup>();
-    component.padding.bottom = Type != 3 ? 100 : 50;
-    component.spacing = Type == 1 ? 10f : 0.0f;
-    if (Type != 2)
+    component.padding.bottom = Type != TYPE_FAILED ? 100 : 50;
+    component.spacing = Type == TYPE_START ? 10f : 0.0f;
+    if (Type != TYPE_REWARD)
       return;
     m_Reward.SetReward(new Quantity(ProductGroup.BACKERY.GetPackageCurrency(ProductIndex), Reward), true);
   }

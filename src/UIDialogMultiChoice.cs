@@ -28,7 +28,7 @@ public class UIDialogMultiChoice : UIDialogDual
 
     public virtual void Init(string title, string message, int[] ids, string[] iconResIds, string[] tagTexts, Color[] tagTextColors, string[] tagIconResIds, DialogManager.OnDialogClickListener listener, bool cancelable = true, bool uiSensitive = true)
     {
-        base.Init(title, message, 1, listener, "Textures/UI/ui_icon_dialog_question", cancelable, uiSensitive);
+        base.Init(title, message, MODE_NEGATIVE, listener, "Textures/UI/ui_icon_dialog_question", cancelable, uiSensitive);
         m_Ids = ids;
         m_IconResIds = iconResIds;
         m_TagTexts = tagTexts;

@@ -197,7 +197,7 @@ public class UISlotMachine : UIComponent {
 			Singleton<DialogManager>.GetInstance().CreateDualDialog(
 				LanguageManager.GetInstance().GetString("dialog_error_title"),
 				LanguageManager.GetInstance().GetString("dialog_slotmachine_error_message"),
-				0,
+				UIDialogDual.MODE_POSTIVE,
 				SoundTag.FX_UI_NOTIFICATION_ERROR,
 				"Textures/UI/ui_icon_dialog_lukas_sad",
 				OnDialogClick

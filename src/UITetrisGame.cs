@@ -190,7 +190,7 @@ public class UITetrisGame : UIGame<int, int>
         Singleton<DialogManager>.GetInstance().CreateDualDialog(
             LanguageManager.GetInstance().GetString("dialog_tetris_game_1_title"),
             LanguageManager.GetInstance().GetString("dialog_tetris_game_cancel_message"),
-            2,
+            UIDialogDual.MODE_DUAL,
             SoundTag.FX_UI_NOTIFICATION_ERROR,
             "Textures/UI/ui_icon_dialog_question",
             OnCloseDialogClicked,
@@ -329,7 +329,7 @@ public class UITetrisGame : UIGame<int, int>
 
     private void OnCloseDialogClicked(UIDialog dialog, int id)
     {
-        if (id == 1)
+        if (id == UIDialogDual.BUTTON_POSITIVE)
         {
             DestroyCurrentBlock();
             OnEnd(false);
