@@ -20,7 +20,7 @@ public class UIBakingControl : UIComponent
 
     private Image m_ImageScale;
     private Image m_ImageSwitch;
-    private int m_Level = 1;
+    private int m_Level = MIN_LEVEL;
 
     public override void Init(CanvasTag canvas, bool active = true)
     {
@@ -36,7 +36,7 @@ public class UIBakingControl : UIComponent
 
     public void Reset()
     {
-        Level = 1;
+        Level = MIN_LEVEL;
     }
 
     public override void OnClick(int id)

@@ -27,7 +27,7 @@ public class UIBakingInfo : UIComponent {
 
 		IDFactory idFactory = new IDFactory();
 		// Update background images only for now
-		for(int i = 0; i < 3; i++) {
+		for(int i = 0; i < UIBakingSideboard.VARIATION_COUNT; i++) {
 			string iconId = idFactory.GetBakingProductIconId(ProductIndex, i + 1);
 			Images[i].sprite = Singleton<SpriteLoader>.GetInstance().TryGetProductSprite(iconId, ProductGroup.BACKERY, ProductIndex);
 		}

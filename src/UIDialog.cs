@@ -68,7 +68,7 @@ public abstract class UIDialog : UIComponent
     if (m_BaseAnimator != null)
     {
       SoundManager.GetInstance().Play(SoundTag.FX_UI_OPEN);
-      m_BaseAnimator.SetTrigger("PopUp");
+      m_BaseAnimator.SetTrigger(TRIGGER_POP_UP);
     }
     if (!m_IsPendingHintArrow)
       return;

@@ -72,7 +72,7 @@ public class UIDialogChangeGoods : UIDialog
 
         m_Buttons[1].interactable = true;
 
-        m_Buttons[1].onClick.AddListener(delegate { this.OnButtonClick(1); });
+        m_Buttons[1].onClick.AddListener(delegate { this.OnButtonClick(BUTTON_CHANGE); });
         m_Buttons[0].onClick.AddListener(delegate { this.OnButtonClick(0); });
 
     }

@@ -43,7 +43,7 @@ public class UIDialogDailyReward : UIDialog
         var buttons = GetComponentsInChildren<Button>(true);
         buttons.ForEach(delegate (Button b) { b.onClick.RemoveAllListeners(); });
 
-        buttons[0].onClick.AddListener(delegate { OnButtonClick(-1); });
+        buttons[0].onClick.AddListener(delegate { OnButtonClick(BUTTON_BACKGROUND); });
         buttons[1].onClick.AddListener(delegate { OnButtonClick(0); });
 
         var grid = GetComponentInChildren<GridLayoutGroup>(true);

@@ -52,8 +52,8 @@ public class UIDialogDual : UIDialog
     {
         Init(listener, cancelable, false, false, uiSensitive);
 
-        m_Texts[0].text = title != null ? title : string.Empty;
-        m_Texts[1].text = message != null ? message : string.Empty;
+        m_Texts[TEXT_TITLE].text = title != null ? title : string.Empty;
+        m_Texts[TEXT_MESSAGE].text = message != null ? message : string.Empty;
 
         if (!iconResId.NullOrEmpty())
         {

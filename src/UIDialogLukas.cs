@@ -74,7 +74,7 @@ public class UIDialogLukas : UIDialog
 			componentsInChildren.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "message"),
 			componentsInChildren.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "new")
 		};
-		m_Texts[0].UseUpper = true;
+		m_Texts[TEXT_TITLE].UseUpper = true;
 		VerticalLayoutGroup[] componentsInChildren2 = GetComponentsInChildren<VerticalLayoutGroup>();
 		m_ItemGroup = componentsInChildren2.FirstOrDefault((VerticalLayoutGroup g) => g.name.ToLower() == "items").transform;
 		m_Items = new List<CustomerItem>();
@@ -95,9 +95,9 @@ public class UIDialogLukas : UIDialog
 	public virtual void Init(string title, string message, string button, DialogManager.OnDialogClickListener listener, bool cancelable = true)
 	{
 		Init(listener, cancelable, false, true);
-		UpdateType(0);
-		m_Texts[0].text = title;
-		m_Texts[1].text = message;
+		UpdateType(TYPE_NORMAL);
+		m_Texts[TEXT_TITLE].text = title;
+		m_Texts[TEXT_MESSAGE].text = message;
 		m_Buttons[1].GetComponentInChildren<Text>().text = button;
 		m_Lukas.Init("Greeting");
 	}
@@ -105,11 +105,11 @@ public class UIDialogLukas : UIDialog
 	public virtual void Init(Market market, DialogManager.OnDialogClickListener listener, bool cancelable = true)
 	{
 		Init(listener, cancelable, false, true);
-		UpdateType(1);
-		m_Texts[0].Key = "dialog_market_upgrade_title";
+		UpdateType(TYPE_MARKET_UPGRADE);
+		m_Texts[TEXT_TITLE].Key = "dialog_market_upgrade_title";
 		try
 		{
-			m_Texts[1].text = string.Format(LanguageManager.GetInstance().GetString("dialog_market_upgrade_message"), LanguageManager.GetInstance().GetString("dialog_market_upgrade_suffix_m" + market.Level));
+			m_Texts[TEXT_MESSAGE].text = string.Format(LanguageManager.GetInstance().GetString("dialog_market_upgrade_message"), LanguageManager.GetInstance().GetString("dialog_market_upgrade_suffix_m" + market.Level));
 		}
 		catch (FormatException ex)
 		{
@@ -138,8 +138,8 @@ public class UIDialogLukas : UIDialog
 	private void UpdateType(int type)
 	{
 		m_Type = type;
-		m_Texts[2].gameObject.SetActive(m_Type == 1);
-		m_ItemGroup.gameObject.SetActive(m_Type == 1);
+		m_Texts[TEXT_NEW].gameObject.SetActive(m_Type == TYPE_MARKET_UPGRADE);
+		m_ItemGroup.gameObject.SetActive(m_Type == TYPE_MARKET_UPGRADE);
 	}
 
 	private void UpdateItems(CustomerGroup[] types)

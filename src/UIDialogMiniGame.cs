@@ -44,7 +44,7 @@ public class UIDialogMiniGame : UIDialog
 		m_Buttons = GetComponentsInChildren<Button>(true).ToList();
 		m_Buttons.Remove(m_Buttons[1]);
 		m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
-		m_Buttons[0].onClick.AddListener(() => OnButtonClick(-1));
+		m_Buttons[0].onClick.AddListener(() => OnButtonClick(BUTTON_BACKGROUND));
 		m_Buttons[1].onClick.AddListener(() => OnButtonClick(BUTTON_POSITIVE));
 
 		LocalizedText[] texts = GetComponentsInChildren<LocalizedText>(true);

@@ -18,7 +18,7 @@ public class UIDialogQuest : UIDialog
         base.Init(canvas, active);
         m_Buttons = GetComponentsInChildren<Button>().ToList();
         m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
-        m_Buttons[0].onClick.AddListener(() => OnButtonClick(-1));
+        m_Buttons[0].onClick.AddListener(() => OnButtonClick(BUTTON_BACKGROUND));
         m_Buttons[1].onClick.AddListener(() => OnButtonClick(BUTTON_POSITIVE));
         Text[] texts = GetComponentsInChildren<Text>();
         m_TextHeader = texts[0];

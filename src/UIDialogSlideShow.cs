@@ -41,20 +41,20 @@ public class UIDialogSlideShow : UIDialog
 
         m_Buttons[0].onClick.AddListener(() =>
         {
-            OnButtonClick(-1);
+            OnButtonClick(BUTTON_BACKGROUND);
         });
 
-        m_Buttons[2].onClick.AddListener(() =>
+        m_Buttons[BUTTON_PREVIOUS].onClick.AddListener(() =>
         {
             OnClick(BUTTON_PREVIOUS);
         });
 
-        m_Buttons[3].onClick.AddListener(() =>
+        m_Buttons[BUTTON_NEXT].onClick.AddListener(() =>
         {
             OnClick(BUTTON_NEXT);
         });
 
-        m_Buttons[4].onClick.AddListener(() =>
+        m_Buttons[BUTTON_POSITIVE].onClick.AddListener(() =>
         {
             OnButtonClick(BUTTON_POSITIVE);
         });

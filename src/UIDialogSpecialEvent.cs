@@ -42,7 +42,7 @@ public class UIDialogSpecialEvent : UIDialog
 
         m_Buttons[0].onClick.AddListener(() =>
         {
-            OnButtonClick(-1);
+            OnButtonClick(BUTTON_BACKGROUND);
         });
 
         m_Buttons[1].onClick.AddListener(() =>

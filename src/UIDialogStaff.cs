@@ -25,7 +25,7 @@ public class UIDialogStaff : UIDialog
 
         m_Buttons[0].onClick.AddListener(() =>
         {
-            OnButtonClick(-1);
+            OnButtonClick(BUTTON_BACKGROUND);
         });
 
         m_Buttons[1].onClick.AddListener(() =>
