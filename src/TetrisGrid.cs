@@ -53,9 +53,9 @@ public class TetrisGrid
         return ( position.x >= 0 && position.x < m_Witdh && position.y >= 0 && position.y < m_Height );
     }
 
-    private void AddToGrid (TetrisBlock blockTransform, Vector2Int position)
+    private void AddToGrid (TetrisBlock block, Vector2Int position)
     {
-        m_Grid[position.x, position.y] = blockTransform;
+        m_Grid[position.x, position.y] = block;
     }
 
     public void AddBlockGroupToGrid(UITetrisBlockGroup blockGroup)

@@ -38,9 +38,9 @@ public class UIDialogBakingGame : UIDialogMiniGame
     }
     m_Reward.gameObject.SetActive(Type == TYPE_REWARD);
     m_Reward.transform.parent.parent.gameObject.SetActive(Type != TYPE_FAILED);
-    VerticalLayoutGroup component = Content.GetChild(1).GetChild(2).GetComponent<VerticalLayoutGroup>();
-    component.padding.bottom = Type != TYPE_FAILED ? 100 : 50;
-    component.spacing = Type == TYPE_START ? 10f : 0.0f;
+    VerticalLayoutGroup layoutGroup = Content.GetChild(1).GetChild(2).GetComponent<VerticalLayoutGroup>();
+    layoutGroup.padding.bottom = Type != TYPE_FAILED ? 100 : 50;
+    layoutGroup.spacing = Type == TYPE_START ? 10f : 0.0f;
     if (Type != TYPE_REWARD)
       return;
     m_Reward.SetReward(new Quantity(ProductGroup.BACKERY.GetPackageCurrency(ProductIndex), Reward), true);

@@ -67,16 +67,16 @@ public class UIDialogLukas : UIDialog
 		m_Buttons = GetComponentsInChildren<Button>().ToList();
 		m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
 		m_Buttons[1].onClick.AddListener(() => OnButtonClick(BUTTON_POSITIVE));
-		LocalizedText[] componentsInChildren = GetComponentsInChildren<LocalizedText>();
+		LocalizedText[] texts = GetComponentsInChildren<LocalizedText>();
 		m_Texts = new LocalizedText[3]
 		{
-			componentsInChildren.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "title"),
-			componentsInChildren.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "message"),
-			componentsInChildren.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "new")
+			texts.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "title"),
+			texts.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "message"),
+			texts.FirstOrDefault((LocalizedText t) => t.name.ToLower() == "new")
 		};
 		m_Texts[TEXT_TITLE].UseUpper = true;
-		VerticalLayoutGroup[] componentsInChildren2 = GetComponentsInChildren<VerticalLayoutGroup>();
-		m_ItemGroup = componentsInChildren2.FirstOrDefault((VerticalLayoutGroup g) => g.name.ToLower() == "items").transform;
+		VerticalLayoutGroup[] layoutGroups = GetComponentsInChildren<VerticalLayoutGroup>();
+		m_ItemGroup = layoutGroups.FirstOrDefault((VerticalLayoutGroup g) => g.name.ToLower() == "items").transform;
 		m_Items = new List<CustomerItem>();
 		foreach (Transform item in m_ItemGroup)
 		{
@@ -116,15 +116,15 @@ public class UIDialogLukas : UIDialog
 			Debug.LogWarning("FormatException: " + ex.StackTrace);
 		}
 		m_Buttons[1].GetComponentInChildren<LocalizedText>().Key = "dialog_market_upgrade_button_ok";
-		CustomerGroup[] array = Enum.GetValues(typeof(CustomerGroup)) as CustomerGroup[];
-		array = (from g in array
+		CustomerGroup[] groups = Enum.GetValues(typeof(CustomerGroup)) as CustomerGroup[];
+		groups = (from g in groups
 		where g.GetMarketLevel() == market.Level
 		select g).ToArray();
 		if (market.Level == 3)
 		{
-			array = array.Reverse().ToArray();
+			groups = groups.Reverse().ToArray();
 		}
-		UpdateItems(array);
+		UpdateItems(groups);
 		m_Lukas.Init("GoodJob");
 		m_EffectConfetti.Play();
 	}

@@ -26,8 +26,8 @@ public class UIDialogQuest : UIDialog
         m_ImageHeaderIcon = images.FirstOrDefault(i => i.name.ToLower() == "icon");
         RectTransform[] transforms = GetComponentsInChildren<RectTransform>(true);
         RectTransform quest = transforms.FirstOrDefault(t => t.name.ToLower() == "quest");
-        Text[] texts_ = quest.GetComponentsInChildren<Text>(true);
-        m_TextMessage = texts_[0];
+        Text[] questTexts = quest.GetComponentsInChildren<Text>(true);
+        m_TextMessage = questTexts[0];
         m_Reward = quest.GetComponentInChildren<UIReward>(true);
     }
 

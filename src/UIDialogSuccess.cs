@@ -16,8 +16,8 @@ public class UIDialogSuccess : UIDialog
         base.Init(canvas, active);
 
 		// caching
-		Image[] ImgArray = GetComponentsInChildren<Image>(true);
-		m_ImgIcon = ImgArray.First(t => t.name.ToLower() == "icon");				
+		Image[] images = GetComponentsInChildren<Image>(true);
+		m_ImgIcon = images.First(t => t.name.ToLower() == "icon");				
 		RectTransform[] rectTransformArray = GetComponentsInChildren<RectTransform>(true);
 		m_Effect = rectTransformArray.First(t => t.name.ToLower() == "effect");	
 	}

@@ -60,7 +60,7 @@ public class UISlotMachine : UIComponent {
     private Effect m_LeverEffect;
     private bool m_CoroutineRunning = false;
     private bool m_SlotsRunning = false;
-    private Dictionary<Currency, int> m_BonitItems;
+    private Dictionary<Currency, int> m_BoniAmounts;
 	private Dictionary<Currency, Text> m_BoniTexts;
 	private Dictionary<Currency, UIShoppingListItem> m_BoniPanels;
 	public override void Init(CanvasTag canvas, bool active = true) {
@@ -72,7 +72,7 @@ public class UISlotMachine : UIComponent {
 
 		tmpTexts = GetComponentsInChildren<Text>();
 
-		m_BonitItems = new Dictionary<Currency, int>() {
+		m_BoniAmounts = new Dictionary<Currency, int>() {
 			{ Currency.WOOD, 0 },
 			{ Currency.ICE, 0 },
 			{ Currency.POWER, 0 },
@@ -122,12 +122,12 @@ public class UISlotMachine : UIComponent {
 		m_Buttons[BUTTON_LEVER].onClick.AddListener(() => OnLeverClicked(false));
 
         m_HeaderText.Invalidate();
-        m_BonitItems.Keys.ToList().ForEach(x => {
-			m_BonitItems[x] = CashManager.GetInstance().GetValue(x);
+        m_BoniAmounts.Keys.ToList().ForEach(x => {
+			m_BoniAmounts[x] = CashManager.GetInstance().GetValue(x);
 		});
 
-		m_BonitItems.Keys.ToList().ForEach(x => {
-			m_BoniTexts[x].text = m_BonitItems[x].ToString();
+		m_BoniAmounts.Keys.ToList().ForEach(x => {
+			m_BoniTexts[x].text = m_BoniAmounts[x].ToString();
 		});
 
 		m_TextCoins.text = Coins.ToString();
