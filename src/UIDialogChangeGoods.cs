@@ -183,8 +183,7 @@ public class UIDialogChangeGoods : UIDialog
             cashManager.GetValue(Currency.METAL)
         };
 
-        bool result = goods.Where(i => i >= GOODSRATE).Any(i => i >= GOODSRATE);
-        return result;
+        return goods.Where(i => i >= GOODSRATE).Any(i => i >= GOODSRATE);
     }
 
     private void SetRewardGoodsItems()

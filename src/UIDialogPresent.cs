@@ -86,8 +86,7 @@ public class UIDialogPresent : UIDialog
                 }
             });
         }
-        string message = string.Format(LanguageManager.GetInstance().GetString("ui_code_hunter_reward_message"), new object[0]);
-        m_Message.text = message;
+        m_Message.text = string.Format(LanguageManager.GetInstance().GetString("ui_code_hunter_reward_message"));
         SoundManager.GetInstance().Play(SoundTag.FX_UI_PRESENT_NEW, false, 1f);
     }
 

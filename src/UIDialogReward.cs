@@ -121,8 +121,7 @@ public class UIDialogReward : UIDialog
 
         m_Rewards[0].SetReward(spriteGift, 1);
 
-        string message = string.Format(LanguageManager.GetInstance().GetString("ui_code_hunter_reward_message"));
-        m_TextMessage[1].text = message;
+        m_TextMessage[1].text = string.Format(LanguageManager.GetInstance().GetString("ui_code_hunter_reward_message"));
 
         // play reward announcement
         Singleton<SoundManager>.GetInstance().Play(SoundTag.FX_UI_QUEST_DONE);
