@@ -86,13 +86,13 @@ public class UIDialogHelp : UIDialog
 		Init(listener, cancelable, false, false);
 		Entity = entity;
 
-		m_Texts[0].Key = Entity.TextKeys[0];
+		m_Texts[TEXT_MAIN].Key = Entity.TextKeys[0];
 		
 		if (Entity.Sprites.Length > 0)
 		{
-			m_Images[0].sprite = Entity.Sprites[0];
+			m_Images[IMAGE_MAIN].sprite = Entity.Sprites[0];
 		}
-		m_Images[0].gameObject.SetActive(Entity.Sprites.Length > 0 && Entity.Sprites[0] != null);
+		m_Images[IMAGE_MAIN].gameObject.SetActive(Entity.Sprites.Length > 0 && Entity.Sprites[0] != null);
 		
 		bool active;
 		for (int i = 0, count = m_Specifications.Length; i < count; i++)
