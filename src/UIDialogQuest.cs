@@ -18,7 +18,7 @@ public class UIDialogQuest : UIDialog
         base.Init(canvas, active);
         m_Buttons = GetComponentsInChildren<Button>().ToList();
         m_Buttons.ForEach(b => b.onClick.RemoveAllListeners());
-        m_Buttons[0].onClick.AddListener(() => OnButtonClick(-1));
+        m_Buttons[0].onClick.AddListener(() => OnButtonClick(BUTTON_BACKGROUND));
         m_Buttons[1].onClick.AddListener(() => OnButtonClick(BUTTON_POSITIVE));
         Text[] texts = GetComponentsInChildren<Text>();
         m_TextHeader = texts[0];
@@ -26,8 +26,8 @@ public class UIDialogQuest : UIDialog
         m_ImageHeaderIcon = images.FirstOrDefault(i => i.name.ToLower() == "icon");
         RectTransform[] transforms = GetComponentsInChildren<RectTransform>(true);
         RectTransform quest = transforms.FirstOrDefault(t => t.name.ToLower() == "quest");
-        Text[] texts_ = quest.GetComponentsInChildren<Text>(true);
-        m_TextMessage = texts_[0];
+        Text[] questTexts = quest.GetComponentsInChildren<Text>(true);
+        m_TextMessage = questTexts[0];
         m_Reward = quest.GetComponentInChildren<UIReward>(true);
     }
 
