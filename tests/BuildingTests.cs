@@ -1,4 +1,4 @@
-// Building (jobs 13–18): the inventory and construction mode, the element menu of a shelf, structure, supplier and
+// Building: the inventory and construction mode, the element menu of a shelf, structure, supplier and
 // market upgrades, boosters and the premium goods exchange, driven through the host's commands.
 using System.Linq;
 using UnityEngine;

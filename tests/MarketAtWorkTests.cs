@@ -1,4 +1,4 @@
-// The market at work (JOBS 6–12): customers, checkouts, shelves, rubbish, staff, the customer menu, vehicles and toys.
+// The market at work: customers, checkouts, shelves, rubbish, staff, the customer menu, vehicles and toys.
 using System.Linq;
 using GarderenHost;
 using UnityEngine;
@@ -56,7 +56,6 @@ namespace Garderen.Tests
             Run("tap JobWheel/" + job + "/Button");
         }
 
-        // JOBS 6
         [Fact]
         public void CustomersArriveShopPayAtTheCheckoutAndLeaveWhileTheHudFollows()
         {
@@ -106,7 +105,6 @@ namespace Garderen.Tests
             Assert.True(shelf.CanInteract(customers[1]));
         }
 
-        // JOBS 7
         [Fact]
         public void AFullCheckoutShowsItsCashIndicatorAndATapCollectsTheCash()
         {
@@ -153,7 +151,6 @@ namespace Garderen.Tests
             Assert.Equal(200, Counter("Money"));
         }
 
-        // JOBS 8
         [Fact]
         public void AnEmptiedShelfIsFilledUpFromTheElementMenuAndTheCostsArePaid()
         {
@@ -227,7 +224,6 @@ namespace Garderen.Tests
             Assert.True(customer.Happiness < 1f);
         }
 
-        // JOBS 9
         [Fact]
         public void TappedRubbishIsCleanedAndRewarded()
         {
@@ -243,7 +239,6 @@ namespace Garderen.Tests
             Assert.Equal(200 + reward, Counter("Money"));
         }
 
-        // JOBS 10
         [Fact]
         public void AStaffMemberHiredInTheStaffRoomDoesTheJobPickedInTheStaffMenu()
         {
@@ -357,7 +352,6 @@ namespace Garderen.Tests
             Assert.True(RunUntil(() => Market.WasteProgress < 0.5f, 60));
         }
 
-        // JOBS 11
         [Fact]
         public void ATappedCustomerShowsTheCustomerMenu()
         {
@@ -398,7 +392,6 @@ namespace Garderen.Tests
             Assert.Equal(Intent.CHECKOUT, customer.CurrentIntent);
         }
 
-        // JOBS 12
         [Fact]
         public void VehiclesComeAndParkAndTappedCarsAndToysReact()
         {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Garderen.Tests
 {
-    // Jobs 20–21: the profile (player created on the web service) and the language choice.
+    // The profile (player created on the web service) and the language choice.
     public class PlayerSettingsTests : GameTest
     {
         // NOTE: The first start played up to the profile dialog.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Garderen.Tests
 {
-    // Jobs 1–5: first and later start, saving, the home scene, resetting the game, the back key.
+    // First and later start, saving, the home scene, resetting the game, the back key.
     public class StartTests : GameTest
     {
         // NOTE: Every element of the market: what it is, where, and its stock.

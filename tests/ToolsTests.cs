@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Garderen.Tests
 {
-    // Jobs 32–34: the cheat console, the debug overlay, the push reminder.
+    // The cheat console, the debug overlay, the push reminder.
     public class ToolsTests : GameTest
     {
         private string Keys(params string[] keys)
