@@ -151,10 +151,10 @@ public class Customer : Actor
     {
         get {
             if (m_Capacity < 0) {
-                IDFactory random = new IDFactory ();
+                IDFactory idFactory = new IDFactory ();
                 string info = Singleton<GameManager>.GetInstance ().Market.GetUpgradeInfo (typeof(CartStationEntity)) [0];
                 int cartLevel = IDFactory.GetAttributeAsInt (info, "l");
-                m_Capacity = Singleton<EntityLoader>.GetInstance ().TryGetCart(random.GetCartId (Singleton<GameManager>.GetInstance ().Market.Level, cartLevel, IsChild)).Capacity;
+                m_Capacity = Singleton<EntityLoader>.GetInstance ().TryGetCart(idFactory.GetCartId (Singleton<GameManager>.GetInstance ().Market.Level, cartLevel, IsChild)).Capacity;
             }
             return CAPACITY_BASE + m_Capacity; 
         }
@@ -1005,7 +1005,7 @@ public class Customer : Actor
     float TryGrabProduct()
     {
         float duration;
-        int num = Amount;
+        int amountBefore = Amount;
         RubbishCheck();
 
         var shelf = CurrentInteractable as Shelf;
@@ -1048,7 +1048,7 @@ public class Customer : Actor
 
         CurrentState = State.IDLE;
 
-        ChangeHappiness(CustomerPreferences.FRESHNESS, PreferenceWeight.SUCCESS, Amount - num);
+        ChangeHappiness(CustomerPreferences.FRESHNESS, PreferenceWeight.SUCCESS, Amount - amountBefore);
         return duration;
     }
 
