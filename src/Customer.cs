@@ -255,7 +255,7 @@ public class Customer : Actor
         m_DecorAmountSuccess = m_Capacity = -1;
 
         IsRageQuitting = false;
-        m_DurationMax = m_Duration = Singleton<GameManager>.GetInstance().Market.Level * CUSTOMER_BASE_DURATION / (((int)Preferences[1] + 1) * Navigator.Agent.speed);
+        m_DurationMax = m_Duration = Singleton<GameManager>.GetInstance().Market.Level * CUSTOMER_BASE_DURATION / (((int)Preferences[(int)CustomerPreferences.SWIFTNESS] + 1) * Navigator.Agent.speed);
         StartCoroutine(WaitAndInitCustomer(entity, position));
     }
 
@@ -263,7 +263,7 @@ public class Customer : Actor
     {
         yield return new WaitForSeconds(1f);
 
-        Navigator.Agent.speed = AgeGroup == 2 ? 0.5f : CUSTOMER_SPEED_BASE + ((int)((CustomerEntity)entity).Preferences[1]) * CUSTOMER_SPEED_BONUS;
+        Navigator.Agent.speed = AgeGroup == 2 ? 0.5f : CUSTOMER_SPEED_BASE + ((int)((CustomerEntity)entity).Preferences[(int)CustomerPreferences.SWIFTNESS]) * CUSTOMER_SPEED_BONUS;
         Product productEventEntity = null;
 
         if(Singleton<SpecialEventManager>.GetInstance().IsProductEventActive)
@@ -356,7 +356,7 @@ public class Customer : Actor
             }
             else if (m_Duration <= 0 && !IsRageQuitting)
             {
-                ChangeHappiness(PREFERENCE_SWIFTNESS_FAIL_FULL * (int)Preferences[1], -1f);
+                ChangeHappiness(PREFERENCE_SWIFTNESS_FAIL_FULL * (int)Preferences[(int)CustomerPreferences.SWIFTNESS], -1f);
                 OnRageQuit();
                 m_CoroutineRunning = false;
             }
@@ -622,7 +622,7 @@ public class Customer : Actor
                         ChangeHappiness(PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
                         break;
                     case PreferenceWeight.PARTIAL:
-                        ChangeHappiness((1 - m_RubbishCount / 4f) * PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
+                        ChangeHappiness((1 - m_RubbishCount / (float)RUBBISH_AMOUNT_FAIL) * PREFERENCE_RUBBISH_SUCCESS * Preferences[(int)customerPreference].GetValue() * amount);
                         break;
                     case PreferenceWeight.FAIL:
                         ChangeHappiness(PREFERENCE_RUBBISH_FAIL * Preferences[(int)customerPreference].GetValue() * amount, -1f);
@@ -662,17 +662,17 @@ public class Customer : Actor
                 break;
 
             case CustomerPreferences.FRESHNESS:
-                if (((Shelf)CurrentInteractable).HealthState == 1)
+                if (((Shelf)CurrentInteractable).HealthState == Shelf.HEALTH_STATE_FRESH)
                 {
                     ChangeHappiness(PREFERENCE_FRESCHNESS_BASE * Preferences[(int)customerPreference].GetValue() * amount);
                     if ((int)Preferences[(int)customerPreference] > 1)
                         SetIndicator(IndicatorTag.EMOTICON_FRESH_PRODUCT, null, false, 2f);
                 }
-                else if (((Shelf)CurrentInteractable).HealthState == 2 && Preferences[(int)customerPreference] == PreferenceLevel.STRONG)
+                else if (((Shelf)CurrentInteractable).HealthState == Shelf.HEALTH_STATE_AGING && Preferences[(int)customerPreference] == PreferenceLevel.STRONG)
                 {
                     ChangeHappiness(PREFERENCE_FRESCHNESS_BASE * amount, -1f);
                 }
-                else if (((Shelf)CurrentInteractable).HealthState == 3)
+                else if (((Shelf)CurrentInteractable).HealthState == Shelf.HEALTH_STATE_SPOILED)
                 {
                     ChangeHappiness(PREFERENCE_FRESCHNESS_BASE * Preferences[(int)customerPreference].GetValue() * amount, -1f);
                     if ((int)Preferences[(int)customerPreference] > 1)
@@ -1649,7 +1649,7 @@ public class Customer : Actor
     void RubbishCheck()
     {
         float rand = UnityEngine.Random.Range(0f, 1f);
-        if (rand >= 0.1f)
+        if (rand >= RUBBISH_CHANCE)
             return;
 
         RubbishTag[] values = System.Enum.GetValues(typeof(RubbishTag)) as RubbishTag[];
