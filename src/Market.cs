@@ -232,8 +232,8 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 	}
 
 	public List<ProductGroup> GetProductGroups() {
-		var array = (ProductGroup[])Enum.GetValues(typeof(ProductGroup));
-		return array.Where(g => g.GetMarketLevel() <= Level).ToList();
+		var productGroups = (ProductGroup[])Enum.GetValues(typeof(ProductGroup));
+		return productGroups.Where(g => g.GetMarketLevel() <= Level).ToList();
 	}
 
 	private void InitGround() {
@@ -308,9 +308,8 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 		var productAmount = Entity.GetProductGroupUpgradeNumbers(out productTotal);
 		var limitCheckReady = Level < 5 && amount == total && productAmount == productTotal;
 		var priceReady = UpgradePrice.All(price => price.Amount <= CashManager.GetInstance().GetValue(price.Currency));
-		var ready = limitCheckReady && priceReady;
 
-		return ready;
+		return limitCheckReady && priceReady;
 	}
 
 	public bool DoUpgrade() {
@@ -361,8 +360,8 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 
 		if (Entity.Level == 5) {
 			ElementManager.GetInstance().GetElements<Shelf>().ForEach(s => s.UpgradeLevel());
-			var array = (ProductGroup[])Enum.GetValues(typeof(ProductGroup));
-			array.Skip(1).ForEach(t => Entity.UpdateUpgradeInfo(Singleton<EntityLoader>.GetInstance().TryGetShelf(t, 5, 1), false, true));
+			var productGroups = (ProductGroup[])Enum.GetValues(typeof(ProductGroup));
+			productGroups.Skip(1).ForEach(t => Entity.UpdateUpgradeInfo(Singleton<EntityLoader>.GetInstance().TryGetShelf(t, 5, 1), false, true));
 		}
 
 		var intersectProductGroups = GetIntersectProductGroups(oldEntity, Entity);
