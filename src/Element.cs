@@ -718,7 +718,7 @@ public class Element : Interactable, ISelectable, IMoveable, ISellable, IConstru
 
     public virtual bool UpgradeMarketLevel()
     {
-        if (MarketLevel >= 5)
+        if (MarketLevel >= GameManager.MARKET_LEVEL_MAXIMUM)
             return false;
 
         string id = new IDFactory(ID).ReplaceAttribute("m", MarketLevel + 1).ReplaceAttribute("l", 1).Build();

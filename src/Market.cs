@@ -306,14 +306,14 @@ public class Market : UIBehaviour<UIMarketAdapter>, ISaveable<MarketEntity> {
 		var amount = Entity.GetStructureUpgradeNumbers(out total);
 		int productTotal;
 		var productAmount = Entity.GetProductGroupUpgradeNumbers(out productTotal);
-		var limitCheckReady = Level < 5 && amount == total && productAmount == productTotal;
+		var limitCheckReady = Level < GameManager.MARKET_LEVEL_MAXIMUM && amount == total && productAmount == productTotal;
 		var priceReady = UpgradePrice.All(price => price.Amount <= CashManager.GetInstance().GetValue(price.Currency));
 
 		return limitCheckReady && priceReady;
 	}
 
 	public bool DoUpgrade() {
-		if (Level == 5) {
+		if (Level == GameManager.MARKET_LEVEL_MAXIMUM) {
 			return false;
 		}
 

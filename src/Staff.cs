@@ -326,7 +326,7 @@ public class Staff : Actor
 
     public virtual bool UpgradeMarketLevel()
     {
-        if (MarketLevel >= 5) return false;
+        if (MarketLevel >= GameManager.MARKET_LEVEL_MAXIMUM) return false;
 
         MarketLevel++;
         ID = new IDFactory(ID).ReplaceAttribute("m", MarketLevel).Build();
