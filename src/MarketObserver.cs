@@ -223,9 +223,9 @@ public class MarketObserver : MonoBehaviour
 
     private void OnActorDeletedEvent(Actor actor)
     {
-        if (DialogManager.GetInstance().IsDialogShown(1) && DialogManager.GetInstance().GetDialog<UIDialogHelp>(1).Tag == HelpTag.MARKET_2 && UI.GetInstance().CameraController.FocusedObject == actor)
+        if (DialogManager.GetInstance().IsDialogShown(DialogManager.DIALOG_TYPE_HELP) && DialogManager.GetInstance().GetDialog<UIDialogHelp>(DialogManager.DIALOG_TYPE_HELP).Tag == HelpTag.MARKET_2 && UI.GetInstance().CameraController.FocusedObject == actor)
         {
-            DialogManager.GetInstance().Cancel(1);
+            DialogManager.GetInstance().Cancel(DialogManager.DIALOG_TYPE_HELP);
         }
 
         if (StickyShoppingList.IsActive && StickyShoppingList.GetCustomer() == actor)
@@ -316,7 +316,7 @@ public class MarketObserver : MonoBehaviour
             CashManager.GetInstance().DoTransaction(Currency.GARDEREN_POINTS, 1);
         }
 
-        if (customer.Happiness < 0.9f) return;
+        if (customer.Happiness < Customer.HAPPINESS_THRESHOLD_POSITIVE) return;
 
         AchievableManager.GetInstance().Increment(AchievableTag.QUEST_SPECIFIC_CUSTOMER_HAPPINESS, 1.0f, false, (int)customer.Type);
         AchievableManager.GetInstance().Increment(AchievableTag.QUEST_CUSTOMER_HAPPINESS, 1.0f);
@@ -407,19 +407,19 @@ public class MarketObserver : MonoBehaviour
             Selector.GetInstance().Clear();
         }
 
-        if (type == 2 || type == 1)
+        if (type == AchievableManager.QUEST_TUTORIAL || type == AchievableManager.QUEST_DAILY)
         {
             m_PendingQuest = quest;
 
             ShowQuestRewardDialogDelayed();
 
-            if (type == 1)
+            if (type == AchievableManager.QUEST_DAILY)
             {
                 TrackingManager.GetInstance().LogEvent(TrackingCategory.QUEST, TrackingAction.DONE, TrackingLabel.DAILYID, CustomDimension.DAILYID, AchievableManager.GetInstance().DailyQuest.ResId.ToString());
             }
         }
 
-        if (type == 0)
+        if (type == AchievableManager.QUEST_CURRENT)
         {
             TrackingManager.GetInstance().LogEvent(TrackingCategory.QUEST, TrackingAction.DONE, TrackingLabel.QUESTID, CustomDimension.QUESTID, AchievableManager.GetInstance().CurrentQuest.ResId.ToString());
         }
@@ -958,7 +958,7 @@ public class MarketObserver : MonoBehaviour
 
     private void UpdateAutoSave()
     {
-        if (Time.time - m_LatestAutoSaveTime > GameManager.GetInstance().AutoSaveInterval * 1f)
+        if (Time.time - m_LatestAutoSaveTime > GameManager.GetInstance().AutoSaveInterval)
         {
             m_LatestAutoSaveTime = Time.time;
 
