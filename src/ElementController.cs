@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class ElementController : InputEventHandler {
     public delegate void OnElementDragListener(Element element);
-    public delegate void OnObjectClickListener(GameObject obj, int layer);
+    public delegate void OnObjectClickListener(GameObject clickedObject, int layer);
     public event OnElementDragListener OnElementBeginDragEvent;
     public event OnElementDragListener OnElementDragEvent;
     public event OnElementDragListener OnElementEndDragEvent;

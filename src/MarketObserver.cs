@@ -425,7 +425,7 @@ public class MarketObserver : MonoBehaviour
         }
     }
 
-    private void OnObjectClickEvent(GameObject obj, int layer)
+    private void OnObjectClickEvent(GameObject clickedObject, int layer)
     {
         if (layer == Layers.PARKING)
         {
