@@ -143,12 +143,12 @@ public class Environment : MonoBehaviour
             dims = new Vector2(20, 0);
         }
 
-        var parking = context.GetUpgradeInfo(typeof(ParkingEntity));
-        var level   = IDFactory.GetAttributeAsInt(parking[0], "l");
+        var info    = context.GetUpgradeInfo(typeof(ParkingEntity));
+        var level   = IDFactory.GetAttributeAsInt(info[0], "l");
         var entity  = Singleton<EntityLoader>.GetInstance().TryGetParking(context.Level, level);
-        var go      = Singleton<ElementManager>.GetInstance().CreateParking(entity, dims, allowOutsider: true);
-        go.SetEnvironment(transform.FindInChildren("Parking"));
-        return go;
+        var parking = Singleton<ElementManager>.GetInstance().CreateParking(entity, dims, allowOutsider: true);
+        parking.SetEnvironment(transform.FindInChildren("Parking"));
+        return parking;
     }
 
     private Supplier CreateSupplier(Market context)
@@ -174,8 +174,8 @@ public class Environment : MonoBehaviour
             dims = new Vector2(20, 14);
         }
 
-        var parking  = context.GetUpgradeInfo(typeof(SupplierEntity));
-        var entity   = Singleton<EntityLoader>.GetInstance().TryGetSupplier(parking[0]);
+        var info     = context.GetUpgradeInfo(typeof(SupplierEntity));
+        var entity   = Singleton<EntityLoader>.GetInstance().TryGetSupplier(info[0]);
         var supplier = Singleton<ElementManager>.GetInstance().CreateSupplier(entity, dims, allowOutsider: true);
         supplier.SetEnvironment(transform.FindInChildren("Supplier"));
         return supplier;
@@ -228,8 +228,8 @@ public class Environment : MonoBehaviour
             dims = new Vector2(-4, 11);
         }
 
-        var parking  = context.GetUpgradeInfo(typeof(StaffRoomEntity));
-        var entity   = Singleton<EntityLoader>.GetInstance().TryGetStaffRoom(parking[0]);
+        var info     = context.GetUpgradeInfo(typeof(StaffRoomEntity));
+        var entity   = Singleton<EntityLoader>.GetInstance().TryGetStaffRoom(info[0]);
         entity.IsFlipped = context.Level == 4;
         var room = Singleton<ElementManager>.GetInstance().CreateStaffRoom(entity, dims, allowOutsider: true);
         if (context.Level > 2)
@@ -298,16 +298,16 @@ public class Environment : MonoBehaviour
             dims = new Vector2(20, 8);
         }
 
-        var parking  = context.GetUpgradeInfo(typeof(CartStationEntity));
-        var level    = IDFactory.GetAttributeAsInt(parking[0], "l");
+        var info     = context.GetUpgradeInfo(typeof(CartStationEntity));
+        var level    = IDFactory.GetAttributeAsInt(info[0], "l");
         var entity   = Singleton<EntityLoader>.GetInstance().TryGetCartStation(context.Level, level);
-        var go       = Singleton<ElementManager>.GetInstance().CreateCartStation(entity, dims, allowOutsider: true);
+        var station  = Singleton<ElementManager>.GetInstance().CreateCartStation(entity, dims, allowOutsider: true);
         if (context.Level < 5)
         {
-            go.transform.position += new Vector3(-0.5f, 0, -0.5f);
+            station.transform.position += new Vector3(-0.5f, 0, -0.5f);
         }
 
-        return go;
+        return station;
     }
 
     private void InitEnvironmentToys()
