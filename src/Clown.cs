@@ -73,8 +73,7 @@ public class Clown : Actor
         m_ShelfList = Singleton<ElementManager>.Instance.GetElements<Shelf>().ToList();
         Navigator.Pause();
         m_ClownState = ClownState.SHELF_ACTION;
-        Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-        CurrentShelf = newCurrent;
+        CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
 
         SetDestination(CurrentShelf);
         transform.SetLayer(0);
@@ -157,8 +156,7 @@ public class Clown : Actor
         switch (m_ClownState)
         {
             case ClownState.SHELF_ACTION:
-                Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-                CurrentShelf = newCurrent;
+                CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
                 SetDestination(CurrentShelf);
                 break;
 
@@ -203,8 +201,7 @@ public class Clown : Actor
                 m_ClownState = ClownState.DECOR;
             }
 
-            Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-            CurrentShelf = newCurrent;
+            CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
 
             SetDestination(CurrentShelf);
         }
