@@ -63,9 +63,9 @@ public class Clown : Actor
         return false;
     }
 
-    public override void Init(ActorEntity entity, string customerName, Vector3 position)
+    public override void Init(ActorEntity entity, string clownName, Vector3 position)
     {
-        base.Init(entity, customerName, position);
+        base.Init(entity, clownName, position);
 
         InitTriggerCollier();
 
@@ -346,9 +346,9 @@ public class Clown : Actor
     {
 
 
-        var dragableObject = other.GetComponent<Customer>();
+        var customer = other.GetComponent<Customer>();
 
-        if (dragableObject == null || m_ClownState != ClownState.DECOR)
+        if (customer == null || m_ClownState != ClownState.DECOR)
         {
             return;
         }
@@ -356,17 +356,17 @@ public class Clown : Actor
         Debug.Log("Customer entered Clown collider");
 
         Singleton<AchievableManager>.Instance.Increment(AchievableTag.QUEST_DECOR_PASSED);
-        dragableObject.OnDekorColliderEntered(transform);
+        customer.OnDekorColliderEntered(transform);
     }
 
     private void SpawnRubbish()
     {
-        RubbishTag[] inventoryTags = System.Enum.GetValues(typeof(RubbishTag)) as RubbishTag[];
-        if (inventoryTags == null)
+        RubbishTag[] rubbishTags = System.Enum.GetValues(typeof(RubbishTag)) as RubbishTag[];
+        if (rubbishTags == null)
         {
             return;
         }
-        var filtered = inventoryTags.Where(x => x.IsDropable());
+        var filtered = rubbishTags.Where(x => x.IsDropable());
 
         Singleton<ElementManager>.Instance.CreateRubbish(this, filtered.Random());
     }
