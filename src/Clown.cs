@@ -270,16 +270,16 @@ public class Clown : Actor
                     {
                         if (CurrentShelf.Amount > 0 && !CurrentShelf.IsHealthy)
                         {
-                            Invoke("ClearShelf", .5f);
+                            Invoke("ClearShelf", INTERACTION_DELAY);
                         }
                         else
                         {
-                            Invoke("GagFillShelf", .5f);
+                            Invoke("GagFillShelf", INTERACTION_DELAY);
                         }
                     }
                     else
                     {
-                        Invoke("TurnShelf", .5f);
+                        Invoke("TurnShelf", INTERACTION_DELAY);
                     }
 
                     break;
