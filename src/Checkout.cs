@@ -272,9 +272,8 @@ public class Checkout : Element
         int amount = index >= 0 ? index : Queue2.Count;
         float distance = QueueOffset + (0.2f * marketLevel);
         Vector3 offset = IsFlipped ? new Vector3(0, 0, -0.5f) : new Vector3(-0.5f, 0, 0);
-        Vector3 queuePosition = Queue1.Last().transform.position + offset + (QueueDirection * amount * distance);
 
-        return queuePosition;
+        return Queue1.Last().transform.position + offset + (QueueDirection * amount * distance);
     }
     public Vector3 GetQueueDirection(Actor actor = null)
     {
