@@ -503,8 +503,8 @@ public class ElementManager : Singleton<ElementManager> {
             return false;
         }
 
-        Vector2 totalPosition;
-        if (!Map.GetNearestFreePosition(null, actor.Position, out totalPosition)) {
+        Vector2 freePosition;
+        if (!Map.GetNearestFreePosition(null, actor.Position, out freePosition)) {
             return false;
         }
 
@@ -514,7 +514,7 @@ public class ElementManager : Singleton<ElementManager> {
         }
 
 
-        Rubbish rubbish = CreateRubbish(entity, totalPosition);
+        Rubbish rubbish = CreateRubbish(entity, freePosition);
         rubbish.ActivateCollision(actor);
 
         return true;
@@ -540,14 +540,14 @@ public class ElementManager : Singleton<ElementManager> {
         Array values = Enum.GetValues(typeof(RubbishTag));
 
         for (int i = 0; i < count; i++) {
-            Vector2 totalPosition;
-            if (position == Vector2.zero ? Map.GetRandomFreePosition(out totalPosition) : Map.GetNearestFreePosition(null, position, out totalPosition)) {
+            Vector2 freePosition;
+            if (position == Vector2.zero ? Map.GetRandomFreePosition(out freePosition) : Map.GetNearestFreePosition(null, position, out freePosition)) {
                 RubbishEntity entity = Singleton<EntityLoader>.GetInstance().TryGetRubbish(type == -1 ? ((RubbishTag[]) values).Random() : (RubbishTag) type);
                 if (entity == null) {
                     return false;
                 }
 
-                Rubbish rubbish = CreateRubbish(entity, totalPosition);
+                Rubbish rubbish = CreateRubbish(entity, freePosition);
             } else {
                 if (i == 0) {
                     return false;
