@@ -176,7 +176,7 @@ public class ElementManager : Singleton<ElementManager> {
                 parent = Singleton<GameManager>.GetInstance().Market.GetOrAddGroup(name + "s");
             }
 
-            GameObject go = (GameObject) Instantiate(ElementPrefab, Vector3.zero, Quaternion.identity);
+            GameObject go = Instantiate(ElementPrefab, Vector3.zero, Quaternion.identity);
             go.transform.SetParent(parent.transform);
 
             element = go.GetOrAddComponent<T>();
