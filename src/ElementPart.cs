@@ -70,14 +70,14 @@ public class ElementPart : MonoBehaviour
 
 	public void OnRenderModeChanged(int mode)
 	{
-		SpritesParent.localPosition = mode == 0 ? Vector3.zero : new Vector3(0, 0.01f, 0);
-		SpritesParent.localRotation = Quaternion.Euler(mode == 0 ? new Vector3(35, 45, 0) : new Vector3(90, 0, 0));
+		SpritesParent.localPosition = mode == Element.RENDER_MODE_ISO ? Vector3.zero : new Vector3(0, 0.01f, 0);
+		SpritesParent.localRotation = Quaternion.Euler(mode == Element.RENDER_MODE_ISO ? new Vector3(35, 45, 0) : new Vector3(90, 0, 0));
     
 		if(m_SpriteLayers != null)
 		{
 			for(int i = 0; i < Count; i++)
 			{
-				this[i].flipX =	mode == 1 || m_Flipped ? true : false;
+				this[i].flipX =	mode == Element.RENDER_MODE_FLAT || m_Flipped;
 			}
 		}
 	}
@@ -106,7 +106,7 @@ public class ElementPart : MonoBehaviour
 		{
 			for(int i = 0; i < Count; i++)
 			{
-				this[i].flipX = m_RenderMode == 1 || flipped;
+				this[i].flipX = m_RenderMode == Element.RENDER_MODE_FLAT || flipped;
 				this[i].transform.localPosition = GetSpritePosition(m_SpriteLayers, i, flipped);
 			}
 		}
