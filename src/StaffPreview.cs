@@ -99,10 +99,10 @@ public class StaffPreview : MonoBehaviour
 
     public void Init()
     {
-        this[0] = new PreviewAvatar(transform.GetChild(0));
-        this[1] = new PreviewAvatar(transform.GetChild(1));
+        this[MALE] = new PreviewAvatar(transform.GetChild(MALE));
+        this[FEMALE] = new PreviewAvatar(transform.GetChild(FEMALE));
 
-        m_Entities = new ActorEntity[2]
+        m_Entities = new ActorEntity[COUNT]
         {
             Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, gender : true),
             Singleton<EntityLoader>.GetInstance().TryGetStaff(Singleton<GameManager>.GetInstance().Market.Level, gender : false)
