@@ -104,12 +104,12 @@ public class VehicleController : MonoBehaviour
     private void SpawnParkingVehicles()
     {
         var types        = (VehicleTag[])System.Enum.GetValues(typeof(VehicleTag));
-        var isBackAlways = false;
+        var isParking    = false;
 
         for (var i = 0; i < Count; i++)
         {
-            isBackAlways = m_Destinations[i] == null;
-            if (isBackAlways)
+            isParking = m_Destinations[i] == null;
+            if (isParking)
             {
                 CreateVehicle((VehicleTag)Random.Range(0, types.Length - 2),
                               m_Origins[i],
