@@ -87,7 +87,7 @@ public class Selector : Singleton<Selector>
     // NOTE: A destroyed element or actor counts as no selection.
     private static bool IsAlive(ISelectable selectable)
     {
-        Object obj = selectable as Object;
-        return selectable != null && (ReferenceEquals(obj, null) || obj != null);
+        Object unityObject = selectable as Object;
+        return selectable != null && (ReferenceEquals(unityObject, null) || unityObject != null);
     }
 }
