@@ -30,13 +30,13 @@ public class EffectManager : Singleton< EffectManager >
 
 	public Effect CreateEffect( EffectTag tag, string subTag, Vector3 position, Transform parent = null, float duration = 0.0f )
 	{
-		GameObject gameObject = Object.Instantiate( this.TryGetEffect( tag, subTag ), position, Quaternion.identity );
+		GameObject effectObject = Object.Instantiate( this.TryGetEffect( tag, subTag ), position, Quaternion.identity );
 		if ( parent != null )
-			gameObject.transform.SetParent( parent, true );
+			effectObject.transform.SetParent( parent, true );
 
-		gameObject.name = tag.ToString();
+		effectObject.name = tag.ToString();
 
-		var effect = gameObject.GetOrAddComponent< Effect >();
+		var effect = effectObject.GetOrAddComponent< Effect >();
 		effect.Init( tag, subTag, duration );
 
 		return effect;
@@ -44,13 +44,13 @@ public class EffectManager : Singleton< EffectManager >
 
 	public Effect CreateEffect( EffectTag tag, string subTag, Vector3 position, Vector3 direction, Transform parent, float duration = 0.0f )
 	{
-		GameObject gameObject = Object.Instantiate( this.TryGetEffect( tag, subTag ), position, Quaternion.LookRotation( direction ) );
+		GameObject effectObject = Object.Instantiate( this.TryGetEffect( tag, subTag ), position, Quaternion.LookRotation( direction ) );
 		if ( parent != null )
-			gameObject.transform.SetParent( parent, true );
+			effectObject.transform.SetParent( parent, true );
 
-		gameObject.name = tag.ToString();
+		effectObject.name = tag.ToString();
 
-		var effect = gameObject.GetOrAddComponent< Effect >();
+		var effect = effectObject.GetOrAddComponent< Effect >();
 		effect.Init( tag, subTag, duration );
 
 		return effect;
