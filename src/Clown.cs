@@ -63,9 +63,9 @@ public class Clown : Actor
         return false;
     }
 
-    public override void Init(ActorEntity entity, string customerName, Vector3 position)
+    public override void Init(ActorEntity entity, string clownName, Vector3 position)
     {
-        base.Init(entity, customerName, position);
+        base.Init(entity, clownName, position);
 
         InitTriggerCollier();
 
@@ -73,8 +73,7 @@ public class Clown : Actor
         m_ShelfList = Singleton<ElementManager>.Instance.GetElements<Shelf>().ToList();
         Navigator.Pause();
         m_ClownState = ClownState.SHELF_ACTION;
-        Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-        CurrentShelf = newCurrent;
+        CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
 
         SetDestination(CurrentShelf);
         transform.SetLayer(0);
@@ -157,8 +156,7 @@ public class Clown : Actor
         switch (m_ClownState)
         {
             case ClownState.SHELF_ACTION:
-                Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-                CurrentShelf = newCurrent;
+                CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
                 SetDestination(CurrentShelf);
                 break;
 
@@ -203,8 +201,7 @@ public class Clown : Actor
                 m_ClownState = ClownState.DECOR;
             }
 
-            Shelf newCurrent = m_ShelfList.Shuffle().First(s => s != null);
-            CurrentShelf = newCurrent;
+            CurrentShelf = m_ShelfList.Shuffle().First(s => s != null);
 
             SetDestination(CurrentShelf);
         }
@@ -273,16 +270,16 @@ public class Clown : Actor
                     {
                         if (CurrentShelf.Amount > 0 && !CurrentShelf.IsHealthy)
                         {
-                            Invoke("ClearShelf", .5f);
+                            Invoke("ClearShelf", INTERACTION_DELAY);
                         }
                         else
                         {
-                            Invoke("GagFillShelf", .5f);
+                            Invoke("GagFillShelf", INTERACTION_DELAY);
                         }
                     }
                     else
                     {
-                        Invoke("TurnShelf", .5f);
+                        Invoke("TurnShelf", INTERACTION_DELAY);
                     }
 
                     break;
@@ -349,9 +346,9 @@ public class Clown : Actor
     {
 
 
-        var dragableObject = other.GetComponent<Customer>();
+        var customer = other.GetComponent<Customer>();
 
-        if (dragableObject == null || m_ClownState != ClownState.DECOR)
+        if (customer == null || m_ClownState != ClownState.DECOR)
         {
             return;
         }
@@ -359,17 +356,17 @@ public class Clown : Actor
         Debug.Log("Customer entered Clown collider");
 
         Singleton<AchievableManager>.Instance.Increment(AchievableTag.QUEST_DECOR_PASSED);
-        dragableObject.OnDekorColliderEntered(transform);
+        customer.OnDekorColliderEntered(transform);
     }
 
     private void SpawnRubbish()
     {
-        RubbishTag[] inventoryTags = System.Enum.GetValues(typeof(RubbishTag)) as RubbishTag[];
-        if (inventoryTags == null)
+        RubbishTag[] rubbishTags = System.Enum.GetValues(typeof(RubbishTag)) as RubbishTag[];
+        if (rubbishTags == null)
         {
             return;
         }
-        var filtered = inventoryTags.Where(x => x.IsDropable());
+        var filtered = rubbishTags.Where(x => x.IsDropable());
 
         Singleton<ElementManager>.Instance.CreateRubbish(this, filtered.Random());
     }
